@@ -1,0 +1,48 @@
+namespace DalvaNor
+{
+    /// <summary>
+    /// Class for Multicast Send And Receive
+    /// </summary>
+    class SocketData
+    {
+        private byte[] _data;
+        public SocketData()
+        {
+        }
+        /// <summary>
+        /// Response IPAddress
+        /// </summary>
+        public string ip;
+        /// <summary>
+        /// Response ADDP Data
+        /// </summary>
+        public byte[] data
+        {
+            // Returns a new array with the bytes before the first zero byte, and copies again on
+            // every read. If _data holds no zero byte, a stays 0 and the result is empty.
+            get
+            {
+                int a = 0;
+
+                for (int i = 0; i < _data.Length; i++)
+                {
+                    if (_data[i] == 0)
+                    {
+                        a = i;
+                        break;
+                    }
+                }
+
+                byte[] newData = new byte[a];
+                for (int i = 0; i < a; i++)
+                {
+                    newData[i] = _data[i];
+                }
+
+                return newData;
+            }
+            // Keeps the caller's array itself, not a copy.
+            set { _data = value; }
+        }
+    }
+}

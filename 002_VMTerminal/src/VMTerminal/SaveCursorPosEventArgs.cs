@@ -1,0 +1,20 @@
+using System;
+
+namespace VMTerminal
+{
+	/// <summary>
+	/// Carries a save or restore request for the cursor position.
+	/// </summary>
+	internal class SaveCursorPosEventArgs : EventArgs
+	{
+		private bool flag;
+		/// <summary>
+		/// True means save, false means restore.
+		/// </summary>
+		internal bool IsSave{
+			get{return flag;}
+			set{flag = value;}
+		}
+
+	}
+}

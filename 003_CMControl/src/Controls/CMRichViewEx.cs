@@ -1,0 +1,180 @@
+namespace CMControl.Controls
+{
+    using System;
+    using System.Drawing;
+    using System.Collections;
+    using System.ComponentModel;
+    using System.Windows.Forms;
+    using System.Threading;
+    using System.IO;
+
+    /// <summary>
+    /// Summary description for CMRichViewEx.
+    /// </summary>
+    public class CMRichViewEx : System.Windows.Forms.RichTextBox
+    {
+        /// <summary>
+        /// Keywords highlighted in bold red by ApplyFilter.
+        /// </summary>
+        private ArrayList FilterList;
+        /// <summary> 
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.Container components = null;
+        public CMRichViewEx()
+        {
+            // This flag is static, so it applies to every control in the process; readFile appends
+            // text from its worker thread.
+            Control.CheckForIllegalCrossThreadCalls = false;
+
+            FilterList = new ArrayList();
+            this.ReadOnly = true;
+            this.AccessibleRole = AccessibleRole.StaticText;
+        }
+
+        /// <summary> 
+        /// Clean up any resources being used.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                if (components != null)
+                {
+                    components.Dispose();
+                }
+            }
+            base.Dispose(disposing);
+        }
+
+        public void
+        AddFilter(string str)
+        {
+
+            FilterList.Add(str);
+        }
+
+        public void
+        ClearFilter()
+        {
+            FilterList.Clear();
+        }
+
+
+        /// <summary>
+        /// Not an override of Control.OnTextChanged(EventArgs), so it runs only from ApplyFilter or
+        /// readFile. Empty text is skipped.
+        /// </summary>
+        protected void OnTextChanged()
+        {
+            if (this.Text == null)
+                return;
+            if (this.Text.Equals(""))
+                return;
+            for (int i = 0; i < FilterList.Count; i++)
+            {
+                string data = (string)FilterList[i];
+                int idx = 0;
+                while (true)
+                {
+                    // The next search starts after the last match, e.g. a 3-letter word found at
+                    // 10 resumes at 13, so the loop ends when Find returns -1.
+                    idx = Find(data, idx, RichTextBoxFinds.WholeWord);
+                    if (idx >= 0)
+                    {
+                        this.Select(idx, data.Length);
+                        // Bold is added on top of whatever font the match already has.
+                        this.SelectionFont = new Font(this.SelectionFont, FontStyle.Bold);
+                        this.SelectionColor = Color.Red;
+                        idx += data.Length;
+                    }
+                    else
+                    {
+                        // Leaves no selection once a keyword has no more matches.
+                        this.Select(0, 0);
+                        break;
+                    }
+                }
+            }
+        }
+
+        //--------------------------------------------------------------------------
+        // 필터 표시 
+        public void
+        ApplyFilter()
+        {
+            OnTextChanged();
+        }
+
+        //-------------------------------------------------------------------------
+		private string rfile = null;
+
+		private Thread ReadThread = null;
+        private bool bcontinue = false;
+
+        /// <summary>
+        /// Reads rfile line by line from the start, ending each line with CRLF; clearing bcontinue
+        /// stops it between lines. An error keeps the text appended so far.
+        /// </summary>
+        private void
+        readFile()
+        {
+            FileStream file = null;
+            StreamReader sr = null;
+            try
+            {
+                file = File.Open(rfile, FileMode.Open, FileAccess.Read);
+                sr = new StreamReader(file, System.Text.Encoding.UTF8);
+
+                sr.BaseStream.Seek(0, SeekOrigin.Begin);
+                this.Clear();
+                while (sr.Peek() > -1 && bcontinue)
+                {
+
+                    string temp = sr.ReadLine();
+                    this.AppendText(temp + "\r\n");
+                }
+                OnTextChanged();
+            }
+            catch (Exception e)
+            {
+            }
+            finally
+            {
+                try
+                {
+                    sr.Close();
+                    file.Close();
+                }
+                catch (Exception e)
+                {
+                }
+            }
+        }
+
+        public void
+        setFile(string file)
+        {
+            rfile = file;
+            try
+            {
+                if (ReadThread != null)
+                {
+                    if (ReadThread.ThreadState == ThreadState.Running)
+                        bcontinue = false;
+                    ReadThread = null;
+                }
+                ReadThread = new Thread(new ThreadStart(readFile));
+                bcontinue = true;
+                // A background thread does not keep the process alive on exit.
+                ReadThread.IsBackground = true;
+                ReadThread.Start();
+
+            }
+            catch (Exception e)
+            {
+            }
+        }
+
+    }
+}

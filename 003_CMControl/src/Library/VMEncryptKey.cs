@@ -1,0 +1,72 @@
+using System;
+
+namespace CMControl.Library
+{
+    public class VMEncryptKey
+    {
+        XCrypt.XCryptEngine crypt;
+        private string CryptKey = "";
+        public static VMEncryptKey Encrypt = new VMEncryptKey();
+
+        private VMEncryptKey()
+        {
+            crypt = new XCrypt.XCryptEngine();
+        }
+        public static VMEncryptKey GetInstance()
+        {
+            return Encrypt;
+        }
+
+        /// <summary>
+        /// Encrypts the text.
+        /// </summary>
+        /// <param name="text">The text.</param>
+        /// <returns></returns>
+        public string GetEncrypt(string text)
+        {
+            crypt.InitializeEngine(XCrypt.XCryptEngine.AlgorithmType.atDES);
+            crypt.Key = CryptKey;
+            string res = crypt.Encrypt(text);
+            return res;
+        }
+
+        public string GetEncrypt(string key, string text)
+        {
+            crypt.InitializeEngine(XCrypt.XCryptEngine.AlgorithmType.atDES);
+            crypt.Key = key;
+            string res = crypt.Encrypt(text);
+            return res;
+        }
+
+        public string GetDecrypt(string key, string text)
+        {
+            crypt.InitializeEngine(XCrypt.XCryptEngine.AlgorithmType.atDES);
+            crypt.Key = key;
+            string res = crypt.Decrypt(text);
+            return res;
+        }
+
+        /// <summary>
+        /// Decrypts the text.
+        /// </summary>
+        /// <param name="text">The text.</param>
+        /// <returns></returns>
+        public string GetDecrypt(string text)
+        {
+            crypt.InitializeEngine(XCrypt.XCryptEngine.AlgorithmType.atDES);
+            crypt.Key = CryptKey;
+
+            string ret = "";
+            byte[] length = crypt.Decrypt(text, false);
+            for (int i = 0; i < length.Length; i++)
+            {
+                if (length[i] != 0)
+                {
+                    ret += Convert.ToChar(length[i]);
+                }
+            }
+
+            return ret;
+        }
+    }
+}
