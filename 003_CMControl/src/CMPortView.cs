@@ -9,7 +9,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using CMControl.Library;
-using CMControl.Common;
 #endregion
 
 namespace CMControl

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using CMConsole;
 using CMControl.Library;
 using System.Net.Sockets;
 using System.Net.NetworkInformation;
@@ -232,5 +231,24 @@ namespace CMControl
         }
             
     }
+
+    public class ConsoleConnectEventArgs : EventArgs
+    {
+        public string HostName;
+        public string Title;
+        public int Port;
+        public int Protocol;
+        public string Console;
+        public ConsoleConnectEventArgs()
+        {
+        }
+    }
+
+    public delegate void ConsoleConnectEventHandler(object sender, ConsoleConnectEventArgs e);
+    public delegate void PortSettingEventHandler(object sender, PortSettingEventArgs e);
+    public delegate void PortChangeEventHandler(object sender, PortChangeEventArgs e);
+    public delegate void SyslogPatternDectEventHandler(object sender, SyslogPatternDectEventArgs e);
+    public delegate void SyslogSocketCloseEventHandler(object sender, SyslogSocketCloseEventArgs e);
+    public delegate void CantDBEventHandler();
 
 }

@@ -47,7 +47,7 @@ namespace RalteRo
 		// 랜덤 라이센스키 생성
 		internal static void GetLicenseKey()
 		{
-			VMRegistry reg = new VMRegistry("Microsoft");
+			CMControl.Library.CMRegistry reg = new CMControl.Library.CMRegistry("Microsoft");
 			RNGCryptoServiceProvider r = new RNGCryptoServiceProvider();
 			byte[] digit = new byte[1];
 			string licensekey = "";
@@ -119,7 +119,7 @@ namespace RalteRo
 		// 라이센스 정보 저장
 		internal static void SetLicensePeriod(string serialno, string enddate, string usetype)
 		{
-			VMRegistry reg = new VMRegistry("Microsoft");
+			CMControl.Library.CMRegistry reg = new CMControl.Library.CMRegistry("Microsoft");
 			reg["RalteRo\\EndDate"] = enddate;
 			reg["RalteRo\\SerialNo"] = serialno;
 			reg["RalteRo\\UseType"] = usetype;
@@ -128,7 +128,7 @@ namespace RalteRo
 		// 라이센스 일시 인출
 		internal static void GetLicensePeriod()
 		{
-			VMRegistry reg = new VMRegistry("Microsoft");
+			CMControl.Library.CMRegistry reg = new CMControl.Library.CMRegistry("Microsoft");
 			if ((reg["RalteRo\\StartDate"] == null)) {
 				reg["RalteRo\\StartDate"] = DateTime.Now.ToString("yyyyMMdd");
 			}
@@ -170,7 +170,7 @@ namespace RalteRo
 		// 라이센스 제한 사용 모드 변경
 		private static void EndLicense()
 		{
-			VMRegistry reg = new VMRegistry("Microsoft");
+			CMControl.Library.CMRegistry reg = new CMControl.Library.CMRegistry("Microsoft");
 			reg["RalteRo\\UseType"] = "2_XLS";
 			VMEvaluationDlg.UseType = reg["RalteRo\\UseType"].ToString();
 		}
@@ -178,7 +178,7 @@ namespace RalteRo
 		// 라이센스 수동 갱신
 		internal static void SetEndDate(string date, string serialno)
 		{
-			VMRegistry reg = new VMRegistry("Microsoft");
+			CMControl.Library.CMRegistry reg = new CMControl.Library.CMRegistry("Microsoft");
 			reg["RalteRo\\UseType"] = "1_USE";
 			reg["RalteRo\\EndDate"] = date;
 			reg["RalteRo\\SerialNo"] = serialno;
@@ -196,7 +196,7 @@ namespace RalteRo
 				string str = LoadFile(filename);
 				VMEnc cs = new VMEnc();
 				string pki = cs.Decrypt_String(str);
-				VMRegistry reg = new VMRegistry("Microsoft");
+				CMControl.Library.CMRegistry reg = new CMControl.Library.CMRegistry("Microsoft");
 
 				string lkey = reg["RalteRo\\LicenseKey"].ToString();
 				int serial = GetHddSerial();

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.IO.Ports;
 using System.Net.Sockets;
 using CMControl;
-using CMProtocol;
 using CMControl.Properties;
 using System.Security.Cryptography;
 using CMControl.Panel;

@@ -271,7 +271,7 @@ namespace CMControl.Dialog
 		{
 			try
 			{
-				CMSyncSocket syncSocket = new CMSyncSocket();
+				DalvaNor.DalvaNorNonSyncSocket syncSocket = new DalvaNor.DalvaNorNonSyncSocket();
 
 				for (int i = 0; i < DeviceList.Items.Count; ++i)
 				{
@@ -297,7 +297,7 @@ namespace CMControl.Dialog
 
 				for (int i = 0; i < tempList.Count; ++i)
 				{
-					SocketData temp      = (SocketData)tempList[i];
+					DalvaNor.SocketData temp      = (DalvaNor.SocketData)tempList[i];
 
 					byte[]     m_OKCode  = CMSystem.GetBytes(temp.data);
 

@@ -4,9 +4,7 @@ using System.IO;
 
 using CMControl;
 using CMControl.Properties;
-using DalvaNor.Common;
 
-using CMCrypt;
 
 namespace CMControl.Panel
 {

@@ -301,9 +301,9 @@ namespace CMControl.Panel
 					while(true)
 					{
 						byte[] receivedBytes = udp.Receive(ref broadcast);
-                        PROBE_INFO pinfo = new PROBE_INFO();
-						pinfo.data = receivedBytes;
-						pinfo.IpAddress = broadcast.Address.ToString();
+                        PROBE_PACKET pinfo = new PROBE_PACKET();
+						pinfo.Packet = receivedBytes;
+						pinfo.IPAddress = broadcast.Address.ToString();
 						DeviceList.Add(pinfo);
 					}
 				}
@@ -368,13 +368,13 @@ namespace CMControl.Panel
         {
             for(int i=0; i<DeviceList.Count; i++)
             {
-                PROBE_INFO info = (PROBE_INFO)this.DeviceList[i];
-                if( CMSystem.isPacket(info.data) == false ) continue;
+                PROBE_PACKET info = (PROBE_PACKET)this.DeviceList[i];
+                if( CMSystem.isPacket(info.Packet) == false ) continue;
 
                 try
                 {
-                    string DevVersion = CMSystem.GetVTSVersion(info.data[4]);
-                    byte[] recvBuf = info.data;
+                    string DevVersion = CMSystem.GetVTSVersion(info.Packet[4]);
+                    byte[] recvBuf = info.Packet;
                     byte[] retval = CMSystem.GetBytes(recvBuf);	
                     CMCnsldtCrypt(retval, retval.Length);								
 					
@@ -414,14 +414,14 @@ namespace CMControl.Panel
                     DevName = Encoding.Default.GetString(b);
 													
                     ListViewItem viewitem = new ListViewItem(DevName);
-                    viewitem.SubItems.Add(info.IpAddress);
+                    viewitem.SubItems.Add(info.IPAddress);
                     viewitem.SubItems.Add(DevId);
                     viewitem.SubItems.Add(DevMac);
                     viewitem.Tag = DevVersion;
 
                     ProbePortList.Items.Add(viewitem);
 						
-                    CMLogManager.GetInstance().SetLog("Probe : " + DevName+ "  " + info.IpAddress+ "  " + DevId+ "   " + DevMac);
+                    CMLogManager.GetInstance().SetLog("Probe : " + DevName+ "  " + info.IPAddress+ "  " + DevId+ "   " + DevMac);
                 }
                 catch(Exception)
                 {

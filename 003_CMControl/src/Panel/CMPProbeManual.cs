@@ -103,10 +103,10 @@ namespace CMControl.Panel
 		
 			// These fields are filled even when discovery failed, and the port is always reset to
 			// 23.
-			TxtDevice.Text	= pf.Get(ADDP_CODE.MN);
-			this.TxtMac.Text	= pf.Get(ADDP_CODE.MA);
-			this.TxtVersion.Text	= pf.Get(ADDP_CODE.VER);
-			this.TxtDeviceIP.Text	= pf.Get(ADDP_CODE.IP);
+			TxtDevice.Text	= pf.Get(ADDP_CODE.ADDP_NAME);
+			this.TxtMac.Text	= pf.Get(ADDP_CODE.ADDP_MAC);
+			this.TxtVersion.Text	= pf.Get(ADDP_CODE.ADDP_VERSION);
+			this.TxtDeviceIP.Text	= pf.Get(ADDP_CODE.ADDP_IPADDR);
 			this.TxtPortNo.Text	= "23";
 
 			TxtDevice.Enabled = true;

@@ -9,17 +9,10 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using System.Runtime.InteropServices;
-using DalvaNor.Packet;
 using CMControl.Controls;
 using System.Collections;
 using System.Data.OleDb;
-using DalvaNor.Misc;
 using CMControl.Dialog;
-using DalvaNor.Client;
-using CMControl.UI;
-using CMConsole;
-using CMDatabase.LogControl;
-using CMLibrary;
 
 namespace CMControl.Panel {
     public class CMPProbeRegion : UserControl {

@@ -266,7 +266,7 @@ namespace CMControl.Panel
         {
             try
             {
-                CMSyncSocket AsyncSocket = new CMSyncSocket();
+                DalvaNor.DalvaNorNonSyncSocket AsyncSocket = new DalvaNor.DalvaNorNonSyncSocket();
 
                 for(int i=0; i<DeviceList.Items.Count; i++)
                 {
@@ -287,7 +287,7 @@ namespace CMControl.Panel
                 ArrayList list = AsyncSocket.GetList();
                 for(int i=0; i<list.Count; i++)
                 {
-                    SocketData sd = (SocketData)list[i];
+                    DalvaNor.SocketData sd = (DalvaNor.SocketData)list[i];
                     byte[] ret = CMSystem.GetBytes(sd.data);							
 
                     if(ret[4] == 0xF1)
