@@ -1,5 +1,6 @@
 using System.Collections;
 using CMControl;
+using DalvaNor;
 using Xunit;
 
 namespace ConsoleManager.Tests
@@ -36,6 +37,64 @@ namespace ConsoleManager.Tests
 			Assert.Equal("SSH", CMSystem.GetProtocolName("3"));
 			Assert.Equal("Raw", CMSystem.GetProtocolName("4"));
 			Assert.Equal("Telnet", CMSystem.GetProtocolName("9"));
+		}
+	}
+}
+
+namespace ConsoleManager.Tests
+{
+	public class PacketRulesTests
+	{
+		[Fact]
+		public void ProbeReplyCookieVersionAndBody()
+		{
+			byte[] reply = { 0xa8, 0x04, 0x15, 0xfc, 0xc2, 0x41, 0x42, 0x43, 0x00, 0x00 };
+			Assert.True(CMSystem.isPacket(reply));
+			Assert.False(CMSystem.isPacket(new byte[] { 0xa8, 0x04, 0x15, 0xfd, 0xc2 }));
+			Assert.False(CMSystem.isPacket(new byte[] { 0xa8 }));
+			Assert.Equal("2", CMSystem.GetVTSVersion(reply[4]));
+			Assert.Equal("1", CMSystem.GetVTSVersion(0xc1));
+			Assert.Equal("0", CMSystem.GetVTSVersion(0x00));
+			Assert.Equal(new byte[] { 0x41, 0x42, 0x43 }, CMSystem.GetBytes(reply));
+		}
+
+		[Fact]
+		public void AddpReplyFieldsAreDecoded()
+		{
+			System.Collections.Generic.List<byte> b = new System.Collections.Generic.List<byte>();
+			b.AddRange(System.Text.Encoding.ASCII.GetBytes("DIGI"));
+			b.AddRange(new byte[] { 0x00, 0x02, 0x00, 0x20 });
+			b.AddRange(new byte[] { 0x01, 6, 0x00, 0x40, 0x9d, 0x1a, 0x2b, 0x3c });
+			b.AddRange(new byte[] { 0x02, 4, 127, 0, 0, 1 });
+			b.Add(0x04); b.Add(3); b.AddRange(System.Text.Encoding.ASCII.GetBytes("vts"));
+			b.Add(0x14); b.Add(5); b.AddRange(System.Text.Encoding.ASCII.GetBytes("2.0.1"));
+			DalvaNor.PAYLOAD_FORMAT pf = new DalvaNor.DalvaNorSocket().ParseMessage(b.ToArray());
+			Assert.Equal("00-40-9D-1A-2B-3C", pf.Get(DalvaNor.ADDP_CODE.ADDP_MAC));
+			Assert.Equal("127.0.0.1", pf.Get(DalvaNor.ADDP_CODE.ADDP_IPADDR));
+			Assert.Equal("vts", pf.Get(DalvaNor.ADDP_CODE.ADDP_NAME));
+			Assert.Equal("2.0.1", pf.Get(DalvaNor.ADDP_CODE.ADDP_VERSION));
+			Assert.True(string.IsNullOrEmpty(new DalvaNor.DalvaNorSocket().ParseMessage(new byte[] { 1, 2, 3, 4, 5 }).Get(DalvaNor.ADDP_CODE.ADDP_NAME)));
+		}
+
+		[Fact]
+		public void SyslogLinesOfTheThreeShapes()
+		{
+			SyslogFormat device = new SyslogFormat("10.0.0.1", "<13>>(EVENT) REAL2(REAL2):>P01[PORT INFO CHANGE]");
+			Assert.Equal("1", device.Device);
+			Assert.Equal("EVENT", device.DeviceName);
+			Assert.Equal("P01", device.PortName);
+			Assert.Equal("PORT INFO CHANGE", device.Syslog);
+
+			SyslogFormat port = new SyslogFormat("10.0.0.1", "<13>Jan  1 10:00 vts01 x:Port1[DCD up]");
+			Assert.Equal("2", port.Device);
+			Assert.Equal("vts01", port.DeviceName);
+			Assert.Equal("Port1", port.PortName);
+			Assert.Equal("DCD up", port.Syslog);
+
+			SyslogFormat system = new SyslogFormat("10.0.0.1", "Jan  1 10:00:00 vts01 Port Setting Changed!!");
+			Assert.Equal("0", system.Device);
+			Assert.Equal("", system.PortName);
+			Assert.Equal("vts01 Port Setting Changed!!", system.Syslog);
 		}
 	}
 }
