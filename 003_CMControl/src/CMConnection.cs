@@ -991,7 +991,7 @@ namespace CMControl
                 if(TmpPort.PortName.Equals(I))
                 {
                     index++;
-                    RecursivePortName(List, BaseName, index);
+                    index = RecursivePortName(List, BaseName, index);
                 }
             }
             return index;

@@ -1833,7 +1833,6 @@ namespace CMControl
 						{
 							CurrNode.SelectedImageIndex = 10;
 							CurrNode.ImageIndex = 10;
-							Device.DeviceEx4 = int.Parse("0" + Device.DeviceEx4) + 1 + "";
 							CMLogManager.GetInstance().SetLog(Device.DeviceName + "(" + Device.DeviceIP + ") Connection Refuse!");
 							CMLogManager.GetInstance().SetLog(Device.DeviceIP + " unreachabled!");
 						}

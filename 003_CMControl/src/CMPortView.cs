@@ -506,7 +506,7 @@ namespace CMControl
 				{
 					ProcessStartInfo RdpInfo = new ProcessStartInfo(CMSystem.SYSTEM_REMOTE_ACCESS_PATH);
 					RdpInfo.WindowStyle = ProcessWindowStyle.Normal;
-					RdpInfo.Arguments =  " /v " + QuoteArgument(Port.DestIP);
+					RdpInfo.Arguments =  "/v:" + Port.DestIP;
 					Process.Start(RdpInfo);
 				}
 				else

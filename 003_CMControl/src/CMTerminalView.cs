@@ -249,7 +249,7 @@ namespace CMControl
         {
             try
             {
-                if (!CMSystem.SYSTEM_USE_EXTERNAL_TERMINAL.Equals(""))
+                if (!CMSystem.SYSTEM_EXTERNAL_TERMINAL_PATH.Equals(""))
                 {
                     string porgViewOption;
                     porgViewOption = CMSystem.SYSTEM_EXTERNAL_TERMINAL_OPTION;

@@ -716,7 +716,7 @@ namespace CMControl.Dialog
             // WholeWord matches the keyword only as a whole word, so a keyword found only inside a
             // longer word is not matched.
             int SelectIndex = this.LogView.Find(this.TxtKeyword.Text, FindPos, RichTextBoxFinds.WholeWord);
-            if (SelectIndex > 0)
+            if (SelectIndex >= 0)
             {
                 this.LogView.Select(SelectIndex, this.TxtKeyword.Text.Length);
                 // Advancing by one makes the next click find the following match rather than the

@@ -88,6 +88,7 @@ namespace CMControl.Panel
           {
             MessageBox.Show(this, "새로운 암호를 입력해주세요.", "VTS Manager", MessageBoxButtons.OK, MessageBoxIcon.Warning);
             TxtPasswd_A.Focus();
+            return;
           }
 
           if (string.IsNullOrEmpty(TxtPasswd_B.Text))
