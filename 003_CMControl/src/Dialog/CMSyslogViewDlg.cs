@@ -60,7 +60,7 @@ namespace CMControl.Dialog
             for (int i = 0; i < Dir.Length; i++)
             {
                 // Only the last path segment, the folder name, is shown in the list.
-                string DirPath = Dir[i].Substring(Dir[i].LastIndexOf("\\") + 1);
+                string DirPath = Path.GetFileName(Dir[i]);
                 CmbDeviceList.Items.Add(DirPath);
             }
         }
@@ -78,7 +78,7 @@ namespace CMControl.Dialog
             string[] Dir = Directory.GetDirectories(BaseDir);
             for (int DirCnt = 0; DirCnt < Dir.Length; DirCnt++)
             {
-                CmbPortList.Items.Add(Dir[DirCnt].Substring(Dir[DirCnt].LastIndexOf("\\") + 1));
+                CmbPortList.Items.Add(Path.GetFileName(Dir[DirCnt]));
                 // Setting the index inside the loop raises CmbPortList_SelectedIndexChanged, which
                 // loads the log; when the device has no port folders the entry is added but not
                 // selected.

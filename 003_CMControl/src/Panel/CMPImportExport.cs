@@ -77,7 +77,7 @@ namespace CMControl.Panel
                 return;
             
             this.ProgStatus.Value = 0;
-            string strPathDat = CMSystem.SYSTEM_PATH + @"data\VTS_DATA.vme";
+            string strPathDat = CMSystem.SYSTEM_PATH + @"data\CM_DATA.vme";
             string strPathBack = CMSystem.SYSTEM_PATH + @"data\BD_" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".vme";
             int i;
 
@@ -120,12 +120,13 @@ namespace CMControl.Panel
             }
             this.ProgStatus.Value = 100;
             MessageBox.Show("Import 작업을 완료하였습니다.\n프로그램이 자동 종료되며, 프로그램을 재실행하여주세요.", "VTS Manager", MessageBoxButtons.OK, MessageBoxIcon.Information);
+            Application.Exit();
         }
 
         private void BtnExport_Click(object sender, EventArgs e)
         {
             this.ProgStatus.Value = 0;
-            string strPathDat = CMSystem.SYSTEM_PATH + @"data\VTS_DATA.vme";
+            string strPathDat = CMSystem.SYSTEM_PATH + @"data\CM_DATA.vme";
             int i;
 
             if (!this.TxtPath.Text.Equals(""))
