@@ -1,7 +1,10 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using CMControl;
 using CMControl.Dialog;
@@ -51,7 +54,7 @@ namespace ConsoleManager.Tests
 		private static string Answer(Action action)
 		{
 			string texts = "";
-			Timer t = new Timer();
+			System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
 			t.Interval = 50;
 			t.Tick += delegate
 			{
@@ -73,6 +76,41 @@ namespace ConsoleManager.Tests
 			try { action(); }
 			finally { t.Dispose(); }
 			return texts;
+		}
+
+		/// <summary>Pumps the UI until the condition holds (5 s at most).</summary>
+		private static void WaitFor(Func<bool> condition)
+		{
+			for (int i = 0; i < 100 && !condition(); i++)
+			{
+				Application.DoEvents();
+				Thread.Sleep(50);
+			}
+			Assert.True(condition());
+		}
+
+		/// <summary>Sends one syslog datagram to the listener on this machine.</summary>
+		private static void Send(string text)
+		{
+			using (UdpClient udp = new UdpClient())
+			{
+				byte[] data = Encoding.ASCII.GetBytes(text);
+				udp.Send(data, data.Length, "127.0.0.1", 514);
+			}
+		}
+
+		/// <summary>Sends the datagram until the listener has filed it under the sender's port folder.</summary>
+		private string Deliver(string text, string port)
+		{
+			string file = Path.Combine(root, "vts/log/127.0.0.1/" + port + "LOG_SYS_" + DateTime.Now.ToString("yyyyMMdd") + ".log");
+			WaitFor(delegate { if (!File.Exists(file)) Send(text); Thread.Sleep(20); return File.Exists(file) && File.ReadAllText(file).Length > 0; });
+			return file;
+		}
+
+		private static void StopListener()
+		{
+			CMSyslogManager.GetInstance().StopThread();
+			WaitFor(delegate { return !CMSyslogManager.GetInstance().isAlive(); });
 		}
 
 		private static string Names(ArrayList list)
@@ -107,6 +145,36 @@ namespace ConsoleManager.Tests
 			Assert.Equal(exported, Names(db.GetDeviceList("REAL")));
 			Assert.Single(Directory.GetFiles(Path.Combine(root, "vts/data"), "BD_*.vme"));
 			Assert.True(dlg.IsDisposed);
+		}
+
+		[Fact]
+		public void SyslogViewListsTheSenderAndLoadsItsPortFile()
+		{
+			CMSyslogManager.GetInstance().StartThread();
+			try
+			{
+				string file = Deliver("<13>Jan  1 10:00 vts01 x:Port1[DCD FAIL]", "Port1/");
+				Assert.EndsWith("] DCD FAIL", File.ReadAllLines(file)[0]);
+
+				CMSyslogViewDlg dlg = new CMSyslogViewDlg();
+				dlg.Show();
+				ComboBox devices = (ComboBox)Get(dlg, "CmbDeviceList");
+				Assert.Equal("127.0.0.1", devices.Items[0]);
+				devices.SelectedIndex = 0;
+				ComboBox ports = (ComboBox)Get(dlg, "CmbPortList");
+				Assert.Equal("System Log,Port1", ports.Items[0] + "," + ports.Items[1]);
+				ports.SelectedIndex = 1;
+				RichTextBox view = (RichTextBox)Get(dlg, "LogView");
+				WaitFor(delegate { return view.Text.Contains("DCD FAIL"); });
+				((TextBox)Get(dlg, "TxtKeyword")).Text = "FAIL";
+				Click(dlg, "BtnFindXManager");
+				Assert.Equal("FAIL", view.SelectedText);
+				dlg.Close();
+			}
+			finally
+			{
+				StopListener();
+			}
 		}
 	}
 }
