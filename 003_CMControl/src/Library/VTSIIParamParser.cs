@@ -76,7 +76,7 @@ namespace CMControl.Library
             int sum = 0;
             for (int i = 0; i < paths.Length; i++)
             {
-                string portpath = paths[i].Substring(portParentPath.Length);
+                string portpath = Path.GetFileName(paths[i]);
                 // Only subfolders whose names begin with "port" are read; each must hold
                 // portinfo.cnf, or File.Open throws.
                 if (portpath.IndexOf("port") == 0)
