@@ -17,7 +17,7 @@ using Garmeto.Security.Cryptography;
 namespace Garmeto.Client
 {
 	[ToolboxBitmap(typeof(Bitmap))]
-	[LicenseProvider(typeof(SSHLicenseProvider))]
+	[LicenseProvider(typeof(bp))]
 	[DefaultEvent("DataReceivedEvent"), DefaultProperty("Host")]
 	class SSH : System.ComponentModel.Component
 	{

@@ -94,7 +94,7 @@ namespace Garmeto.Protocols
                 {
                     string regPath = "Software\\Garmeto!\\solmenix";
 
-                    regPath += Garmeto.Client.SSH.ComponentName;
+                    regPath += Garmeto.Protocols.SSH.ComponentName;
                     Microsoft.Win32.RegistryKey rk;
                     rk = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(regPath);
                     if (rk != null)
@@ -119,7 +119,7 @@ namespace Garmeto.Protocols
                 {
                     if (ssh.ShowAbout)
                     {
-                        NagScreen ns = new NagScreen(Garmeto.Client.SSH.ComponentName, Garmeto.Client.SSH.ComponentVersion, false);
+                        NagScreen ns = new NagScreen(Garmeto.Protocols.SSH.ComponentName, Garmeto.Protocols.SSH.ComponentVersion, false);
                         ns.button3.Text = "Exit";
                         ns.ShowDialog();
                     }
