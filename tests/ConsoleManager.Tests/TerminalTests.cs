@@ -279,6 +279,10 @@ namespace ConsoleManager.Tests
 					c.SetKey(ch);
 				string size = c.m_Rows + " " + c.m_Cols;
 				Assert.True(Pump(delegate { return Screen(c).Contains("\n" + size + "\n"); }), Screen(c));
+
+				foreach (char ch in "exit\r")
+					c.SetKey(ch);
+				Assert.True(Pump(delegate { return Screen(c).Contains("Connection closed."); }), Screen(c));
 			}
 			finally
 			{
