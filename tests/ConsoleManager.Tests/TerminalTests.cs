@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -355,5 +356,181 @@ namespace ConsoleManager.Tests
 			Assert.Equal("", cc.OnPort);
 			Assert.Equal("admin|", await sw);
 		}
+
+		#region CMTerminalView jobs
+		private Form m_Main;
+		private CMControl.CMTerminalView m_View;
+		private Rectangle m_Region = new Rectangle(10, 10, 1000, 700);
+
+		/// <summary>Opens n Raw consoles through CMTerminalView.ConsoleConnect; their server ends are returned.</summary>
+		private TcpClient[] OpenViewConsoles(int n)
+		{
+			m_Main = new Form();
+			m_View = new CMControl.CMTerminalView();
+			m_Main.Controls.Add(m_View);
+			m_Main.Show();
+			TcpClient[] servers = new TcpClient[n];
+			for (int i = 0; i < n; i++)
+			{
+				CMControl.ConsoleConnectEventArgs e = new CMControl.ConsoleConnectEventArgs();
+				e.Title = "port " + i;
+				e.HostName = "127.0.0.1";
+				e.Port = ListenPort;
+				e.Protocol = 4;
+				e.Console = "EXTERNAL";
+				m_View.ConsoleConnect(e, m_Region);
+				servers[i] = m_Listener.AcceptTcpClient();
+			}
+			Assert.Equal(n, Consoles().Length);
+			return servers;
+		}
+
+		private CConsole[] Consoles()
+		{
+			System.Collections.ArrayList list = new System.Collections.ArrayList();
+			foreach (Form f in m_Main.OwnedForms)
+				if (f is CConsole)
+					list.Add(f);
+			return (CConsole[])list.ToArray(typeof(CConsole));
+		}
+
+		private void Menu(string text)
+		{
+			m_View.ExecMenuItem(new MenuItem(text), m_Region);
+			Application.DoEvents();
+		}
+
+		private void CloseView(TcpClient[] servers)
+		{
+			foreach (TcpClient s in servers)
+				s.Close();
+			m_Main.Close();
+		}
+
+		[Fact]
+		public void WindowMenuArrangesAllConsoles()
+		{
+			TcpClient[] servers = OpenViewConsoles(3);
+			try
+			{
+				Menu("Cascade");
+				CConsole[] c = Consoles();
+				for (int i = 0; i < 3; i++)
+					Assert.Equal(new Point(10 + 30 * i, 10 + 30 * i), c[i].Location);
+
+				// 3 windows: two bands, two across the top, one full-width below
+				Menu("Tile Horizontal");
+				Assert.Equal(new Rectangle(10, 10, 500, 350), c[0].Bounds);
+				Assert.Equal(new Rectangle(510, 10, 500, 350), c[1].Bounds);
+				Assert.Equal(new Rectangle(10, 360, 1000, 350), c[2].Bounds);
+
+				Menu("Tile Vertical");
+				Assert.Equal(new Rectangle(10, 10, 500, 350), c[0].Bounds);
+				Assert.Equal(new Rectangle(10, 360, 500, 350), c[1].Bounds);
+				Assert.Equal(new Rectangle(510, 10, 500, 700), c[2].Bounds);
+
+				// Mono under Xvfb reads the window state back from the X server, where nothing iconifies
+				// a window, so Minimize All / Restored All are only run here, not checked
+				Menu("Minimize All");
+				Menu("Restored All");
+				Menu("Close All");
+				Assert.Empty(Consoles());
+				// closing a console ends its session
+				servers[0].GetStream().ReadTimeout = 5000;
+				Assert.Equal(0, servers[0].GetStream().Read(new byte[1], 0, 1));
+			}
+			finally
+			{
+				CloseView(servers);
+			}
+		}
+
+		[Fact]
+		public void CommandSenderSendsToEveryConsole()
+		{
+			TcpClient[] servers = OpenViewConsoles(2);
+			try
+			{
+				Consoles()[1].WindowState = FormWindowState.Minimized;
+				Color during = Color.Empty;
+				System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
+				t.Interval = 200;
+				t.Tick += delegate
+				{
+					Form dlg = null;
+					foreach (Form f in Application.OpenForms)
+						if (f is CMControl.Dialog.CommandSender)
+							dlg = f;
+					if (dlg == null)
+						return;
+					t.Stop();
+					during = Consoles()[1].Config.FontForeColor;
+					// character mode: KeyDown and KeyPress of one key both reach the consoles
+					object edit = Field(dlg, "txtCharMode");
+					Call(edit, "OnKeyDown", new KeyEventArgs(Keys.A));
+					Call(edit, "OnKeyPress", new KeyPressEventArgs('a'));
+					Call(edit, "OnKeyDown", new KeyEventArgs(Keys.Left));
+					// line mode: the line and a carriage return
+					((ToolStripButton)Field(dlg, "tabStripButtonLine")).PerformClick();
+					((TextBox)Field(dlg, "txtLineMode")).Text = "show port";
+					((ToolStripMenuItem)Field(dlg, "cmnCommandLineSend")).PerformClick();
+					dlg.Close();
+				};
+				t.Start();
+				Menu("Command Sender");
+				t.Dispose();
+
+				Assert.Equal(CMControl.CMTerminalView.CommandFGC.Color, during);
+				foreach (TcpClient s in servers)
+					Assert.Equal("a\x1b[Dshow port\r", Encoding.ASCII.GetString(Read(s.GetStream(), 14)));
+				Assert.Equal(CMControl.CMTerminalView.NormalFGC.Color, Consoles()[1].Config.FontForeColor);
+			}
+			finally
+			{
+				CloseView(servers);
+			}
+		}
+
+		private static object Field(object o, string name)
+		{
+			return o.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o);
+		}
+
+		private static void Call(object o, string name, object arg)
+		{
+			o.GetType().GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(o, new object[] { arg });
+		}
+
+		[Fact]
+		public void TerminalPreferencesRepaintOpenConsoles()
+		{
+			TcpClient[] servers = OpenViewConsoles(1);
+			string name = CMControl.CMTerminalView.Font_Name, size = CMControl.CMTerminalView.Font_Size;
+			SolidBrush fg = CMControl.CMTerminalView.NormalFGC, bg = CMControl.CMTerminalView.NormalBGC;
+			try
+			{
+				CConsole c = Consoles()[0];
+				int width = c.ClientSize.Width;
+				CMControl.CMTerminalView.Font_Name = "DejaVu Sans Mono";
+				CMControl.CMTerminalView.Font_Size = "14";
+				CMControl.CMTerminalView.NormalFGC = new SolidBrush(Color.Yellow);
+				CMControl.CMTerminalView.NormalBGC = new SolidBrush(Color.Navy);
+				m_View.ConsoleSetConf();
+				Assert.Equal(14f, c.m_Font.Size);
+				Assert.True(c.ClientSize.Width > width);
+				Assert.Equal(Color.Yellow, c.m_Palette[SPalette.PAL_FORE_DEF]);
+				Assert.Equal(Color.Navy, c.m_Palette[SPalette.PAL_BACK_DEF]);
+				Assert.Equal(Color.Navy, c.BackColor);
+			}
+			finally
+			{
+				CMControl.CMTerminalView.Font_Name = name;
+				CMControl.CMTerminalView.Font_Size = size;
+				CMControl.CMTerminalView.NormalFGC = fg;
+				CMControl.CMTerminalView.NormalBGC = bg;
+				CloseView(servers);
+			}
+		}
+		#endregion
 	}
 }
