@@ -176,5 +176,194 @@ namespace ConsoleManager.Tests
 				StopListener();
 			}
 		}
+
+#if VIEWS_MERGED
+		// Waits for the views issue (CMDeviceView, CMConfigureDlg, CMEquipDialog in the build): drop the #if then.
+		private DEVICE_INFO AddVts(string name, string ip, string version)
+		{
+			// As the manual probe adds a device: numbered and named by the connection, then inserted.
+			DEVICE_INFO d = db.AddProbeManualDevice(new ListViewItem(new string[] { name, ip, "VTS", "00-00-00-00-00-01" }));
+			d.DeviceEx5 = version;
+			db.AddDevice(d);
+			return d;
+		}
+
+		private string Ports(string deviceNo)
+		{
+			string s = "";
+			foreach (PORT_INFO p in db.GetDevicePort(deviceNo))
+				s += p.LocalIP + ":" + p.LocalPort + ";";
+			return s;
+		}
+
+		private object SyslogTab(CMConfigureDlg dlg)
+		{
+			dlg.Show();
+			Click(dlg, "TabSyslog");
+			return Get(dlg, "SetSyslog");
+		}
+
+		[Fact]
+		public void SyslogPreferencesAreAppliedStartTheListenerAndRaiseTheSave()
+		{
+			CMDeviceView view = new CMDeviceView();
+			int saves = 0;
+			view.SaveRegistry += delegate { saves++; };
+			CMSystem.SYSTEM_SYSLOG_AUTO_START = "NO";
+			CMSystem.SYSTEM_USE_PATTERN_DLG = "NO";
+			CMSystem.PatternList = new ArrayList();
+			CMConfigureDlg dlg = new CMConfigureDlg(view);
+			object panel = SyslogTab(dlg);
+			try
+			{
+				((CheckBox)Get(panel, "ChkAutoStart")).Checked = true;
+				((CheckBox)Get(panel, "ChkPatternDlg")).Checked = true;
+				((CheckBox)Get(panel, "ChkRunning")).Checked = true;
+				foreach (string p in new string[] { "FAIL", "DOWN" })
+				{
+					((TextBox)Get(panel, "TxtPattern")).Text = p;
+					Click(panel, "BtnAdd");
+				}
+				((ListBox)Get(panel, "LstPattern")).SelectedIndex = 1;
+				Click(panel, "BtnDelete");
+				Answer(delegate { Click(panel, "BtnApply"); });
+
+				Assert.Equal("YES,YES,FAIL,1", CMSystem.SYSTEM_SYSLOG_AUTO_START + "," + CMSystem.SYSTEM_USE_PATTERN_DLG + "," + CMSystem.ArrayListToString(CMSystem.PatternList) + "," + saves);
+				Assert.True(CMSyslogManager.GetInstance().isAlive());
+
+				((CheckBox)Get(panel, "ChkRunning")).Checked = false;
+				Answer(delegate { Click(panel, "BtnApply"); });
+				WaitFor(delegate { return !CMSyslogManager.GetInstance().isAlive(); });
+			}
+			finally
+			{
+				StopListener();
+				dlg.Close();
+			}
+		}
+
+		[Fact]
+		public void SyslogListenerThatCannotBindIsReportedAndLeftStopped()
+		{
+			using (UdpClient taken = new UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 514)))
+			{
+				CMConfigureDlg dlg = new CMConfigureDlg(new CMDeviceView());
+				object panel = SyslogTab(dlg);
+				((CheckBox)Get(panel, "ChkRunning")).Checked = true;
+				string shown = Answer(delegate { Click(panel, "BtnApply"); });
+				Assert.Contains("Syslog Daemon을 시작할 수 없습니다", shown);
+				Assert.False(((CheckBox)Get(panel, "ChkRunning")).Checked);
+				Assert.False(CMSyslogManager.GetInstance().isAlive());
+				dlg.Close();
+			}
+		}
+
+		[Fact]
+		public void DatagramHoldingAPatternRaisesTheAlert()
+		{
+			CMConfigureDlg dlg = new CMConfigureDlg(new CMDeviceView());
+			object panel = SyslogTab(dlg);
+			SyslogPatternDectEventArgs alert = null;
+			SyslogPatternDectEventHandler handler = delegate(object s, SyslogPatternDectEventArgs e) { alert = e; };
+			CMSyslogManager.GetInstance().SyslogPatternDect += handler;
+			try
+			{
+				((ListBox)Get(panel, "LstPattern")).Items.Clear();
+				((TextBox)Get(panel, "TxtPattern")).Text = "FAIL";
+				Click(panel, "BtnAdd");
+				((CheckBox)Get(panel, "ChkRunning")).Checked = true;
+				Answer(delegate { Click(panel, "BtnApply"); });
+				Deliver("<13>Jan  1 10:00:00 vts01 Power FAIL on PSU2", "");
+				WaitFor(delegate { return alert != null; });
+				Assert.Equal("127.0.0.1,,FAIL", alert.DeviceName + "," + alert.PortName + "," + alert.PatternString);
+				Assert.Contains("Power FAIL", File.ReadAllText(Path.Combine(alert.SysDirectory, alert.SysFile)));
+			}
+			finally
+			{
+				CMSyslogManager.GetInstance().SyslogPatternDect -= handler;
+				StopListener();
+				dlg.Close();
+			}
+		}
+
+		[Fact]
+		public void ViewLogFindsAWordInTheDaysLog()
+		{
+			CMLogManager.GetInstance().SetLog("Import Data : marker");
+			CMManagerLogDlg dlg = new CMManagerLogDlg();
+			dlg.Show();
+			((TextBox)Get(dlg, "TxtKeyword")).Text = "marker";
+			Click(dlg, "BtnFindXManager");
+			Assert.Equal("marker", ((RichTextBox)Get(dlg, "LogView")).SelectedText);
+			Assert.Contains("조회가 완료되었습니다", Answer(delegate { Click(dlg, "BtnFindXManager"); }));
+			dlg.Close();
+		}
+
+		[Fact]
+		public void ManualParametersCreateThePortsAndReportExistingOnes()
+		{
+			DEVICE_INFO dev = AddVts("vts", "127.0.0.2", "1");
+			CMPGetParamDlg dlg = new CMPGetParamDlg(new CMDeviceView());
+			dlg.Show();
+			Click(dlg, "TabParamManual");
+			object panel = Get(dlg, "ParamManual");
+			((ComboBox)Get(panel, "CmbDevice")).SelectedIndex = 0;
+			((NumericUpDown)Get(panel, "TxtPortCnt")).Value = 2;
+			((ComboBox)Get(panel, "CmbProtocol")).SelectedIndex = 1;
+			Answer(delegate { Click(panel, "BtnApply"); });
+			Assert.Equal("127.0.0.2:7001;127.0.0.2:7002;", Ports(dev.DeviceNo));
+			Assert.Equal("3", ((PORT_INFO)db.GetDevicePort(dev.DeviceNo)[0]).LocalProtocol);
+
+			((NumericUpDown)Get(panel, "TxtStartPort")).Value = 7002;
+			string shown = Answer(delegate { Click(panel, "BtnApply"); });
+			Assert.Contains("7002", shown);
+			Assert.Equal("127.0.0.2:7001;127.0.0.2:7002;127.0.0.2:7003;", Ports(dev.DeviceNo));
+
+			// Without "keep", the device's ports are replaced.
+			((CheckBox)Get(panel, "ChkKeepPort")).Checked = false;
+			((NumericUpDown)Get(panel, "TxtStartPort")).Value = 7010;
+			((NumericUpDown)Get(panel, "TxtPortCnt")).Value = 1;
+			Answer(delegate { Click(panel, "BtnApply"); });
+			Assert.Equal("127.0.0.2:7010;", Ports(dev.DeviceNo));
+			dlg.Close();
+		}
+
+		[Fact]
+		public void GetParametersReadsAVtsIIFolderAndAVtsIFile()
+		{
+			DEVICE_INFO two = AddVts("vts2", "127.0.0.2", "2");
+			DEVICE_INFO one = AddVts("vts1", "127.0.0.3", "1");
+			string conf = Path.Combine(root, "conf");
+			foreach (string n in new string[] { "1", "2" })
+			{
+				Directory.CreateDirectory(Path.Combine(conf, "ports/port" + n));
+				File.WriteAllText(Path.Combine(conf, "ports/port" + n + "/portinfo.cnf"), "/serial/serial_config/ports/*" + n + "/str/path = /dev/ttyS" + n + "\n");
+			}
+			Directory.CreateDirectory(Path.Combine(conf, "ports/lib"));
+			string redirect = Path.Combine(root, "redirect.cnf");
+			File.WriteAllText(redirect, "TTY = /dev/ttyS0\nLOCALPORT = 7101\nSNMP_USE_GLOBAL = 0\n"
+				+ "TTY = /dev/ttyS1\nLOCALPORT = 7101\nSNMP_USE_GLOBAL = 0\nTTY = /dev/ttyS2\nLOCALPORT = 7103\nSNMP_USE_GLOBAL = 0\n");
+
+			CMPGetParamDlg dlg = new CMPGetParamDlg(new CMDeviceView());
+			dlg.strSelectDeviceName = "vts2";
+			dlg.Show();
+			object panel = Get(dlg, "GetParam");
+			ComboBox devices = (ComboBox)Get(panel, "CmbDevice");
+			Assert.Equal("vts2", devices.Text);
+			((TextBox)Get(panel, "TxtPath")).Text = conf;
+			Click(panel, "BtnStart");
+			Assert.Equal(2, ((ListView)Get(panel, "PortList")).Items.Count);
+			Assert.False((bool)Get(dlg, "_IsBusy"));
+			Answer(delegate { Click(panel, "BtnApply"); });
+			Assert.Equal("127.0.0.2:7001;127.0.0.2:7002;", Ports(two.DeviceNo));
+
+			devices.SelectedIndex = devices.Items.IndexOf("vts1");
+			((TextBox)Get(panel, "TxtPath")).Text = redirect;
+			Click(panel, "BtnStart");
+			Answer(delegate { Click(panel, "BtnApply"); });
+			Assert.Equal("127.0.0.3:7101;127.0.0.3:7103;", Ports(one.DeviceNo));
+			dlg.Close();
+		}
+#endif
 	}
 }
