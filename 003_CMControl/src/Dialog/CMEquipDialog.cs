@@ -694,6 +694,7 @@ namespace CMControl.Dialog
             StringBuilder LogString = CMLogManager.GetInstance().GetDateLog(Date);
             this.LogView.Clear();
             this.LogView.AppendText(LogString.ToString());
+            FindPos = 0;
 
         }
 

@@ -101,6 +101,7 @@ namespace CMControl.Panel
             this.ProbePortList.Location = new System.Drawing.Point(25, 288);
             this.ProbePortList.Name = "ProbePortList";
             this.ProbePortList.Size = new System.Drawing.Size(431, 91);
+            this.ProbePortList.ContextMenuStrip = this.CtxList;
             this.ProbePortList.TabIndex = 6;
             this.ProbePortList.UseCompatibleStateImageBehavior = false;
             this.ProbePortList.View = System.Windows.Forms.View.Details;

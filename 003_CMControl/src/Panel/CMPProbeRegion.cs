@@ -111,6 +111,7 @@ namespace CMControl.Panel {
             this.ProbePortList.Location = new System.Drawing.Point(20, 263);
             this.ProbePortList.Name = "ProbePortList";
             this.ProbePortList.Size = new System.Drawing.Size(431, 101);
+            this.ProbePortList.ContextMenuStrip = this.CtxList;
             this.ProbePortList.TabIndex = 7;
             this.ProbePortList.UseCompatibleStateImageBehavior = false;
             this.ProbePortList.View = System.Windows.Forms.View.Details;
