@@ -218,6 +218,11 @@ namespace ConsoleManager.Tests
 			Assert.Equal("7002", second.LocalPort);
 			Assert.Equal("3", second.LocalProtocol);
 			Assert.Equal("10000003", db.GetMaxPortNo("REAL"));
+			// A taken name gets the next free number, whatever order the numbered names are listed in.
+			db.AddPort(Port("10000003", "REAL", dev.DeviceNo, "New Device#1 (2)"));
+			db.AddPort(Port("10000004", "REAL", dev.DeviceNo, "New Device#1 (1)"));
+			db.Add_GetParameterByManual(dev, 7005, 1, 3, true);
+			Assert.Equal("New Device#1 (3)", ((PORT_INFO)db.GetDevicePort(dev.DeviceNo)[4]).PortName);
 		}
 
 		[Fact]

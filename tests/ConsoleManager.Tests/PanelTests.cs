@@ -51,7 +51,7 @@ namespace ConsoleManager.Tests
 		}
 
 		/// <summary>Runs the action, pressing OK on every message box it shows; returns their texts.</summary>
-		private static string Answer(Action action)
+		internal static string Answer(Action action)
 		{
 			string texts = "";
 			System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
@@ -240,25 +240,6 @@ namespace ConsoleManager.Tests
 			}
 		}
 
-#if VIEWS_MERGED
-		// Held: here a second bind of UDP 514 succeeds (the listener's bind does not fail), so this fails; see the views report.
-		[Fact]
-		public void SyslogListenerThatCannotBindIsReportedAndLeftStopped()
-		{
-			using (UdpClient taken = new UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 514)))
-			{
-				CMConfigureDlg dlg = new CMConfigureDlg(new CMDeviceView());
-				object panel = SyslogTab(dlg);
-				((CheckBox)Get(panel, "ChkRunning")).Checked = true;
-				string shown = Answer(delegate { Click(panel, "BtnApply"); });
-				Assert.Contains("Syslog Daemon을 시작할 수 없습니다", shown);
-				Assert.False(((CheckBox)Get(panel, "ChkRunning")).Checked);
-				Assert.False(CMSyslogManager.GetInstance().isAlive());
-				dlg.Close();
-			}
-		}
-#endif
-
 		[Fact]
 		public void DatagramHoldingAPatternRaisesTheAlert()
 		{
@@ -297,6 +278,11 @@ namespace ConsoleManager.Tests
 			Click(dlg, "BtnFindXManager");
 			Assert.Equal("marker", ((RichTextBox)Get(dlg, "LogView")).SelectedText);
 			Assert.Contains("조회가 완료되었습니다", Answer(delegate { Click(dlg, "BtnFindXManager"); }));
+			// A match at the very start of the log (its first time stamp) is found too.
+			RichTextBox view = (RichTextBox)Get(dlg, "LogView");
+			((TextBox)Get(dlg, "TxtKeyword")).Text = view.Text.Substring(0, 10);
+			Assert.Equal("", Answer(delegate { Click(dlg, "BtnFindXManager"); }));
+			Assert.Equal(0, view.SelectionStart);
 			dlg.Close();
 		}
 

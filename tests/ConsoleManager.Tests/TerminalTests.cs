@@ -491,6 +491,33 @@ namespace ConsoleManager.Tests
 			}
 		}
 
+		[Fact]
+		public void ExternalTerminalGetsTheAddressOrAsksForItsPath()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "cmterm-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			CMControl.CMTerminalView view = new CMControl.CMTerminalView();
+			CMControl.ConsoleConnectEventArgs e = new CMControl.ConsoleConnectEventArgs();
+			e.HostName = "127.0.0.1";
+			e.Port = 7001;
+			CMControl.CMSystem.SYSTEM_USE_EXTERNAL_TERMINAL = true;
+			CMControl.CMSystem.SYSTEM_EXTERNAL_TERMINAL_OPTION = "-telnet {IP} -P {PORT}";
+			try
+			{
+				CMControl.CMSystem.SYSTEM_EXTERNAL_TERMINAL_PATH = ViewTests.Recorder(dir);
+				view.ConsoleConnect(e, m_Region);
+				Assert.Equal("-telnet\n127.0.0.1\n-P\n7001\n", ViewTests.Recorded(CMControl.CMSystem.SYSTEM_EXTERNAL_TERMINAL_PATH));
+				CMControl.CMSystem.SYSTEM_EXTERNAL_TERMINAL_PATH = "";
+				Assert.Contains("외부 터미널 프로그램이 설정되어있지 않습니다.", PanelTests.Answer(delegate { view.ConsoleConnect(e, m_Region); }));
+			}
+			finally
+			{
+				CMControl.CMSystem.SYSTEM_USE_EXTERNAL_TERMINAL = false;
+				view.Dispose();
+				Directory.Delete(dir, true);
+			}
+		}
+
 		private static object Field(object o, string name)
 		{
 			return o.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
@@ -225,6 +226,23 @@ namespace ConsoleManager.Tests
 			}
 		}
 
+		/// <summary>Makes a program in dir that writes its arguments, one a line, to its path + ".args".</summary>
+		internal static string Recorder(string dir)
+		{
+			string script = Path.Combine(dir, "recorder");
+			File.WriteAllText(script, "#!/bin/sh\nprintf '%s\\n' \"$@\" > \"$0.tmp\"; mv \"$0.tmp\" \"$0.args\"\n");
+			Process.Start("chmod", "+x " + script).WaitForExit();
+			return script;
+		}
+
+		/// <summary>The arguments the recorder got (waits up to 5 s for it to run).</summary>
+		internal static string Recorded(string script)
+		{
+			for (int i = 0; i < 100 && !File.Exists(script + ".args"); i++)
+				System.Threading.Thread.Sleep(50);
+			return File.ReadAllText(script + ".args");
+		}
+
 		private void AssertBox(string text)
 		{
 			Assert.Contains(text, Boxes.ToArray());
@@ -391,6 +409,15 @@ namespace ConsoleManager.Tests
 			Assert.Equal(2, ports.Count);
 			Assert.Equal("web 127.0.0.5 NTXP", ((PORT_INFO)ports[0]).PortName + " " + ((PORT_INFO)ports[0]).DestIP + " " + ((PORT_INFO)ports[0]).PortType);
 			Assert.Equal("mail 127.0.0.6", ((PORT_INFO)ports[1]).PortName + " " + ((PORT_INFO)ports[1]).DestIP);
+			// Remote Desktop to a listed server hands the client its "/v:" address.
+			CMSystem.SYSTEM_REMOTE_ACCESS_PATH = Recorder(root);
+			Select("vts1");
+			Select("nt1");
+			ListView list = Ctl<ListView>(pv, "PortList");
+			MouseDownOn(list, list.Items[1].Bounds);
+			Menu(pv, "Remote Desktop");
+			Assert.Equal("/v:127.0.0.6\n", Recorded(CMSystem.SYSTEM_REMOTE_ACCESS_PATH));
+			CMSystem.SYSTEM_REMOTE_ACCESS_PATH = "";
 		}
 
 		private CMConfigureDlg Preferences()
@@ -411,6 +438,10 @@ namespace ConsoleManager.Tests
 			Ctl<TextBox>(auth, "TxtPasswd_B").Text = "s3cre";
 			Click(auth, "BtnApply_Click");
 			AssertBox("입력한 암호가 일치하지 않습니다. 두 입력란에 새 암호를 다시 입력하십시오.");
+			// The fields are now empty: one message, for the first.
+			Click(auth, "BtnApply_Click");
+			Assert.DoesNotContain("재입력 암호를 입력해주세요.", Boxes.ToArray());
+			AssertBox("새로운 암호를 입력해주세요.");
 			Ctl<TextBox>(auth, "TxtPasswd_A").Text = "s3cret";
 			Ctl<TextBox>(auth, "TxtPasswd_B").Text = "s3cret";
 			Click(auth, "BtnApply_Click");
@@ -566,10 +597,15 @@ namespace ConsoleManager.Tests
 				Application.DoEvents();
 				System.Threading.Thread.Sleep(20);
 			}
+			// The pass under way runs to its end (no new tick aborts it) before the check is switched off.
+			Ctl<Timer>(dv, "PingTimer").Stop();
+			Ctl<System.Threading.Thread>(dv, "CheckThread").Join(10000);
 			CMSystem.SYSTEM_CHECK_DEVICE = false;
 			dv.SetCheckDevice();
 			Assert.Equal(10, Node("vts2").ImageIndex);
 			Assert.Equal(3, Node("vts1").ImageIndex);
+			// A failed check leaves the device's console port as it was.
+			Assert.Equal("23", ((DEVICE_INFO)Node("vts2").Tag).DeviceEx4);
 		}
 	}
 }
