@@ -76,9 +76,11 @@ namespace DalvaNor
 
                     // Connect to the remote endpoint.
 
-                    client.BeginConnect(remoteEP,
+                    // Mono completes a UDP BeginConnect at once without calling back or keeping
+                    // the remote endpoint, so the socket is connected directly.
+                    client.Connect(remoteEP);
 
-                        new AsyncCallback(ConnectCallback), client);
+                    connectDone.Set();
 
                     // ConnectCallback sets connectDone only after EndConnect succeeds. On failure
                     // it just logs, and this wait has no timeout.

@@ -349,6 +349,20 @@ namespace CMControl
 			}
 		}
 
+		// The address the auto probe sends to (CMPProbeAuto.GetProbe); a broadcast unless set.
+		private static string _ProbeAddress = "255.255.255.255";
+		public static string SYSTEM_PROBE_ADDRESS
+		{
+			get
+			{
+				return _ProbeAddress;
+			}
+			set
+			{
+				_ProbeAddress = value;
+			}
+		}
+
 		public string GetSystemPassword()
 		{
 			CMEncrypt enc = new CMEncrypt();

@@ -296,7 +296,7 @@ namespace CMControl.Panel
 				UdpClient udp = new UdpClient();
 				try
 				{
-					IPEndPoint broadcast = new IPEndPoint(IPAddress.Broadcast, 2002);
+					IPEndPoint broadcast = new IPEndPoint(IPAddress.Parse(CMSystem.SYSTEM_PROBE_ADDRESS), 2002);
 					udp.Send(ReqData, 4, broadcast);
 					while(true)
 					{
