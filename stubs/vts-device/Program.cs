@@ -4,6 +4,7 @@
 //   UDP 2362  the ADDP discovery ("DIGI" 0x0001) -> "DIGI" 0x0002 with MAC/IP/mask/name/version items,
 //             and the firmware request (A8 04 15 FC F0 ...) -> A8 04 15 FC F1, address, result code, sum
 //   TCP 7001.. its serial ports: a prompt that echoes what it is sent; Telnet options are refused
+//   TCP 23    Telnet with the device login (as the cluster switch is driven), then the shell below
 //   TCP 22    SSH with the device login: /sbin/reboot, /bin/portreset N, /bin/portset ... are recorded
 //             (nothing is rebooted or reset), other commands are not found; a shell that echoes
 // Run: vts-device [--ip A.B.C.D] [--name N] [--mac XX-..] [--version V] [--gen 1|2] [--ports N]
@@ -63,15 +64,10 @@ static class VtsDevice
 
 		new Thread(() => UdpLoop(2002, Probe)) { IsBackground = true }.Start();
 		new Thread(() => UdpLoop(2362, Addp)) { IsBackground = true }.Start();
-		for (int p = 1; p <= Ports; p++)
-		{
-			int port = 7000 + p;
-			TcpListener l = new TcpListener(IPAddress.Any, port);
-			l.Start();
-			new Thread(() => { while (true) { TcpClient c = l.AcceptTcpClient(); new Thread(() => SerialPort(c, port)) { IsBackground = true }.Start(); } }) { IsBackground = true }.Start();
-		}
+		for (int p = 1; p <= Ports; p++) Listen(7000 + p, SerialPort);
+		Listen(23, TelnetLogin);
 		Task ssh = StartSsh();
-		Log("ready: " + Name + " " + Ip + " version " + Version + " mac " + MacText() + ", udp 2002/2362, tcp 7001-" + (7000 + Ports) + ", ssh " + SshPort);
+		Log("ready: " + Name + " " + Ip + " version " + Version + " mac " + MacText() + ", udp 2002/2362, tcp 7001-" + (7000 + Ports) + ", telnet 23, ssh " + SshPort);
 		ssh.Wait();
 	}
 
@@ -197,7 +193,37 @@ static class VtsDevice
 		return WithSum(f);
 	}
 
-	#region serial ports
+	#region serial ports and telnet login
+	static void Listen(int port, Action<TcpClient, int> serve)
+	{
+		TcpListener l = new TcpListener(IPAddress.Any, port);
+		l.Start();
+		new Thread(() => { while (true) { TcpClient c = l.AcceptTcpClient(); new Thread(() => serve(c, port)) { IsBackground = true }.Start(); } }) { IsBackground = true }.Start();
+	}
+
+	/// <summary>Reads a line (ended by CR, LF, CR LF or CR NUL) past Telnet commands, echoing it if asked.</summary>
+	class LineReader
+	{
+		readonly NetworkStream s;
+		bool cr;
+		public LineReader(NetworkStream s) { this.s = s; }
+		public string ReadLine(bool echo)
+		{
+			StringBuilder line = new StringBuilder();
+			int b;
+			while ((b = s.ReadByte()) >= 0)
+			{
+				if (b == 255) { Telnet(s); continue; }
+				if (cr && (b == '\n' || b == 0)) { cr = false; continue; }
+				cr = b == '\r';
+				if (b == '\r' || b == '\n') return line.ToString();
+				line.Append((char)b);
+				if (echo) s.WriteByte((byte)b);
+			}
+			return null;
+		}
+	}
+
 	static void SerialPort(TcpClient c, int port)
 	{
 		string who = c.Client.RemoteEndPoint.ToString(), prompt = "port" + (port - 7000) + "> ";
@@ -207,29 +233,54 @@ static class VtsDevice
 			using (c)
 			{
 				NetworkStream s = c.GetStream();
+				LineReader r = new LineReader(s);
 				Send(s, "\r\n" + Name + " serial port " + (port - 7000) + "\r\n" + prompt);
-				StringBuilder line = new StringBuilder();
-				bool cr = false;
-				int b;
-				while ((b = s.ReadByte()) >= 0)
+				string line;
+				while ((line = r.ReadLine(true)) != null)
 				{
-					if (b == 255) { Telnet(s); continue; }
-					if (cr && (b == '\n' || b == 0)) { cr = false; continue; }
-					cr = b == '\r';
-					if (b == '\r' || b == '\n')
-					{
-						Log("port " + port + " " + who + ": " + line);
-						line.Clear();
-						Send(s, "\r\n" + prompt);
-						continue;
-					}
-					line.Append((char)b);
-					s.WriteByte((byte)b);
+					Log("port " + port + " " + who + ": " + line);
+					Send(s, "\r\n" + prompt);
 				}
 			}
 		}
 		catch (IOException) { }
 		Log("port " + port + " " + who + ": closed");
+	}
+
+	/// <summary>The device's own Telnet login (port 23): the device login, then the same shell as SSH.</summary>
+	static void TelnetLogin(TcpClient c, int port)
+	{
+		string who = c.Client.RemoteEndPoint.ToString();
+		Log("telnet " + who + ": connected");
+		try
+		{
+			using (c)
+			{
+				NetworkStream s = c.GetStream();
+				LineReader r = new LineReader(s);
+				string id, pw, line;
+				while (true)
+				{
+					Send(s, "\r\n" + Name + " login: ");
+					if ((id = r.ReadLine(true)) == null) return;
+					Send(s, "\r\nPassword: ");
+					if ((pw = r.ReadLine(false)) == null) return;
+					bool ok = id == Login && pw == Password;
+					Log("telnet " + who + ": login " + id + (ok ? " accepted" : " refused"));
+					if (ok) break;
+					Send(s, "\r\nLogin incorrect\r\n");
+				}
+				Send(s, "\r\n# ");
+				while ((line = r.ReadLine(true)) != null && line.Trim() != "exit")
+				{
+					Send(s, "\r\n");
+					if (line.Trim().Length > 0) { Run(line.Trim(), out string output); Send(s, output.Replace("\n", "\r\n")); }
+					Send(s, "# ");
+				}
+			}
+		}
+		catch (IOException) { }
+		Log("telnet " + who + ": closed");
 	}
 
 	/// <summary>Reads one Telnet command after IAC and refuses any option asked for.</summary>
@@ -374,11 +425,11 @@ static class VtsDevice
 		string c = w.Length > 0 ? w[0] : "";
 		if (c == "/sbin/reboot" || c == "/bin/portreset" || c == "/bin/portset")
 		{
-			Log("ssh command: " + cmd);
+			Log("command: " + cmd);
 			output = "recorded: " + cmd + "\n";
 			return 0;
 		}
-		Log("ssh unknown command: " + cmd);
+		Log("unknown command: " + cmd);
 		output = "sh: " + c + ": not found\n";
 		return 127;
 	}
