@@ -348,8 +348,8 @@ namespace ConsoleManager.Tests
 			Task<string> sw = PlaySwitch("secret");
 			VMTerminal.VMClusterControl cc = new VMTerminal.VMClusterControl(true);
 			Assert.True(cc.Switch("admin", "secret", "127.0.0.1", ListenPort, "2", "1", false));
-			Assert.Equal("1", cc.OnPort);
-			Assert.Equal("admin|/bin/portset off 2|/bin/portset on 1|", await sw);
+			Assert.Equal("2", cc.OnPort);
+			Assert.Equal("admin|/bin/portset off 1|/bin/portset on 2|", await sw);
 
 			sw = PlaySwitch("secret");
 			Assert.False(cc.Switch("admin", "wrong", "127.0.0.1", ListenPort, "1", "2", false));

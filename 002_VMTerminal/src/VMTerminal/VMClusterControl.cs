@@ -28,6 +28,8 @@ namespace VMTerminal
 			get { return m_OnPort; }
 		}
 
+		/// <param name="offPort">the switch port that is off now: the side to bring up</param>
+		/// <param name="onPort">the switch port that is on now: the side that stopped answering</param>
 		/// <param name="isupOffLineStart">true: the off-line side's port is left as it is (not switched off)</param>
 		internal bool Switch(string id, string pwd, string ip, int port, string offPort, string onPort, bool isupOffLineStart)
 		{
@@ -50,12 +52,12 @@ namespace VMTerminal
 				if (!IsShellPrompt(ssh.WaitFor(PROMPT)))
 					return false;
 				// switches the port of the side that stopped answering off
-				if (!isupOffLineStart && !IsShellPrompt(ssh.Execute("/bin/portset off " + offPort, PROMPT)))
+				if (!isupOffLineStart && !IsShellPrompt(ssh.Execute("/bin/portset off " + onPort, PROMPT)))
 					return false;
 				// switches the port of the other side on
-				if (!IsShellPrompt(ssh.Execute("/bin/portset on " + onPort, PROMPT)))
+				if (!IsShellPrompt(ssh.Execute("/bin/portset on " + offPort, PROMPT)))
 					return false;
-				m_OnPort = onPort;
+				m_OnPort = offPort;
 				return true;
 			}
 			finally
