@@ -91,6 +91,10 @@ namespace ConsoleManager
 			{
 				components.Dispose();
 			}
+			// The singletons outlive the form.
+			CMSyslogManager.GetInstance().SyslogPatternDect -= new SyslogPatternDectEventHandler(Syslog_PatternDect);
+			CMSyslogManager.GetInstance().SyslogSocketClose -= new SyslogSocketCloseEventHandler(Syslog_SocketClose);
+			CMConnection.DeadDB -= new CantDBEventHandler(Connection_DeadDB);
 			base.Dispose(disposing);
 		}
 
@@ -521,9 +525,6 @@ namespace ConsoleManager
 
 		private void ConsoleManager_FormClosing(object sender, FormClosingEventArgs e)
 		{
-			CMSyslogManager.GetInstance().SyslogPatternDect -= new SyslogPatternDectEventHandler(Syslog_PatternDect);
-			CMSyslogManager.GetInstance().SyslogSocketClose -= new SyslogSocketCloseEventHandler(Syslog_SocketClose);
-			CMConnection.DeadDB -= new CantDBEventHandler(Connection_DeadDB);
 			Logout();
 			CMLogManager.GetInstance().SetLog("VTS Manager Exit");
 		}
