@@ -56,8 +56,9 @@ namespace ConsoleManager
 
 		public ConsoleManager()
 		{
-			// Must come first: the log path and the database path are built from it.
-			CMSystem.SYSTEM_PATH = Application.StartupPath;
+			// Must come first: the log path and the database path are built from it. The folder of
+			// this exe (Application.StartupPath too, unless a host such as a test runner loads it).
+			CMSystem.SYSTEM_PATH = System.IO.Path.GetDirectoryName(typeof(ConsoleManager).Assembly.Location);
 			InitSystem();
 
 			InitializeComponent();
