@@ -1,0 +1,250 @@
+// Waits for the views issue (CMDeviceView, CMPortView, CMConfigureDlg in the build, and with them the main form): drop the #if then.
+#if VIEWS_MERGED
+using System;
+using System.Drawing;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using CMControl;
+using CMControl.Library;
+using Microsoft.Win32;
+using Xunit;
+
+namespace ConsoleManager.Tests
+{
+	/// <summary>
+	/// The main form's jobs, through the real form under xvfb-run.
+	/// </summary>
+	public class MainFormTests : IDisposable
+	{
+		private const string KEY = "Software\\SELNONOR\\VTSManager";
+		private global::ConsoleManager.ConsoleManager form;
+
+		public MainFormTests()
+		{
+			Registry.CurrentUser.DeleteSubKeyTree(KEY, false);
+		}
+
+		public void Dispose()
+		{
+			if (form != null && !form.IsDisposed)
+				form.Close();
+			Pump(() => false, 100);
+			Registry.CurrentUser.DeleteSubKeyTree(KEY, false);
+		}
+
+		private static bool Pump(Func<bool> done, int ms)
+		{
+			DateTime end = DateTime.Now.AddMilliseconds(ms);
+			while (!done() && DateTime.Now < end)
+			{
+				Application.DoEvents();
+				Thread.Sleep(10);
+			}
+			return done();
+		}
+
+		private global::ConsoleManager.ConsoleManager Start()
+		{
+			form = new global::ConsoleManager.ConsoleManager();
+			form.Show();
+			Pump(() => form.LoginDlg != null, 3000);
+			return form;
+		}
+
+		/// <summary>A REAL device with one port on this machine, under a name of its own, in the form's data file.</summary>
+		private static string AddDevice(string memo, int port)
+		{
+			CMConnection.GetInstance().ReConnection();
+			CMConnection.GetInstance().InitClusterInfo();
+			DEVICE_INFO d = new DEVICE_INFO();
+			d.DeviceNo = "1" + DateTime.Now.Ticks % 100000000;
+			d.DeviceParentNo = "10000";
+			d.DeviceType = "REAL_DEV";
+			d.DeviceName = "mf" + d.DeviceNo;
+			d.DeviceIP = "127.0.0.1";
+			d.DeviceMemo = memo;
+			CMConnection.GetInstance().AddDevice(d);
+			PORT_INFO p = new PORT_INFO();
+			p.PortType = "REAL";
+			p.PortNo = "1";
+			p.DeviceID = d.DeviceNo;
+			p.DeviceType = "REAL";
+			p.PortName = "Port1";
+			p.LocalIP = "127.0.0.1";
+			p.LocalPort = port.ToString();
+			p.LocalProtocol = "0";
+			CMConnection.GetInstance().AddRealPort(p);
+			return d.DeviceName;
+		}
+
+		private static TreeNode FindNode(TreeNodeCollection nodes, string name)
+		{
+			foreach (TreeNode node in nodes)
+			{
+				if (node.Text.Equals(name))
+					return node;
+				TreeNode sub = FindNode(node.Nodes, name);
+				if (sub != null)
+					return sub;
+			}
+			return null;
+		}
+
+		private static MenuItem FindItem(Menu menu, string text)
+		{
+			foreach (MenuItem item in menu.MenuItems)
+			{
+				if (item.Text.Equals(text))
+					return item;
+				MenuItem sub = FindItem(item, text);
+				if (sub != null)
+					return sub;
+			}
+			return null;
+		}
+
+		[Fact]
+		public void LoginWithConsoleFillsTheDeviceTree()
+		{
+			Start();
+			string name = AddDevice("", 1);
+
+			Assert.False(form.Login("wrong"));
+			Assert.False(form.IsLogin());
+			Assert.Empty(((TreeView)form.DeviceView.Controls["DeviceTree"]).Nodes);
+
+			// Typed into the prompt the form shows at start.
+			form.LoginDlg.Controls[0].Text = "console";
+			((Button)form.LoginDlg.Controls[1]).PerformClick();
+			Assert.True(form.IsLogin());
+			Assert.True(Pump(() => form.LoginDlg == null, 2000));
+			Assert.NotNull(FindNode(form.DeviceView.REAL_DEVICE.Nodes, name));
+		}
+
+		[Fact]
+		public void SelectingADeviceFillsPortsAndMemoAndThePortMenuOpensItsConsole()
+		{
+			TcpListener server = new TcpListener(IPAddress.Loopback, 0);
+			server.Start();
+			try
+			{
+				Start();
+				string name = AddDevice("rack 3, left", ((IPEndPoint)server.LocalEndpoint).Port);
+				Assert.True(form.Login("console"));
+
+				TreeNode node = FindNode(form.DeviceView.REAL_DEVICE.Nodes, name);
+				node.TreeView.SelectedNode = node;
+				ListView ports = (ListView)form.PortView.Controls["PortList"];
+				Assert.Single(ports.Items);
+				Assert.Equal("Port1", ports.Items[0].SubItems[1].Text);
+				Assert.Equal("rack 3, left", form.MemoView.Controls.Find("TxtMemo", true)[0].Text);
+
+				ports.Items[0].Selected = true;
+				FindItem(form.MnuPort, "VTS Port").PerformClick();
+				Assert.True(Pump(() => server.Pending(), 5000));
+				Assert.Contains(form.OwnedForms, f => f is Garmeto.Console.CConsole);
+			}
+			finally
+			{
+				server.Stop();
+			}
+		}
+
+		[Fact]
+		public void PreferenceChangesSurviveARestart()
+		{
+			Start();
+			Assert.True(form.Login("console"));
+			CMSystem.SYSTEM_USE_XSTART = "YES";
+			CMSystem.SYSTEM_CHECK_INTERVAL = 240000;
+			CMSystem.PatternList.Add("FAN FAIL");
+			CMSystem.PatternList.Add("link down");
+			CMTerminalView.NormalFGC.Color = Color.Yellow;
+			CMTerminalView.Font_Size = "11";
+			// What closing the Preference dialog does.
+			form.DeviceView.SaveInformation();
+			Assert.Equal("YES", new CMRegistry("SELNONOR")["VTSManager\\UseXStart"]);
+			form.Close();
+
+			CMSystem.SYSTEM_USE_XSTART = null;
+			CMSystem.SYSTEM_CHECK_INTERVAL = 0;
+			CMSystem.PatternList.Clear();
+			CMTerminalView.NormalFGC.Color = Color.White;
+			CMTerminalView.Font_Size = "9";
+			form = new global::ConsoleManager.ConsoleManager();
+
+			Assert.Equal("YES", CMSystem.SYSTEM_USE_XSTART);
+			Assert.Equal(240000, CMSystem.SYSTEM_CHECK_INTERVAL);
+			Assert.Equal(new object[] { "FAN FAIL", "link down" }, CMSystem.PatternList.ToArray());
+			Assert.Equal(Color.Yellow.ToArgb(), CMTerminalView.NormalFGC.Color.ToArgb());
+			Assert.Equal("11", CMTerminalView.Font_Size);
+			Assert.Equal("", CMSystem.SYSTEM_REMOTE_ACCESS_PATH);
+			form.Close();
+
+			// A stored interval under 3 minutes is raised to 3 minutes.
+			new CMRegistry("SELNONOR")["VTSManager\\CheckInterval"] = "60000";
+			form = new global::ConsoleManager.ConsoleManager();
+			Assert.Equal(180000, CMSystem.SYSTEM_CHECK_INTERVAL);
+			CMSystem.PatternList.Clear();
+			CMTerminalView.NormalFGC.Color = Color.White;
+			CMTerminalView.Font_Size = "9";
+		}
+
+		[Fact]
+		public void SecondStartFindsTheFirstWindow()
+		{
+			Start();
+			int hWnd = global::ConsoleManager.ConsoleManager.FindWindow(null, CMMessage.Message.PROGRAM_TITLE);
+			Assert.NotEqual(0, hWnd);
+
+			int open = Application.OpenForms.Count;
+			typeof(global::ConsoleManager.ConsoleManager).Assembly.GetType("ConsoleManager.Program")
+				.GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+			Assert.Equal(open, Application.OpenForms.Count);
+
+			form.Close();
+			Pump(() => false, 200);
+			Assert.Equal(0, global::ConsoleManager.ConsoleManager.FindWindow(null, CMMessage.Message.PROGRAM_TITLE));
+		}
+
+		[Fact]
+		public void SyslogPatternMatchOpensTheAlert()
+		{
+			Start();
+			CMSystem.SYSTEM_SYSLOG_AUTO_START = "YES";
+			CMSystem.PatternList.Add("FAN FAIL");
+			try
+			{
+				Assert.True(form.Login("console"));
+				Assert.True(Pump(() => CMSyslogManager.GetInstance().isAlive(), 2000));
+				using (UdpClient udp = new UdpClient())
+				{
+					byte[] msg = Encoding.ASCII.GetBytes("Dec 13 12:00:00 REAL2 FAN FAIL on unit 2");
+					Pump(() => false, 300);
+					udp.Send(msg, msg.Length, new IPEndPoint(IPAddress.Loopback, 514));
+				}
+				Assert.True(Pump(() => FindAlert() != null, 5000));
+				Assert.Equal("127.0.0.1 - ", FindAlert().Text);
+				FindAlert().Close();
+			}
+			finally
+			{
+				CMSystem.PatternList.Clear();
+				CMSystem.SYSTEM_SYSLOG_AUTO_START = "NO";
+			}
+		}
+
+		private static Form FindAlert()
+		{
+			foreach (Form f in Application.OpenForms)
+				if (f is global::ConsoleManager.CMPatternDectDlg)
+					return f;
+			return null;
+		}
+	}
+}
+#endif
