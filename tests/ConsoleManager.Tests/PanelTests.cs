@@ -51,7 +51,7 @@ namespace ConsoleManager.Tests
 		}
 
 		/// <summary>Runs the action, pressing OK on every message box it shows; returns their texts.</summary>
-		private static string Answer(Action action)
+		internal static string Answer(Action action)
 		{
 			string texts = "";
 			System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
@@ -177,8 +177,6 @@ namespace ConsoleManager.Tests
 			}
 		}
 
-#if VIEWS_MERGED
-		// Waits for the views issue (CMDeviceView, CMConfigureDlg, CMEquipDialog in the build): drop the #if then.
 		private DEVICE_INFO AddVts(string name, string ip, string version)
 		{
 			// As the manual probe adds a device: numbered and named by the connection, then inserted.
@@ -243,22 +241,6 @@ namespace ConsoleManager.Tests
 		}
 
 		[Fact]
-		public void SyslogListenerThatCannotBindIsReportedAndLeftStopped()
-		{
-			using (UdpClient taken = new UdpClient(new System.Net.IPEndPoint(System.Net.IPAddress.Loopback, 514)))
-			{
-				CMConfigureDlg dlg = new CMConfigureDlg(new CMDeviceView());
-				object panel = SyslogTab(dlg);
-				((CheckBox)Get(panel, "ChkRunning")).Checked = true;
-				string shown = Answer(delegate { Click(panel, "BtnApply"); });
-				Assert.Contains("Syslog Daemon을 시작할 수 없습니다", shown);
-				Assert.False(((CheckBox)Get(panel, "ChkRunning")).Checked);
-				Assert.False(CMSyslogManager.GetInstance().isAlive());
-				dlg.Close();
-			}
-		}
-
-		[Fact]
 		public void DatagramHoldingAPatternRaisesTheAlert()
 		{
 			CMConfigureDlg dlg = new CMConfigureDlg(new CMDeviceView());
@@ -296,6 +278,11 @@ namespace ConsoleManager.Tests
 			Click(dlg, "BtnFindXManager");
 			Assert.Equal("marker", ((RichTextBox)Get(dlg, "LogView")).SelectedText);
 			Assert.Contains("조회가 완료되었습니다", Answer(delegate { Click(dlg, "BtnFindXManager"); }));
+			// A match at the very start of the log (its first time stamp) is found too.
+			RichTextBox view = (RichTextBox)Get(dlg, "LogView");
+			((TextBox)Get(dlg, "TxtKeyword")).Text = view.Text.Substring(0, 10);
+			Assert.Equal("", Answer(delegate { Click(dlg, "BtnFindXManager"); }));
+			Assert.Equal(0, view.SelectionStart);
 			dlg.Close();
 		}
 
@@ -364,6 +351,5 @@ namespace ConsoleManager.Tests
 			Assert.Equal("127.0.0.3:7101;127.0.0.3:7103;", Ports(one.DeviceNo));
 			dlg.Close();
 		}
-#endif
 	}
 }
