@@ -1,5 +1,3 @@
-// Waits for the views issue (CMDeviceView, CMPortView, CMConfigureDlg in the build, and with them the main form): drop the #if then.
-#if VIEWS_MERGED
 using System;
 using System.Drawing;
 using System.Net;
@@ -247,4 +245,3 @@ namespace ConsoleManager.Tests
 		}
 	}
 }
-#endif
