@@ -142,6 +142,7 @@ namespace ConsoleManager
 			this.MnuLogout.Click += new System.EventHandler(this.MnuLogout_Click);
 			this.MnuFile.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 				this.MnuLogin, this.MnuLogout, new MenuItem("-"),
+				new MenuItem("&Import/Export...", new System.EventHandler(this.MnuImportExport_Click)), new MenuItem("-"),
 				new MenuItem("E&xit", new System.EventHandler(this.MnuExit_Click))});
 			// 
 			// MnuDevice: captions are the ones CMDeviceView.ExecMenuItem dispatches on.
@@ -320,6 +321,7 @@ namespace ConsoleManager
 			CMSystem.SYSTEM_SYSLOG_AUTO_START = GetSetting(reg, "SyslogAutoStart", "NO");
 			CMSystem.SYSTEM_USE_PATTERN_DLG = GetSetting(reg, "UsePatternDlg", "YES");
 			CMSystem.SYSTEM_CLUSTER_PRIMARY = GetSetting(reg, "ClusterPrimary", "NO");
+			CMSystem.SYSTEM_PROBE_ADDRESS = GetSetting(reg, "ProbeAddress", "255.255.255.255");
 			CMSystem.SYSTEM_CHECK_DEVICE = GetSetting(reg, "CheckDevice", "False").Equals("True");
 			// The online check refuses intervals under 3 minutes (CMPOnlineCheck).
 			CMSystem.SYSTEM_CHECK_INTERVAL = Math.Max(int.Parse(GetSetting(reg, "CheckInterval", "180000")), 180000);
@@ -391,6 +393,7 @@ namespace ConsoleManager
 			reg[SUB + "SyslogAutoStart"] = CMSystem.SYSTEM_SYSLOG_AUTO_START;
 			reg[SUB + "UsePatternDlg"] = CMSystem.SYSTEM_USE_PATTERN_DLG;
 			reg[SUB + "ClusterPrimary"] = CMSystem.SYSTEM_CLUSTER_PRIMARY;
+			reg[SUB + "ProbeAddress"] = CMSystem.SYSTEM_PROBE_ADDRESS;
 			reg[SUB + "CheckDevice"] = CMSystem.SYSTEM_CHECK_DEVICE.ToString();
 			reg[SUB + "CheckInterval"] = CMSystem.SYSTEM_CHECK_INTERVAL.ToString();
 			reg[SUB + "PatternList"] = CMSystem.ArrayListToString(CMSystem.PatternList);
@@ -440,9 +443,15 @@ namespace ConsoleManager
 		/// </summary>
 		internal void Logout()
 		{
+			Logout(true);
+		}
+
+		private void Logout(bool saveTree)
+		{
 			if (IsLogin())
 			{
-				DeviceView.SaveDeviceInfo();
+				if (saveTree)
+					DeviceView.SaveDeviceInfo();
 				TerminalView.ConsoleClear();
 				CMSyslogManager.GetInstance().StopThread();
 				DeviceView.DestoryTreeView();
@@ -525,7 +534,9 @@ namespace ConsoleManager
 
 		private void ConsoleManager_FormClosing(object sender, FormClosingEventArgs e)
 		{
-			Logout();
+			// An import ends the program with Application.Exit: the data file is then the imported
+			// one, and the tree read from the old file is not written into it.
+			Logout(e.CloseReason != CloseReason.ApplicationExitCall);
 			CMLogManager.GetInstance().SetLog("VTS Manager Exit");
 		}
 
@@ -707,6 +718,12 @@ namespace ConsoleManager
 		private void MnuPreference_Click(object sender, EventArgs e)
 		{
 			CMConfigureDlg dlg = new CMConfigureDlg(DeviceView);
+			dlg.ShowDialog(this);
+		}
+
+		private void MnuImportExport_Click(object sender, EventArgs e)
+		{
+			CMImportExportDlg dlg = new CMImportExportDlg();
 			dlg.ShowDialog(this);
 		}
 

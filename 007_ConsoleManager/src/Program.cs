@@ -20,6 +20,8 @@ namespace ConsoleManager
             {
                 Application.EnableVisualStyles();
                 Application.SetCompatibleTextRenderingDefault(false);
+                if (!RalteRo.VMEvaluationDlg.CheckLicense(Application.StartupPath))
+                    return;
 
                 ConsoleManager frmConsole = new ConsoleManager();
 

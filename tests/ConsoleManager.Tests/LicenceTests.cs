@@ -70,7 +70,17 @@ namespace ConsoleManager.Tests
 			Assert.Equal(2, RalteRoManager.VaildLicense());
 			Assert.Equal("2_XLS", Reg("UseType"));
 			Assert.Equal("2_XLS", VMEvaluationDlg.UseType);
-			Assert.False(VMEvaluationDlg.IsUsable());
+			// the start shows the evaluation window (closed here without a licence number) and stops
+			bool shown = false;
+			System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
+			t.Interval = 200;
+			t.Tick += delegate {
+				foreach (System.Windows.Forms.Form f in System.Windows.Forms.Application.OpenForms)
+					if (f is VMEvaluationDlg) { shown = true; t.Stop(); f.BeginInvoke(new Action(f.Close)); }
+			};
+			t.Start();
+			Assert.False(VMEvaluationDlg.CheckLicense(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"))));
+			Assert.True(shown);
 		}
 
 		[Fact]

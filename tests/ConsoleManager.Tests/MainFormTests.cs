@@ -124,6 +124,27 @@ namespace ConsoleManager.Tests
 		}
 
 		[Fact]
+		public void ExitAfterAnImportKeepsTheImportedData()
+		{
+			Start();
+			string name = AddDevice("", 1);
+			Assert.True(form.Login("console"));
+			// the imported file names the device otherwise; the import then ends the program
+			foreach (DEVICE_INFO d in CMConnection.GetInstance().GetDeviceList("REAL"))
+				if (d.DeviceName.Equals(name))
+				{
+					DEVICE_INFO imported = d;
+					imported.DeviceName = name + " imported";
+					DEVICE_INFO parent = new DEVICE_INFO();
+					parent.DeviceNo = d.DeviceParentNo;
+					CMConnection.GetInstance().UpdateDeviceInfo(parent, imported);
+				}
+			Application.Exit();
+			Assert.True(Pump(() => form.IsDisposed, 3000));
+			Assert.Contains(CMConnection.GetInstance().GetDeviceList("REAL").ToArray(), o => ((DEVICE_INFO)o).DeviceName.Equals(name + " imported"));
+		}
+
+		[Fact]
 		public void SelectingADeviceFillsPortsAndMemoAndThePortMenuOpensItsConsole()
 		{
 			TcpListener server = new TcpListener(IPAddress.Loopback, 0);
