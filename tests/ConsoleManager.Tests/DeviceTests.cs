@@ -376,5 +376,60 @@ namespace ConsoleManager.Tests
 			AssertServed(": hello");
 			c.Close();
 		}
+
+		[Fact]
+		public void WebInterfaceOpensTheDeviceAddressInTheBrowser()
+		{
+			AddStandIn("100001", "sd1", "1");
+			dv.InitDeviceTreeView();
+			// the browser stand-in on PATH, as the README's start command puts it
+			string dir = AppDomain.CurrentDomain.BaseDirectory;
+			while (!Directory.Exists(Path.Combine(dir, "stubs/browser")))
+				dir = Path.GetDirectoryName(dir.TrimEnd('/'));
+			Environment.SetEnvironmentVariable("PATH", Path.Combine(dir, "stubs/browser") + ":" + Environment.GetEnvironmentVariable("PATH"));
+			string log = Path.Combine(root, "IEXPLORE.log");
+			Environment.SetEnvironmentVariable("IEXPLORE_LOG", log);
+			Select("sd1");
+			Menu(dv, "Web Interface HTTP");
+			Assert.True(Until(delegate { return File.Exists(log) && File.ReadAllLines(log).Length == 1; }, 10));
+			Menu(dv, "Web Interface HTTPS");
+			Assert.True(Until(delegate { return File.ReadAllLines(log).Length == 2; }, 10));
+			Assert.Equal(new string[] { "http://" + DeviceIp + "/", "https://" + DeviceIp + "/" }, File.ReadAllLines(log));
+		}
+
+		[Fact]
+		public void OnlineCheckSwitchesAClusterWhoseActiveSideIsDownToTheOtherSide()
+		{
+			AddStandIn("100001", "sd1", "1");
+			dv.InitDeviceTreeView();
+			Select("sd1");
+			TreeNode node = tree.SelectedNode;
+			// as the clustering panel applies it: side A (an address nothing answers) on, side B and
+			// the switch (Telnet 23, switch ports 1 and 2) are the stand-in
+			CLUSTER_INFO c = new CLUSTER_INFO();
+			c.ClusterVTS_Ip = DeviceIp;
+			c.ClusterVTS_Port = "23";
+			c.ClusterVTS_ID = "root";
+			c.ClusterVTS_PWD = "root";
+			c.ClusterVTS_PORT_A = "1";
+			c.ClusterVTS_PORT_B = "2";
+			c.ClusterVTS_A = DeviceIp.Substring(0, DeviceIp.LastIndexOf('.') + 1) + "3";
+			c.ClusterVTS_B = DeviceIp;
+			c.ClusterVTS_IsOn = "A";
+			DEVICE_INFO d = (DEVICE_INFO)node.Tag;
+			d.DeviceCluster = c;
+			db.SetClustering(d.DeviceNo, c);
+			dv.ChangeDeviceInfo(d);
+			Assert.Equal(c.ClusterVTS_A, Stored("sd1").DeviceIP);
+			CMSystem.SYSTEM_CLUSTER_PRIMARY = "YES";
+			// one pass of the online check, started as a PingTimer tick starts it
+			typeof(CMDeviceView).GetMethod("PingTimer_Tick", All).Invoke(dv, new object[] { null, EventArgs.Empty });
+			Assert.True(Until(delegate { return ((DEVICE_INFO)node.Tag).DeviceCluster.ClusterVTS_IsOn == "B"; }, 30), Served());
+			AssertServed("command: /bin/portset off 1");
+			AssertServed("command: /bin/portset on 2");
+			d = (DEVICE_INFO)node.Tag;
+			Assert.Equal(DeviceIp + " 12", d.DeviceIP + " " + node.ImageIndex);
+			Assert.Equal(DeviceIp, Stored("sd1").DeviceIP);
+		}
 	}
 }
