@@ -309,6 +309,10 @@ namespace ConsoleManager
 				CMTerminalView.CommandBGC.Color = Color.FromArgb(int.Parse(color[3]));
 			}
 			CMTerminalView.Font_Name = GetSetting(reg, "FontName", CMTerminalView.Font_Name);
+			// Preference's Terminal tab selects the font among the installed ones: one that is not
+			// installed here gives way to the system's fixed-width font.
+			if (!Array.Exists(FontFamily.Families, delegate(FontFamily f) { return f.Name.Equals(CMTerminalView.Font_Name); }))
+				CMTerminalView.Font_Name = FontFamily.GenericMonospace.Name;
 			CMTerminalView.Font_Size = GetSetting(reg, "FontSize", CMTerminalView.Font_Size);
 
 			CMSystem.SYSTEM_XMANGER_PATH = GetSetting(reg, "XManagerPath", "");

@@ -178,6 +178,14 @@ namespace ConsoleManager.Tests
 		{
 			Start();
 			Assert.True(form.Login("console"));
+			// Preference's Terminal tab shows the loaded font among the installed ones.
+			using (Form host = new Form())
+			{
+				CMControl.Panel.CMPSetTerminal terminal = new CMControl.Panel.CMPSetTerminal();
+				host.Controls.Add(terminal);
+				host.Show();
+				Assert.Equal(CMTerminalView.Font_Name, ((ComboBox)terminal.Controls.Find("CmbFont", true)[0]).Text);
+			}
 			CMSystem.SYSTEM_USE_XSTART = "YES";
 			CMSystem.SYSTEM_CHECK_INTERVAL = 240000;
 			CMSystem.PatternList.Add("FAN FAIL");
