@@ -19,12 +19,8 @@ namespace ConsoleManager.Tests
 
 		public DatabaseTests()
 		{
-			root = Path.Combine(Path.GetTempPath(), "cmdb-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(Path.Combine(root, "vts/data"));
-			CMSystem.SYSTEM_PATH = Path.Combine(root, "vts");
+			root = TestHelpers.NewProgramFolder("cmdb-");
 			db = CMConnection.GetInstance();
-			db.ReConnection();
-			db.InitClusterInfo();
 		}
 
 		public void Dispose()

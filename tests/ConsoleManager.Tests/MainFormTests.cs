@@ -4,12 +4,12 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
-using System.Threading;
 using System.Windows.Forms;
 using CMControl;
 using CMControl.Library;
 using Microsoft.Win32;
 using Xunit;
+using static ConsoleManager.Tests.TestHelpers;
 
 namespace ConsoleManager.Tests
 {
@@ -30,26 +30,15 @@ namespace ConsoleManager.Tests
 		{
 			if (form != null && !form.IsDisposed)
 				form.Close();
-			Pump(() => false, 100);
+			Until(() => false, 100);
 			Registry.CurrentUser.DeleteSubKeyTree(KEY, false);
-		}
-
-		private static bool Pump(Func<bool> done, int ms)
-		{
-			DateTime end = DateTime.Now.AddMilliseconds(ms);
-			while (!done() && DateTime.Now < end)
-			{
-				Application.DoEvents();
-				Thread.Sleep(10);
-			}
-			return done();
 		}
 
 		private global::ConsoleManager.ConsoleManager Start()
 		{
 			form = new global::ConsoleManager.ConsoleManager();
 			form.Show();
-			Pump(() => form.LoginDlg != null, 3000);
+			Until(() => form.LoginDlg != null, 3000);
 			return form;
 		}
 
@@ -79,19 +68,6 @@ namespace ConsoleManager.Tests
 			return d.DeviceName;
 		}
 
-		private static TreeNode FindNode(TreeNodeCollection nodes, string name)
-		{
-			foreach (TreeNode node in nodes)
-			{
-				if (node.Text.Equals(name))
-					return node;
-				TreeNode sub = FindNode(node.Nodes, name);
-				if (sub != null)
-					return sub;
-			}
-			return null;
-		}
-
 		private static MenuItem FindItem(Menu menu, string text)
 		{
 			foreach (MenuItem item in menu.MenuItems)
@@ -119,8 +95,8 @@ namespace ConsoleManager.Tests
 			form.LoginDlg.Controls[0].Text = "console";
 			((Button)form.LoginDlg.Controls[1]).PerformClick();
 			Assert.True(form.IsLogin());
-			Assert.True(Pump(() => form.LoginDlg == null, 2000));
-			Assert.NotNull(FindNode(form.DeviceView.REAL_DEVICE.Nodes, name));
+			Assert.True(Until(() => form.LoginDlg == null, 2000));
+			Assert.NotNull(Find(form.DeviceView.REAL_DEVICE.Nodes, name));
 		}
 
 		[Fact]
@@ -140,7 +116,7 @@ namespace ConsoleManager.Tests
 					CMConnection.GetInstance().UpdateDeviceInfo(parent, imported);
 				}
 			Application.Exit();
-			Assert.True(Pump(() => form.IsDisposed, 3000));
+			Assert.True(Until(() => form.IsDisposed, 3000));
 			Assert.Contains(CMConnection.GetInstance().GetDeviceList("REAL").ToArray(), o => ((DEVICE_INFO)o).DeviceName.Equals(name + " imported"));
 		}
 
@@ -155,7 +131,7 @@ namespace ConsoleManager.Tests
 				string name = AddDevice("rack 3, left", ((IPEndPoint)server.LocalEndpoint).Port);
 				Assert.True(form.Login("console"));
 
-				TreeNode node = FindNode(form.DeviceView.REAL_DEVICE.Nodes, name);
+				TreeNode node = Find(form.DeviceView.REAL_DEVICE.Nodes, name);
 				node.TreeView.SelectedNode = node;
 				ListView ports = (ListView)form.PortView.Controls["PortList"];
 				Assert.Single(ports.Items);
@@ -164,7 +140,7 @@ namespace ConsoleManager.Tests
 
 				ports.Items[0].Selected = true;
 				FindItem(form.MnuPort, "VTS Port").PerformClick();
-				Assert.True(Pump(() => server.Pending(), 5000));
+				Assert.True(Until(() => server.Pending(), 5000));
 				Assert.Contains(form.OwnedForms, f => f is Garmeto.Console.CConsole);
 			}
 			finally
@@ -226,7 +202,7 @@ namespace ConsoleManager.Tests
 			Assert.Equal(open, Application.OpenForms.Count);
 
 			form.Close();
-			Pump(() => false, 200);
+			Until(() => false, 200);
 			Assert.Equal(0, global::ConsoleManager.ConsoleManager.FindWindow(null, CMMessage.Message.PROGRAM_TITLE));
 		}
 
@@ -239,14 +215,14 @@ namespace ConsoleManager.Tests
 			try
 			{
 				Assert.True(form.Login("console"));
-				Assert.True(Pump(() => CMSyslogManager.GetInstance().isAlive(), 2000));
+				Assert.True(Until(() => CMSyslogManager.GetInstance().isAlive(), 2000));
 				using (UdpClient udp = new UdpClient())
 				{
 					byte[] msg = Encoding.ASCII.GetBytes("Dec 13 12:00:00 REAL2 FAN FAIL on unit 2");
-					Pump(() => false, 300);
+					Until(() => false, 300);
 					udp.Send(msg, msg.Length, new IPEndPoint(IPAddress.Loopback, 514));
 				}
-				Assert.True(Pump(() => FindAlert() != null, 5000));
+				Assert.True(Until(() => FindAlert() != null, 5000));
 				Assert.Equal("127.0.0.1 - ", FindAlert().Text);
 				FindAlert().Close();
 			}

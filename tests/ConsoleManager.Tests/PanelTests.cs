@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using CMControl;
 using CMControl.Dialog;
 using Xunit;
+using static ConsoleManager.Tests.TestHelpers;
 
 namespace ConsoleManager.Tests
 {
@@ -24,13 +25,9 @@ namespace ConsoleManager.Tests
 
 		public PanelTests()
 		{
-			root = Path.Combine(Path.GetTempPath(), "cmpanel-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(Path.Combine(root, "vts/data"));
-			CMSystem.SYSTEM_PATH = Path.Combine(root, "vts");
+			root = NewProgramFolder("cmpanel-");
 			CMSystem.SYSTEM_LOG_PATH = CMSystem.SYSTEM_PATH + "\\log\\";
 			db = CMConnection.GetInstance();
-			db.ReConnection();
-			db.InitClusterInfo();
 		}
 
 		public void Dispose()
@@ -39,54 +36,16 @@ namespace ConsoleManager.Tests
 		}
 
 		#region helpers
-		private static object Get(object o, string name)
-		{
-			return o.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance).GetValue(o);
-		}
-
 		/// <summary>Clicks a control through its wired Click event.</summary>
 		private static void Click(object o, string name)
 		{
 			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Get(o, name), new object[] { EventArgs.Empty });
 		}
 
-		/// <summary>Runs the action, pressing OK on every message box it shows; returns their texts.</summary>
-		internal static string Answer(Action action)
-		{
-			string texts = "";
-			System.Windows.Forms.Timer t = new System.Windows.Forms.Timer();
-			t.Interval = 50;
-			t.Tick += delegate
-			{
-				foreach (Form f in Application.OpenForms)
-				{
-					if (f.GetType().Name != "MessageBoxForm") continue;
-					foreach (Control c in f.Controls)
-					{
-						if (c is Button && c.Text == "OK")
-						{
-							texts += f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f) + "|";
-							((Button)c).PerformClick();
-							return;
-						}
-					}
-				}
-			};
-			t.Start();
-			try { action(); }
-			finally { t.Dispose(); }
-			return texts;
-		}
-
 		/// <summary>Pumps the UI until the condition holds (5 s at most).</summary>
 		private static void WaitFor(Func<bool> condition)
 		{
-			for (int i = 0; i < 100 && !condition(); i++)
-			{
-				Application.DoEvents();
-				Thread.Sleep(50);
-			}
-			Assert.True(condition());
+			Assert.True(Until(condition, 5000));
 		}
 
 		/// <summary>Sends one syslog datagram to the listener on this machine.</summary>

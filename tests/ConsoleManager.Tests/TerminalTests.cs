@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using Garmeto.Console;
 using Xunit;
+using static ConsoleManager.Tests.TestHelpers;
 
 namespace ConsoleManager.Tests
 {
@@ -94,20 +95,6 @@ namespace ConsoleManager.Tests
 			get { return ((IPEndPoint)m_Listener.LocalEndpoint).Port; }
 		}
 
-		/// <summary>Runs the message loop until cond holds (or 15 s pass).</summary>
-		internal static bool Pump(Func<bool> cond)
-		{
-			DateTime end = DateTime.Now.AddSeconds(15);
-			while (!cond())
-			{
-				if (DateTime.Now > end)
-					return false;
-				Application.DoEvents();
-				Thread.Sleep(20);
-			}
-			return true;
-		}
-
 		internal static string Screen(CConsole c)
 		{
 			StringBuilder sb = new StringBuilder();
@@ -175,7 +162,7 @@ namespace ConsoleManager.Tests
 					byte[] ttype = new byte[] { 255, 250, 24, 0, (byte)'V', (byte)'T', (byte)'1', (byte)'0', (byte)'0', 255, 240 };
 					Assert.Equal(Hex(ttype), Hex(Read(s, ttype.Length)));
 
-					Assert.True(Pump(delegate { return Row(c, 1) == "red"; }), Screen(c));
+					Assert.True(Until(delegate { return Row(c, 1) == "red"; }, 15000), Screen(c));
 					Assert.Equal("hello", Row(c, 0));
 					Assert.Equal(SPalette.PAL_RED, c.m_Attr[1][0] & 0xF);
 
@@ -204,7 +191,7 @@ namespace ConsoleManager.Tests
 					NetworkStream s = server.GetStream();
 					byte[] data = new byte[] { 255, 253, 24, (byte)'o', (byte)'k' };
 					s.Write(data, 0, data.Length);
-					Assert.True(Pump(delegate { return Row(c, 0).EndsWith("ok"); }), Screen(c));
+					Assert.True(Until(delegate { return Row(c, 0).EndsWith("ok"); }, 15000), Screen(c));
 					c.SetKey(new KeyPressEventArgs('x'));
 					c.SetKey(0xFF);
 					// no option answer went out before the keys, and 0xFF is not doubled
@@ -267,11 +254,11 @@ namespace ConsoleManager.Tests
 				foreach (char ch in SshServer.User + "\r" + m_Ssh.Password + "\r")
 					c.SetKey(ch);
 				Assert.DoesNotContain(m_Ssh.Password, Screen(c));
-				Assert.True(Pump(delegate { return Screen(c).Contains("$"); }), Screen(c));
+				Assert.True(Until(delegate { return Screen(c).Contains("$"); }, 15000), Screen(c));
 
 				foreach (char ch in "echo hi-$((6*7)); stty size\r")
 					c.SetKey(ch);
-				Assert.True(Pump(delegate { return Screen(c).Contains("\nhi-42\n24 80\n"); }), Screen(c));
+				Assert.True(Until(delegate { return Screen(c).Contains("\nhi-42\n24 80\n"); }, 15000), Screen(c));
 
 				c.ClientSize = new System.Drawing.Size(c.ClientSize.Width / 2, c.ClientSize.Height / 2);
 				Application.DoEvents();
@@ -279,11 +266,11 @@ namespace ConsoleManager.Tests
 				foreach (char ch in "stty size\r")
 					c.SetKey(ch);
 				string size = c.m_Rows + " " + c.m_Cols;
-				Assert.True(Pump(delegate { return Screen(c).Contains("\n" + size + "\n"); }), Screen(c));
+				Assert.True(Until(delegate { return Screen(c).Contains("\n" + size + "\n"); }, 15000), Screen(c));
 
 				foreach (char ch in "exit\r")
 					c.SetKey(ch);
-				Assert.True(Pump(delegate { return Screen(c).Contains("Connection closed."); }), Screen(c));
+				Assert.True(Until(delegate { return Screen(c).Contains("Connection closed."); }, 15000), Screen(c));
 			}
 			finally
 			{
@@ -466,14 +453,14 @@ namespace ConsoleManager.Tests
 					t.Stop();
 					during = Consoles()[1].Config.FontForeColor;
 					// character mode: KeyDown and KeyPress of one key both reach the consoles
-					object edit = Field(dlg, "txtCharMode");
+					object edit = Get(dlg, "txtCharMode");
 					Call(edit, "OnKeyDown", new KeyEventArgs(Keys.A));
 					Call(edit, "OnKeyPress", new KeyPressEventArgs('a'));
 					Call(edit, "OnKeyDown", new KeyEventArgs(Keys.Left));
 					// line mode: the line and a carriage return
-					((ToolStripButton)Field(dlg, "tabStripButtonLine")).PerformClick();
-					((TextBox)Field(dlg, "txtLineMode")).Text = "show port";
-					((ToolStripMenuItem)Field(dlg, "cmnCommandLineSend")).PerformClick();
+					((ToolStripButton)Get(dlg, "tabStripButtonLine")).PerformClick();
+					((TextBox)Get(dlg, "txtLineMode")).Text = "show port";
+					((ToolStripMenuItem)Get(dlg, "cmnCommandLineSend")).PerformClick();
 					dlg.Close();
 				};
 				t.Start();
@@ -504,11 +491,11 @@ namespace ConsoleManager.Tests
 			CMControl.CMSystem.SYSTEM_EXTERNAL_TERMINAL_OPTION = "-telnet {IP} -P {PORT}";
 			try
 			{
-				CMControl.CMSystem.SYSTEM_EXTERNAL_TERMINAL_PATH = ViewTests.Recorder(dir);
+				CMControl.CMSystem.SYSTEM_EXTERNAL_TERMINAL_PATH = Recorder(dir);
 				view.ConsoleConnect(e, m_Region);
-				Assert.Equal("-telnet\n127.0.0.1\n-P\n7001\n", ViewTests.Recorded(CMControl.CMSystem.SYSTEM_EXTERNAL_TERMINAL_PATH));
+				Assert.Equal("-telnet\n127.0.0.1\n-P\n7001\n", Recorded(CMControl.CMSystem.SYSTEM_EXTERNAL_TERMINAL_PATH));
 				CMControl.CMSystem.SYSTEM_EXTERNAL_TERMINAL_PATH = "";
-				Assert.Contains("외부 터미널 프로그램이 설정되어있지 않습니다.", PanelTests.Answer(delegate { view.ConsoleConnect(e, m_Region); }));
+				Assert.Contains("외부 터미널 프로그램이 설정되어있지 않습니다.", Answer(delegate { view.ConsoleConnect(e, m_Region); }));
 			}
 			finally
 			{
@@ -516,16 +503,6 @@ namespace ConsoleManager.Tests
 				view.Dispose();
 				Directory.Delete(dir, true);
 			}
-		}
-
-		private static object Field(object o, string name)
-		{
-			return o.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(o);
-		}
-
-		private static void Call(object o, string name, object arg)
-		{
-			o.GetType().GetMethod(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(o, new object[] { arg });
 		}
 
 		[Fact]

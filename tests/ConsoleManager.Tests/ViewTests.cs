@@ -1,246 +1,46 @@
 using System;
 using System.Collections;
-using System.Diagnostics;
 using System.Drawing;
-using System.IO;
-using System.Reflection;
 using System.Windows.Forms;
 using CMControl;
 using CMControl.Dialog;
 using CMControl.Library;
 using Xunit;
+using static ConsoleManager.Tests.TestHelpers;
 
 namespace ConsoleManager.Tests
 {
 	/// <summary>
 	/// The device tree, the port list, their dialogs and the Preference panels, driven through their own
-	/// menu dispatch and handlers on a shown form, each test on a new data file. A timer answers message
-	/// boxes (their texts are kept in Boxes) and works the modal dialogs the views open.
+	/// menu dispatch and handlers on a shown form, each test on a new data file.
 	/// </summary>
-	public class ViewTests : IDisposable
+	public class ViewTests : ViewFixture
 	{
-		private const BindingFlags All = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-		private string root;
-		private CMConnection db;
-		private Form host;
-		private CMDeviceView dv;
-		private CMPortView pv;
-		private TreeView tree;
-		private Timer pump, dialogPump;
-		private ArrayList Boxes = new ArrayList();
-		private string Answer = "OK";
-		private Type dialogType;
-		private Action<Form> dialogWork;
-
-		public ViewTests()
+		public ViewTests() : base("cmview-")
 		{
-			root = Path.Combine(Path.GetTempPath(), "cmview-" + Guid.NewGuid().ToString("N"));
-			Directory.CreateDirectory(Path.Combine(root, "vts/data"));
-			CMSystem.SYSTEM_PATH = Path.Combine(root, "vts");
-			CMSystem.SYSTEM_LOG_PATH = Path.Combine(root, "log") + "/";
-			CMSystem.SYSTEM_CHECK_DEVICE = false;
-			CMSystem.SYSTEM_CLUSTER_PRIMARY = "NO";
+		}
+
+		protected override void AddData()
+		{
 			CMSystem.SYSTEM_DEFAULT_TELNET = "NO";
 			CMSystem.SYSTEM_USE_XSTART = "NO";
-			db = CMConnection.GetInstance();
-			db.ReConnection();
-			db.InitClusterInfo();
 			db.AddDevice(Dev("100001", "10000", "REAL_DEV", "vts1", "127.0.0.1"));
 			db.AddDevice(Dev("100002", "10000", "REAL_DEV", "vts2", "127.0.0.2"));
 			db.AddDevice(Dev("300001", "30000", "NTXP_DEV", "nt1", ""));
 			db.AddDevice(Dev("500001", "50000", "VTAL_DEV", "grp1", ""));
-			db.AddPort(Port("10000001", "p1", "7001"));
-			db.AddPort(Port("10000002", "p2", "7002"));
-
-			host = new Form();
-			host.Size = new Size(800, 600);
-			dv = new CMDeviceView();
-			dv.Dock = DockStyle.Left;
-			dv.Width = 300;
-			pv = new CMPortView();
-			pv.Dock = DockStyle.Fill;
-			host.Controls.Add(pv);
-			host.Controls.Add(dv);
-			// What the main window does with the selection: the port list follows the selected device.
-			dv.SelectDeviceChange += delegate(object s, SelectDeviceChangeEventArgs e) { if (e.Node != null) pv.SetDevice((DEVICE_INFO)e.Node.Tag); };
-			host.Show();
-			tree = (TreeView)Get(dv, "DeviceTree");
-			dv.InitDeviceTreeView();
-			// Two timers: a timer does not tick again while its own handler runs, and dialog work shows boxes.
-			pump = new Timer();
-			pump.Interval = 50;
-			pump.Tick += AnswerBoxes;
-			pump.Start();
-			dialogPump = new Timer();
-			dialogPump.Interval = 50;
-			dialogPump.Tick += WorkDialog;
-			dialogPump.Start();
-		}
-
-		public void Dispose()
-		{
-			pump.Stop();
-			dialogPump.Stop();
-			dv.DestoryTreeView();
-			host.Dispose();
-			Directory.Delete(root, true);
+			db.AddPort(Port("10000001", "100001", "p1", "127.0.0.1", "7001"));
+			db.AddPort(Port("10000002", "100001", "p2", "127.0.0.1", "7002"));
 		}
 
 		#region helpers
-		private static DEVICE_INFO Dev(string no, string parent, string type, string name, string ip)
-		{
-			DEVICE_INFO d = new DEVICE_INFO();
-			d.DeviceNo = no;
-			d.DeviceParentNo = parent;
-			d.DeviceType = type;
-			d.DeviceName = name;
-			d.DeviceIP = ip;
-			d.DeviceLoginID = "root";
-			d.DevicePasswd = "root";
-			d.DeviceEx2 = "0";
-			d.DeviceEx4 = "23";
-			return d;
-		}
-
-		private static PORT_INFO Port(string id, string name, string localPort)
-		{
-			PORT_INFO p = new PORT_INFO();
-			p.PortID = id;
-			p.PortType = "REAL";
-			p.PortNo = id.Substring(7);
-			p.DeviceID = "100001";
-			p.DeviceType = "REAL";
-			p.DeviceParentID = "10000";
-			p.PortName = name;
-			p.LocalIP = "127.0.0.1";
-			p.LocalPort = localPort;
-			p.LocalProtocol = "0";
-			p.DestProtocol = "0";
-			return p;
-		}
-
-		private static object Get(object o, string name)
-		{
-			for (Type t = o.GetType(); t != null; t = t.BaseType)
-			{
-				FieldInfo f = t.GetField(name, All);
-				if (f != null) return f.GetValue(o);
-			}
-			throw new MissingFieldException(name);
-		}
-
-		private static object Call(object o, string name, params object[] args)
-		{
-			for (Type t = o.GetType(); t != null; t = t.BaseType)
-				foreach (MethodInfo m in t.GetMethods(All))
-					if (m.Name == name && m.GetParameters().Length == args.Length)
-						return m.Invoke(o, args);
-			throw new MissingMethodException(name);
-		}
-
-		/// <summary>Runs a control's click handler as its button would.</summary>
-		private static void Click(object o, string handler)
-		{
-			Call(o, handler, o, EventArgs.Empty);
-		}
-
-		private static T Ctl<T>(object o, string name)
-		{
-			return (T)Get(o, name);
-		}
-
-		private static void Menu(object view, string text)
-		{
-			Call(view, "ExecMenuItem", new MenuItem(text));
-		}
-
 		private static void MouseDownOn(Control c, Rectangle r)
 		{
 			Call(c, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, r.X + 2, r.Y + r.Height / 2, 0));
 		}
 
-		private TreeNode Node(string text)
-		{
-			return Find(tree.Nodes, text);
-		}
-
-		private static TreeNode Find(TreeNodeCollection nodes, string text)
-		{
-			foreach (TreeNode n in nodes)
-			{
-				if (n.Text == text) return n;
-				TreeNode c = Find(n.Nodes, text);
-				if (c != null) return c;
-			}
-			return null;
-		}
-
-		private void Select(string text)
-		{
-			tree.SelectedNode = Node(text);
-		}
-
-		private DEVICE_INFO Stored(string family, string name)
-		{
-			foreach (DEVICE_INFO d in db.GetDeviceList(family))
-				if (d.DeviceName == name) return d;
-			return new DEVICE_INFO();
-		}
-
 		private PORT_INFO StoredPort(string device, int i)
 		{
 			return (PORT_INFO)db.GetDevicePort(device)[i];
-		}
-
-		/// <summary>Opens a modal dialog through the given call, and has work run on it once it shows.</summary>
-		private void Modal<T>(Action open, Action<T> work) where T : Form
-		{
-			dialogType = typeof(T);
-			dialogWork = delegate(Form f) { work((T)f); f.Close(); };
-			open();
-			Assert.Null(dialogWork);
-		}
-
-		private void AnswerBoxes(object sender, EventArgs e)
-		{
-			foreach (Form f in new ArrayList(Application.OpenForms))
-			{
-				if (f.GetType().Name != "MessageBoxForm" || !f.Visible || Boxes.Contains(f)) continue;
-				Boxes.Add(f);
-				Boxes.Add(Get(f, "msgbox_text"));
-				foreach (Control b in f.Controls)
-					if (b.Text == Answer) ((Button)b).PerformClick();
-			}
-		}
-
-		private void WorkDialog(object sender, EventArgs e)
-		{
-			foreach (Form f in new ArrayList(Application.OpenForms))
-			{
-				if (dialogWork != null && f.GetType() == dialogType && f.Visible)
-				{
-					Action<Form> work = dialogWork;
-					dialogWork = null;
-					work(f);
-				}
-			}
-		}
-
-		/// <summary>Makes a program in dir that writes its arguments, one a line, to its path + ".args".</summary>
-		internal static string Recorder(string dir)
-		{
-			string script = Path.Combine(dir, "recorder");
-			File.WriteAllText(script, "#!/bin/sh\nprintf '%s\\n' \"$@\" > \"$0.tmp\"; mv \"$0.tmp\" \"$0.args\"\n");
-			Process.Start("chmod", "+x " + script).WaitForExit();
-			return script;
-		}
-
-		/// <summary>The arguments the recorder got (waits up to 5 s for it to run).</summary>
-		internal static string Recorded(string script)
-		{
-			for (int i = 0; i < 100 && !File.Exists(script + ".args"); i++)
-				System.Threading.Thread.Sleep(50);
-			return File.ReadAllText(script + ".args");
 		}
 
 		private void AssertBox(string text)
@@ -281,10 +81,10 @@ namespace ConsoleManager.Tests
 
 			// Remove asks first; Cancel keeps the group, OK deletes it.
 			tree.SelectedNode = group;
-			Answer = "Cancel";
+			Reply = "Cancel";
 			Menu(dv, "Re&move");
 			Assert.Equal(group, Node("racks"));
-			Answer = "OK";
+			Reply = "OK";
 			Menu(dv, "Re&move");
 			Assert.Null(Node("racks"));
 			Assert.Null(Stored("REAL", "racks").DeviceNo);
@@ -591,12 +391,7 @@ namespace ConsoleManager.Tests
 			CMSystem.SYSTEM_CHECK_DEVICE = true;
 			CMSystem.SYSTEM_CHECK_INTERVAL = 200;
 			dv.SetCheckDevice();
-			DateTime end = DateTime.Now.AddSeconds(20);
-			while (Node("vts2").ImageIndex != 10 && DateTime.Now < end)
-			{
-				Application.DoEvents();
-				System.Threading.Thread.Sleep(20);
-			}
+			Until(delegate { return Node("vts2").ImageIndex == 10; }, 20000);
 			// The pass under way runs to its end (no new tick aborts it) before the check is switched off.
 			Ctl<Timer>(dv, "PingTimer").Stop();
 			Ctl<System.Threading.Thread>(dv, "CheckThread").Join(10000);
