@@ -36,6 +36,8 @@ namespace ConsoleManager.Tests
 
 		private global::ConsoleManager.ConsoleManager Start()
 		{
+			// The program starts only behind the licence check: here inside the trial of a new installation.
+			Assert.True(RalteRo.VMEvaluationDlg.IsUsable());
 			form = new global::ConsoleManager.ConsoleManager();
 			form.Show();
 			Until(() => form.LoginDlg != null, 3000);
