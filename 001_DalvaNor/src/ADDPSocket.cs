@@ -18,10 +18,6 @@ namespace DalvaNor
 
         // ManualResetEvent instances signal completion.
 
-        private ManualResetEvent connectDone =
-
-            new ManualResetEvent(false);
-
         private ManualResetEvent sendDone =
 
             new ManualResetEvent(false);
@@ -80,12 +76,6 @@ namespace DalvaNor
                     // the remote endpoint, so the socket is connected directly.
                     client.Connect(remoteEP);
 
-                    connectDone.Set();
-
-                    // ConnectCallback sets connectDone only after EndConnect succeeds. On failure
-                    // it just logs, and this wait has no timeout.
-                    connectDone.WaitOne();
-
                     // Send the data to the remote device.
 
                     Send(client, data, lengths);
@@ -117,39 +107,6 @@ namespace DalvaNor
 
                 }
             }
-        }
-
-        /// <summary>
-        /// For UDP, connecting sends nothing; it only fixes the default remote endpoint used by
-        /// Send and Receive.
-        /// </summary>
-        private void ConnectCallback(IAsyncResult ar)
-        {
-
-            try
-            {
-
-                // Retrieve the socket from the state object.
-
-                Socket client = (Socket)ar.AsyncState;
-
-                // Complete the connection.
-
-                client.EndConnect(ar);
-
-                // Signal that the connection has been made.
-
-                connectDone.Set();
-
-            }
-
-            catch (Exception e)
-            {
-
-                Console.WriteLine(e.ToString());
-
-            }
-
         }
 
         /// <summary>
