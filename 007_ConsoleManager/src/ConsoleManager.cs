@@ -602,6 +602,8 @@ namespace ConsoleManager
 		private void DeviceView_SaveRegistry(object sender)
 		{
 			SaveSettings();
+			// Preference's Syslog page starts or stops the listener before it saves.
+			StatusMain.Text = CMSyslogManager.GetInstance().isAlive() ? "Syslog : Start" : "Syslog : Stop";
 		}
 
 		private void Syslog_PatternDect(object sender, SyslogPatternDectEventArgs e)
@@ -627,8 +629,7 @@ namespace ConsoleManager
 				this.BeginInvoke(new SyslogSocketCloseEventHandler(Syslog_SocketClose), new object[] { sender, e });
 				return;
 			}
-			string error = CMSyslogManager.GetInstance().errorSyslogMsg;
-			StatusMain.Text = "Syslog : Stop" + (error == null ? "" : " - " + CMSystem.Split(error, "\n")[0]);
+			StatusMain.Text = "Syslog : Stop";
 		}
 
 		#endregion
@@ -727,8 +728,10 @@ namespace ConsoleManager
 
 		private void MnuImportExport_Click(object sender, EventArgs e)
 		{
+			// Not modal: an import ends the program with Application.Exit, which under Mono ends only the
+			// innermost message loop, a modal dialog's, and leaves the program's loop running.
 			CMImportExportDlg dlg = new CMImportExportDlg();
-			dlg.ShowDialog(this);
+			dlg.Show(this);
 		}
 
 		private void MnuSyslogView_Click(object sender, EventArgs e)

@@ -1,11 +1,14 @@
 using System;
 using System.Drawing;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using CMControl;
+using CMControl.Dialog;
 using CMControl.Library;
 using Microsoft.Win32;
 using Xunit;
@@ -120,6 +123,73 @@ namespace ConsoleManager.Tests
 			Application.Exit();
 			Assert.True(Until(() => form.IsDisposed, 3000));
 			Assert.Contains(CMConnection.GetInstance().GetDeviceList("REAL").ToArray(), o => ((DEVICE_INFO)o).DeviceName.Equals(name + " imported"));
+		}
+
+		[Fact]
+		public void ImportFromTheFileMenuEndsTheProgram()
+		{
+			Start();
+			Assert.True(form.Login("console"));
+			string file = Path.Combine(Path.GetTempPath(), "cmimport-" + Guid.NewGuid().ToString("N") + ".vme");
+			File.Copy(Path.Combine(CMSystem.SYSTEM_PATH, "data/CM_DATA.vme"), file);
+			bool ended = true;
+			System.Windows.Forms.Timer work = new System.Windows.Forms.Timer(), stop = new System.Windows.Forms.Timer();
+			work.Interval = 100;
+			work.Tick += delegate
+			{
+				foreach (Form f in Application.OpenForms)
+					if (f is CMImportExportDlg && f.Visible)
+					{
+						work.Stop();
+						object panel = Get(f, "ImportExport");
+						((RadioButton)Get(panel, "ChkImport")).Checked = true;
+						((TextBox)Get(panel, "TxtPath")).Text = file;
+						Call(panel, "BtnImport_Click", panel, EventArgs.Empty);
+						return;
+					}
+			};
+			// The program's loop is still running 20 s on: no message can end it now.
+			stop.Interval = 20000;
+			stop.Tick += delegate { stop.Stop(); Thread.CurrentThread.Abort(); };
+			form.BeginInvoke(new MethodInvoker(FindItem(form.Menu, "&Import/Export...").PerformClick));
+			work.Start();
+			stop.Start();
+			try { Answer(delegate { Application.Run(form); }); }
+			catch (ThreadAbortException) { Thread.ResetAbort(); ended = false; }
+			work.Dispose();
+			stop.Dispose();
+			File.Delete(file);
+			Assert.True(ended);
+			Assert.True(form.IsDisposed);
+		}
+
+		[Fact]
+		public void StatusBarFollowsTheListenerStartedAndStoppedInPreference()
+		{
+			Start();
+			Assert.True(form.Login("console"));
+			StatusBar status = (StatusBar)Get(form, "StatusMain");
+			CMConfigureDlg dlg = new CMConfigureDlg(form.DeviceView);
+			dlg.Show();
+			Call(dlg, "TabSyslog_Click", dlg, EventArgs.Empty);
+			object panel = Get(dlg, "SetSyslog");
+			try
+			{
+				((CheckBox)Get(panel, "ChkRunning")).Checked = true;
+				Answer(delegate { Call(panel, "BtnApply_Click", panel, EventArgs.Empty); });
+				Assert.Equal("Syslog : Start", status.Text);
+
+				((CheckBox)Get(panel, "ChkRunning")).Checked = false;
+				Answer(delegate { Call(panel, "BtnApply_Click", panel, EventArgs.Empty); });
+				Until(() => !CMSyslogManager.GetInstance().isAlive(), 3000);
+				Until(() => false, 300);
+				Assert.Equal("Syslog : Stop", status.Text);
+			}
+			finally
+			{
+				CMSyslogManager.GetInstance().StopThread();
+				dlg.Close();
+			}
 		}
 
 		[Fact]
