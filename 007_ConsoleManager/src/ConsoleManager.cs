@@ -728,8 +728,8 @@ namespace ConsoleManager
 
 		private void MnuImportExport_Click(object sender, EventArgs e)
 		{
-			// Not modal: an import ends the program with Application.Exit, which under Mono ends only the
-			// innermost message loop, a modal dialog's, and leaves the program's loop running.
+			// Not modal: an import ends the program with Application.Exit. Under Mono that call, made in a
+			// modal dialog, ends only the dialog's loop; the program's loop, its window gone, runs on.
 			CMImportExportDlg dlg = new CMImportExportDlg();
 			dlg.Show(this);
 		}
