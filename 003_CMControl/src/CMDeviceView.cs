@@ -1041,6 +1041,22 @@ namespace CMControl
 			}
 		}
 
+		/// <summary>
+		/// The node among Nodes and their children whose tag has the DeviceNo, or null.
+		/// </summary>
+		private TreeNode FindDeviceNode(TreeNodeCollection Nodes, string DeviceNo)
+		{
+			foreach(TreeNode Node in Nodes)
+			{
+				if(DeviceNo.Equals(((DEVICE_INFO) Node.Tag).DeviceNo))
+					return Node;
+				TreeNode Found = FindDeviceNode(Node.Nodes, DeviceNo);
+				if(Found != null)
+					return Found;
+			}
+			return null;
+		}
+
 		public void SetDeviceChange(bool flag)
 		{
 			ExecSelectDeviceChange(flag);
@@ -1879,6 +1895,8 @@ namespace CMControl
 
 		internal void ChangeDeviceInfo(DEVICE_INFO Device)
 		{
+			// The node of the device given, whatever node is selected.
+			mSelectedDevice = FindDeviceNode(REAL_DEVICE.Nodes, Device.DeviceNo);
 			// An IsOn value other than "A" or "B" clears the cluster flag and shows the plain
 			// device icon (3). Checks resume if they are enabled.
 			if(Device.DeviceCluster.ClusterVTS_IsOn.Equals("A"))

@@ -307,6 +307,8 @@ namespace ConsoleManager.Tests
 			((TextBox)Get(panel, "TxtPath")).Text = redirect;
 			Click(panel, "BtnStart");
 			Answer(delegate { Click(panel, "BtnApply"); });
+			// Applied again, the device keeps the ports of the file.
+			Answer(delegate { Click(panel, "BtnApply"); });
 			Assert.Equal("127.0.0.3:7101;127.0.0.3:7103;", Ports(one.DeviceNo));
 			dlg.Close();
 		}

@@ -326,7 +326,8 @@ namespace ConsoleManager.Tests
 		[Fact]
 		public void PreferenceClusteringMovesDeviceToSideA()
 		{
-			Select("vts2");
+			// ROOT selected, as after login: the device of the page is changed, not the selected node.
+			Select("ROOT");
 			CMConfigureDlg dlg = Preferences();
 			Click(dlg, "TabClustering_Click");
 			UserControl cls = Ctl<UserControl>(dlg, "SetClustering");
@@ -344,6 +345,7 @@ namespace ConsoleManager.Tests
 				+ d.DeviceCluster.ClusterVTS_Ip + " " + d.DeviceCluster.ClusterVTS_Port + " "
 				+ d.DeviceCluster.ClusterVTS_PORT_A + " " + d.DeviceCluster.ClusterVTS_PORT_B);
 			Assert.Equal(11, Node("vts2").ImageIndex);
+			Assert.Equal("0", ((DEVICE_INFO)Node("ROOT").Tag).DeviceNo);
 			dlg.Close();
 		}
 

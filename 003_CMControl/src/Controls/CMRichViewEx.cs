@@ -127,14 +127,15 @@ namespace CMControl.Controls
                 sr = new StreamReader(file, System.Text.Encoding.UTF8);
 
                 sr.BaseStream.Seek(0, SeekOrigin.Begin);
-                this.Clear();
+                // Each change of the text is made on the UI thread, which owns the control.
+                this.Invoke(new MethodInvoker(this.Clear));
                 while (sr.Peek() > -1 && bcontinue)
                 {
 
                     string temp = sr.ReadLine();
-                    this.AppendText(temp + "\r\n");
+                    this.Invoke(new Action<string>(this.AppendText), temp + "\r\n");
                 }
-                OnTextChanged();
+                this.Invoke(new MethodInvoker(OnTextChanged));
             }
             catch (Exception e)
             {

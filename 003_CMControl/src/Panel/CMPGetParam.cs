@@ -193,6 +193,8 @@ namespace CMControl.Panel
 			((Dialog.CMPGetParamDlg)(this.Parent.Parent)).IsBusy = true;
 			try
 			{
+				// The device is left with the ports of the parameters, as the other port dialogs replace them.
+				CMConnection.GetInstance().RemoveDevicePort(((DEVICE_INFO)DeviceList[CmbDevice.SelectedIndex]).DeviceNo);
 				for (int i = 0; i < PortList.Items.Count; i++)
 					CMConnection.GetInstance().AddRealPort((PORT_INFO)PortList.Items[i].Tag);
 			}
