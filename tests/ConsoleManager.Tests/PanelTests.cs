@@ -136,6 +136,36 @@ namespace ConsoleManager.Tests
 			}
 		}
 
+		[Fact]
+		public void SyslogViewShowsOnlyTheLastChosenFile()
+		{
+			string longFile = Path.Combine(root, "long.log"), shortFile = Path.Combine(root, "short.log");
+			string[] longLines = new string[300], shortLines = { "SHORT 1", "SHORT 2", "SHORT 3" };
+			for (int i = 0; i < longLines.Length; i++)
+				longLines[i] = "LONG " + i;
+			File.WriteAllLines(longFile, longLines);
+			File.WriteAllLines(shortFile, shortLines);
+			Form form = new Form();
+			CMControl.Controls.CMRichViewEx view = new CMControl.Controls.CMRichViewEx();
+			form.Controls.Add(view);
+			form.Show();
+			// As Syslog View chooses: the text emptied, then the file set. The second choice comes while
+			// the first reader has its file open and waits for the UI; it may be the same file again.
+			foreach (string first in new string[] { longFile, shortFile })
+			{
+				view.Text = "";
+				view.setFile(first);
+				Thread reader = (Thread)Get(view, "ReadThread");
+				Thread.Sleep(300);
+				view.setFile(shortFile);
+				Thread second = (Thread)Get(view, "ReadThread");
+				WaitFor(delegate { return !reader.IsAlive && !second.IsAlive; });
+				Application.DoEvents();
+				Assert.Equal(string.Join("\n", shortLines) + "\n", view.Text.Replace("\r\n", "\n"));
+			}
+			form.Close();
+		}
+
 		private DEVICE_INFO AddVts(string name, string ip, string version)
 		{
 			// As the manual probe adds a device: numbered and named by the connection, then inserted.

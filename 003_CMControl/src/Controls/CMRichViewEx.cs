@@ -110,11 +110,11 @@ namespace CMControl.Controls
 		private string rfile = null;
 
 		private Thread ReadThread = null;
-        private bool bcontinue = false;
 
         /// <summary>
-        /// Reads rfile line by line from the start, ending each line with CRLF; clearing bcontinue
-        /// stops it between lines. An error keeps the text appended so far.
+        /// Reads rfile line by line from the start, ending each line with CRLF; once setFile has
+        /// started another reader it stops between lines and leaves the text alone. An error keeps
+        /// the text appended so far.
         /// </summary>
         private void
         readFile()
@@ -123,19 +123,22 @@ namespace CMControl.Controls
             StreamReader sr = null;
             try
             {
-                file = File.Open(rfile, FileMode.Open, FileAccess.Read);
+                // The reader it replaces may still hold the same file open.
+                file = File.Open(rfile, FileMode.Open, FileAccess.Read, FileShare.Read);
                 sr = new StreamReader(file, System.Text.Encoding.UTF8);
 
                 sr.BaseStream.Seek(0, SeekOrigin.Begin);
                 // Each change of the text is made on the UI thread, which owns the control.
-                this.Invoke(new MethodInvoker(this.Clear));
-                while (sr.Peek() > -1 && bcontinue)
+                // There, too, it checks that it is still the current reader.
+                Thread reader = Thread.CurrentThread;
+                this.Invoke(new MethodInvoker(delegate { if (ReadThread == reader) this.Clear(); }));
+                while (sr.Peek() > -1 && ReadThread == reader)
                 {
 
                     string temp = sr.ReadLine();
-                    this.Invoke(new Action<string>(this.AppendText), temp + "\r\n");
+                    this.Invoke(new MethodInvoker(delegate { if (ReadThread == reader) this.AppendText(temp + "\r\n"); }));
                 }
-                this.Invoke(new MethodInvoker(OnTextChanged));
+                this.Invoke(new MethodInvoker(delegate { if (ReadThread == reader) OnTextChanged(); }));
             }
             catch (Exception e)
             {
@@ -161,12 +164,9 @@ namespace CMControl.Controls
             {
                 if (ReadThread != null)
                 {
-                    if (ReadThread.ThreadState == ThreadState.Running)
-                        bcontinue = false;
                     ReadThread = null;
                 }
                 ReadThread = new Thread(new ThreadStart(readFile));
-                bcontinue = true;
                 // A background thread does not keep the process alive on exit.
                 ReadThread.IsBackground = true;
                 ReadThread.Start();
