@@ -162,10 +162,6 @@ namespace CMControl.Controls
             rfile = file;
             try
             {
-                if (ReadThread != null)
-                {
-                    ReadThread = null;
-                }
                 ReadThread = new Thread(new ThreadStart(readFile));
                 // A background thread does not keep the process alive on exit.
                 ReadThread.IsBackground = true;
