@@ -48,6 +48,21 @@ namespace ConsoleManager.Tests
 			Assert.Contains(text, Boxes.ToArray());
 			Boxes.Clear();
 		}
+
+		private DEVICE_INFO StoredNo(string no)
+		{
+			foreach (DEVICE_INFO d in db.GetDeviceList("REAL"))
+				if (d.DeviceNo.Equals(no)) return d;
+			return new DEVICE_INFO();
+		}
+
+		/// <summary>Gives vts2 the name vts1 has.</summary>
+		private void SameNames()
+		{
+			DEVICE_INFO two = Stored("REAL", "vts2");
+			two.DeviceName = "vts1";
+			db.RenameDeviceName(two);
+		}
 		#endregion
 
 		[Fact]
@@ -264,6 +279,21 @@ namespace ConsoleManager.Tests
 			Assert.Equal("127.0.0.9", StoredPort("100001", 0).LocalIP);
 			Assert.Equal("127.0.0.9", ((DEVICE_INFO)Node("vts1").Tag).DeviceIP);
 			dlg.Close();
+
+			// Two devices of one name: the one chosen is loaded and changed, the other kept.
+			SameNames();
+			dlg = Preferences();
+			Click(dlg, "TabChgInfo_Click");
+			info = Ctl<UserControl>(dlg, "ChgDeviceInfo");
+			Ctl<ComboBox>(info, "CmbDevice").SelectedIndex = 1;
+			DEVICE_INFO later = (DEVICE_INFO)((ArrayList)Get(info, "DeviceList"))[1];
+			DEVICE_INFO first = (DEVICE_INFO)((ArrayList)Get(info, "DeviceList"))[0];
+			ip = Ctl<CMControlEx.IPAddressControl>(info, "TxtNewIP");
+			Assert.Equal(later.DeviceIP, ip.Text);
+			ip.Text = "127.0.0.8";
+			Click(info, "BtnApply_Click");
+			Assert.Equal("127.0.0.8 " + first.DeviceIP, StoredNo(later.DeviceNo).DeviceIP + " " + StoredNo(first.DeviceNo).DeviceIP);
+			dlg.Close();
 		}
 
 		[Fact]
@@ -321,6 +351,17 @@ namespace ConsoleManager.Tests
 			Click(serial, "BtnSave_Click");
 			Assert.Equal("4 0", StoredPort("100001", 0).LocalProtocol + " " + StoredPort("100001", 1).LocalProtocol);
 			dlg.Close();
+
+			// Two devices of one name (vts1 has two ports, vts2 none): the one chosen shows its own.
+			SameNames();
+			dlg = new CMConfigureDlg(dv);
+			dlg.InitMenu(2, new PORT_INFO());
+			dlg.Show();
+			server = Ctl<UserControl>(dlg, "SetDevice");
+			Ctl<ComboBox>(server, "CmbDevice").SelectedIndex = 1;
+			DEVICE_INFO later = (DEVICE_INFO)((ArrayList)Get(server, "DeviceList"))[1];
+			Assert.Equal(db.GetDevicePort(later.DeviceNo).Count, Ctl<ListView>(server, "ListPort").Items.Count);
+			dlg.Close();
 		}
 
 		[Fact]
@@ -346,6 +387,16 @@ namespace ConsoleManager.Tests
 				+ d.DeviceCluster.ClusterVTS_PORT_A + " " + d.DeviceCluster.ClusterVTS_PORT_B);
 			Assert.Equal(11, Node("vts2").ImageIndex);
 			Assert.Equal("0", ((DEVICE_INFO)Node("ROOT").Tag).DeviceNo);
+			dlg.Close();
+
+			// Two devices of one name, one clustered: the one chosen is shown.
+			SameNames();
+			dlg = Preferences();
+			Click(dlg, "TabClustering_Click");
+			cls = Ctl<UserControl>(dlg, "SetClustering");
+			Ctl<ComboBox>(cls, "CmbDevice").SelectedIndex = 1;
+			DEVICE_INFO later = (DEVICE_INFO)((ArrayList)Get(cls, "DeviceList"))[1];
+			Assert.Equal(StoredNo(later.DeviceNo).IsCluster, Ctl<CheckBox>(cls, "BtnUse").Checked);
 			dlg.Close();
 		}
 

@@ -36,18 +36,9 @@ namespace CMControl.Panel
 
         private void CmbDevice_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string pDeviceName = CmbDevice.Items[CmbDevice.SelectedIndex].ToString();
-
-            for ( int i = 0; i < DeviceList.Count ; i++ )
-            {
-                DEVICE_INFO pDevInfo = (DEVICE_INFO)DeviceList[i];
-                // If two devices share a name, the first match wins.
-                if (pDevInfo.DeviceName.Equals(pDeviceName) && pDevInfo.DeviceType.Equals("REAL_DEV"))
-                {
-                    mSelectedDevice = pDevInfo;
-                    break;
-                }
-            }
+            // Combo position i is DeviceList[i], so of two devices sharing a name the one chosen
+            // is taken.
+            mSelectedDevice = (DEVICE_INFO)DeviceList[CmbDevice.SelectedIndex];
 
             TxtBeforeIP.Text = mSelectedDevice.DeviceIP;
             TxtNewIP.Text = mSelectedDevice.DeviceIP;

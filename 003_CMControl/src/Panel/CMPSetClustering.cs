@@ -289,13 +289,13 @@ namespace CMControl.Panel
         {
             if (CmbDevice.SelectedIndex < 0)
                 return;
-            string device = CmbDevice.Items[CmbDevice.SelectedIndex].ToString();
+            int index = -1;
             for (int i = 0; i < DeviceList.Count; i++)
             {
                 DEVICE_INFO device_info = (DEVICE_INFO)DeviceList[i];
-                // The first real device with a matching name wins. If none matches, the previous
-                // selection stays in mSelectedDevice.
-                if (device_info.DeviceName.Equals(device) && device_info.DeviceType.Equals("REAL_DEV"))
+                // The combo holds the real devices in list order, so its n-th item is the n-th
+                // real device, also among devices sharing a name.
+                if (device_info.DeviceType.Equals("REAL_DEV") && ++index == CmbDevice.SelectedIndex)
                 {
                     mSelectedDevice = device_info;
                     break;
@@ -311,8 +311,8 @@ namespace CMControl.Panel
         private void CMPSetClustering_Load(object sender, EventArgs e)
         {
             BtnUse.Checked = false;
-            // Only REAL_DEV entries go into the combo, so its items are names that the lookup in
-            // CmbDevice_SelectedIndexChanged can match.
+            // Only REAL_DEV entries go into the combo, in list order, as the lookup in
+            // CmbDevice_SelectedIndexChanged counts them.
             DeviceList = CMConnection.GetInstance().GetDeviceList("REAL");
             for (int i = 0; i < DeviceList.Count; i++)
             {

@@ -80,19 +80,9 @@ namespace CMControl.Panel
             if (this.CmbDevice.SelectedIndex < 0)
                 return;
 
-            // The lookup is by name, so among devices sharing a name the first in DeviceList is
-            // taken.
-            string deviceName = CmbDevice.Items[CmbDevice.SelectedIndex].ToString();
-
-            for (int i = 0; i < DeviceList.Count; ++i)
-            {
-                DEVICE_INFO device = (DEVICE_INFO)DeviceList[i];
-                if (device.DeviceName.Equals(deviceName) && device.DeviceType.Equals("REAL_DEV"))
-                {
-                    mSelectedDevice = device;
-                    break;
-                }
-            }
+            // The combo index is also the index into DeviceList, so among devices sharing a name
+            // the one chosen is taken.
+            mSelectedDevice = (DEVICE_INFO)DeviceList[CmbDevice.SelectedIndex];
 
             // The old rows are gone, so the stored row is dropped and both buttons stay off until
             // a row is clicked again.
@@ -101,7 +91,6 @@ namespace CMControl.Panel
             this.BtnDelete.Enabled = false;
             this.BtnModify.Enabled = false;
             
-            // If no device matched the name, mSelectedDevice keeps its earlier value.
             if (!mSelectedDevice.DeviceNo.Equals(""))
             {
                 ArrayList portList = CMConnection.GetInstance().GetDevicePort(this.mSelectedDevice.DeviceNo);
