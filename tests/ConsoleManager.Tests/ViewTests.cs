@@ -340,6 +340,10 @@ namespace ConsoleManager.Tests
 			Click(server, "BtnApply_Click");
 			PORT_INFO p = StoredPort("100001", 1);
 			Assert.Equal("127.0.0.7 2222 3", p.DestIP + " " + p.DestPort + " " + p.DestProtocol);
+			// A row after one of another protocol shows its own port.
+			MouseDownOn(ports, ports.Items[0].Bounds);
+			MouseDownOn(ports, ports.Items[1].Bounds);
+			Assert.Equal(2222m, Ctl<NumericUpDown>(server, "TxtPort").Value);
 
 			Click(dlg, "TabSerialPort_Click");
 			UserControl serial = Ctl<UserControl>(dlg, "SerialPort");

@@ -300,14 +300,14 @@ namespace CMControl.Panel
                 {
                     port = "23";
                 }
-                // Non-numeric text throws, as does a number outside TxtPort's range of 0 to 65535.
-                this.TxtPort.Value = Int32.Parse(port);
                 int nIndex = GetProtocol(this.mSelectedItem.SubItems[4].Text);
                 PORT_INFO pi = (PORT_INFO)this.mSelectedItem.Tag;
                 this.CmbLocalProtocol.SelectedIndex = GetProtocol(GetProtocolName(pi.LocalProtocol));
                 // The handler below runs only if the index changes, and then replaces TxtPort with
-                // that protocol's default port.
+                // that protocol's default port, so the row's own port is set after it.
                 this.CmbProtocol.SelectedIndex = nIndex;
+                // Non-numeric text throws, as does a number outside TxtPort's range of 0 to 65535.
+                this.TxtPort.Value = Int32.Parse(port);
                 this.BtnDelete.Enabled = true;
                 this.BtnModify.Enabled = true;
             }
