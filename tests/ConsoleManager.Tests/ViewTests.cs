@@ -384,6 +384,9 @@ namespace ConsoleManager.Tests
 			Ctl<NumericUpDown>(cls, "TxtVTSPort").Value = 7100;
 			Ctl<NumericUpDown>(cls, "CmbPrimary").Value = 1;
 			Ctl<NumericUpDown>(cls, "CmbSecond").Value = 2;
+			Ctl<TextBox>(cls, "TxtLoginID").Text = "admin";
+			Ctl<TextBox>(cls, "TxtLoginPwd").Text = "pw";
+			Ctl<TextBox>(cls, "TxtLoginRePwd").Text = "pw";
 			Click(cls, "BtnApply_Click");
 			DEVICE_INFO d = Stored("REAL", "vts2");
 			Assert.Equal("127.0.0.21 A 127.0.0.20 7100 1 2", d.DeviceIP + " " + d.DeviceCluster.ClusterVTS_IsOn + " "
@@ -391,6 +394,17 @@ namespace ConsoleManager.Tests
 				+ d.DeviceCluster.ClusterVTS_PORT_A + " " + d.DeviceCluster.ClusterVTS_PORT_B);
 			Assert.Equal(11, Node("vts2").ImageIndex);
 			Assert.Equal("0", ((DEVICE_INFO)Node("ROOT").Tag).DeviceNo);
+			dlg.Close();
+
+			// Another visit that changes only a port keeps the stored login.
+			dlg = Preferences();
+			Click(dlg, "TabClustering_Click");
+			cls = Ctl<UserControl>(dlg, "SetClustering");
+			Ctl<ComboBox>(cls, "CmbDevice").SelectedIndex = 1;
+			Ctl<NumericUpDown>(cls, "CmbSecond").Value = 3;
+			Click(cls, "BtnApply_Click");
+			d = Stored("REAL", "vts2");
+			Assert.Equal("admin pw 3", d.DeviceCluster.ClusterVTS_ID + " " + d.DeviceCluster.ClusterVTS_PWD + " " + d.DeviceCluster.ClusterVTS_PORT_B);
 			dlg.Close();
 
 			// Two devices of one name, one clustered: the one chosen is shown.

@@ -268,13 +268,18 @@ namespace CMControl.Panel
             {
                 CLUSTER_INFO Cluster = mSelectedDevice.DeviceCluster;
                 TxtLoginID.Text = Cluster.ClusterVTS_ID;
+                TxtLoginPwd.Text = Cluster.ClusterVTS_PWD;
+                TxtLoginRePwd.Text = Cluster.ClusterVTS_PWD;
                 TxtPrimaryVTS.Text = Cluster.ClusterVTS_A;
                 TxtSecondVTS.Text = Cluster.ClusterVTS_B;
                 TxtVTSIP.Text = Cluster.ClusterVTS_Ip;
                 TxtVTSPort.Text = Cluster.ClusterVTS_Port;
                 // NumericUpDown.Value throws outside its range (0..10000 for the VTS port, 1..10
                 // for the others), and decimal.Parse throws on empty or non-numeric text. The
-                // first failure skips the remaining assignments, which keep their old values.
+                // first failure skips the remaining assignments; the port numbers then keep the
+                // minimum set here rather than another device's values.
+                CmbPrimary.Value = CmbPrimary.Minimum;
+                CmbSecond.Value = CmbSecond.Minimum;
                 try
                 {
                     TxtVTSPort.Value = decimal.Parse(Cluster.ClusterVTS_Port);
@@ -348,6 +353,11 @@ namespace CMControl.Panel
                 if (CmbPrimary.Value < 1 || CmbSecond.Value < 1)
                 {
                     MessageBox.Show("PM 장비의 포트를 지정해 주십시오", "VTS Manager Plus", MessageBoxButtons.OK, MessageBoxIcon.Stop);
+                    return;
+                }
+                if (!TxtLoginPwd.Text.Equals(TxtLoginRePwd.Text))
+                {
+                    MessageBox.Show("입력한 암호가 일치하지 않습니다. 두 입력란에 새 암호를 다시 입력하십시오.", "VTS Manager", MessageBoxButtons.OK, MessageBoxIcon.Stop);
                     return;
                 }
 
