@@ -153,6 +153,10 @@ namespace CMControl.Dialog
             {
                 SetClustering.Dispose();
             }
+            if (SerialPort != null)
+            {
+                SerialPort.Dispose();
+            }
 
             //
             // 버튼의 위치를 원래 상태로 되돌립니다.
@@ -323,8 +327,6 @@ namespace CMControl.Dialog
             TabObject[7].ActiveStatus = true;
             TabIndex = 7;
 
-            // Unlike the other panels, this one is not disposed in InitTab; clearing DialogPanel
-            // only detaches it.
             SerialPort = new CMPSerialProtocolDlg();
             SerialPort.Dock = DockStyle.Fill;
             SerialPort.Location = new System.Drawing.Point(0, 0);
