@@ -34,7 +34,7 @@ namespace CMControl.Dialog
 		private CMControlEx.IPAddressControl    TxtServerIP;
 		/// <summary>
 		/// Row last clicked in LstPort; null after a click on empty space, which makes Modify do
-		/// nothing.
+		/// nothing, as does a row no longer in LstPort.
 		/// </summary>
 		private System.Windows.Forms.ListViewItem mSelectedItem;
 		
@@ -274,7 +274,7 @@ namespace CMControl.Dialog
 
 		private void BtnModify_Click(object sender, System.EventArgs e)
 		{
-            if (CmbDevice.SelectedIndex < 0 || mSelectedItem == null)
+            if (CmbDevice.SelectedIndex < 0 || mSelectedItem == null || mSelectedItem.ListView != LstPort)
                 return;
 
 			// Edits the row in place, keeping its Tag, so Save updates that PORT_INFO instead of
