@@ -49,8 +49,8 @@ namespace CMControl.Panel {
             }
 
             String oldStt = "";
-            if (CMSystem.SYSTEM_CHECK_DEVICE) oldStt = "Non-Check Status ";
-            else oldStt = "Check Status";
+            if (CMSystem.SYSTEM_CHECK_DEVICE) oldStt = "Check Status";
+            else oldStt = "Non-Check Status ";
 
             CMSystem.SYSTEM_CHECK_DEVICE = BtnOnlineCheck.Checked;
             CMSystem.SYSTEM_CHECK_INTERVAL = (int)((TxtMinute.Value * 60) + TxtSecond.Value) * 1000;
