@@ -93,12 +93,19 @@ namespace CMControl.Panel
                 
                 try
                 {
-                    // If the move fails (no current data file, or it is locked) the error is
-                    // swallowed and the copy below still overwrites the data file; in that case no
-                    // backup exists although the log names one.
+                    // If there is no current data file the error is swallowed and the copy below
+                    // makes one; no backup exists then although the log names one. A data file
+                    // that is there but can't be moved (locked) is not overwritten.
                     File.Move(strPathDat, strPathBack);
                 }
-                catch (Exception) { }
+                catch (Exception)
+                {
+                    if (File.Exists(strPathDat))
+                    {
+                        MessageBox.Show("현재 데이타 파일을 백업할 수 없어 Import 작업을 중단합니다.\n" + strPathDat, "VTS Manager", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        return;
+                    }
+                }
 
                 File.Copy(this.TxtPath.Text, strPathDat, true);
                 // The data file has just been replaced underneath the open connection, so it is
