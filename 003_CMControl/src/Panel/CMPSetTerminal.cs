@@ -191,8 +191,10 @@ namespace CMControl.Panel
             {
                 btn.BackColor = color.Color;
             }
-            ConsoleSample_Paint(ConsoleSample, new PaintEventArgs(ConsoleSample.CreateGraphics(), ConsoleSample.ClientRectangle));
-            CommandSample_Paint(ConsoleSample, new PaintEventArgs(CommandSample.CreateGraphics(), CommandSample.ClientRectangle));
+            using (Graphics g = ConsoleSample.CreateGraphics())
+                ConsoleSample_Paint(ConsoleSample, new PaintEventArgs(g, ConsoleSample.ClientRectangle));
+            using (Graphics g = CommandSample.CreateGraphics())
+                CommandSample_Paint(ConsoleSample, new PaintEventArgs(g, CommandSample.ClientRectangle));
         }
 
         #endregion
@@ -275,15 +277,19 @@ namespace CMControl.Panel
         {
             // Needs a selected font; the size comes from the spinner's current value.
             MainFont = new Font(CmbFont.Items[CmbFont.SelectedIndex].ToString(), (int)TxtFontSize.Value);
-            ConsoleSample_Paint(ConsoleSample, new PaintEventArgs(ConsoleSample.CreateGraphics(), ConsoleSample.ClientRectangle));
-            CommandSample_Paint(ConsoleSample, new PaintEventArgs(CommandSample.CreateGraphics(), CommandSample.ClientRectangle));
+            using (Graphics g = ConsoleSample.CreateGraphics())
+                ConsoleSample_Paint(ConsoleSample, new PaintEventArgs(g, ConsoleSample.ClientRectangle));
+            using (Graphics g = CommandSample.CreateGraphics())
+                CommandSample_Paint(ConsoleSample, new PaintEventArgs(g, CommandSample.ClientRectangle));
         }
 
         private void TxtFontSize_ValueChanged(object sender, EventArgs e)
         {
             MainFont = new Font(CmbFont.Items[CmbFont.SelectedIndex].ToString(), (int)TxtFontSize.Value);
-            ConsoleSample_Paint(ConsoleSample, new PaintEventArgs(ConsoleSample.CreateGraphics(), ConsoleSample.ClientRectangle));
-            CommandSample_Paint(ConsoleSample, new PaintEventArgs(CommandSample.CreateGraphics(), CommandSample.ClientRectangle));
+            using (Graphics g = ConsoleSample.CreateGraphics())
+                ConsoleSample_Paint(ConsoleSample, new PaintEventArgs(g, ConsoleSample.ClientRectangle));
+            using (Graphics g = CommandSample.CreateGraphics())
+                CommandSample_Paint(ConsoleSample, new PaintEventArgs(g, CommandSample.ClientRectangle));
         }
 
         private void ExecuteTermColor()
