@@ -293,6 +293,14 @@ namespace ConsoleManager.Tests
 			ip.Text = "127.0.0.8";
 			Click(info, "BtnApply_Click");
 			Assert.Equal("127.0.0.8 " + first.DeviceIP, StoredNo(later.DeviceNo).DeviceIP + " " + StoredNo(first.DeviceNo).DeviceIP);
+			Click(dlg, "TabChgPw_Click");
+			auth = Ctl<UserControl>(dlg, "ChgDeviceAuth");
+			Ctl<ComboBox>(auth, "CmbDevice").SelectedIndex = 1;
+			Ctl<TextBox>(auth, "TxtLoginID").Text = "later";
+			Ctl<TextBox>(auth, "TxtPasswd_A").Text = "pw2";
+			Ctl<TextBox>(auth, "TxtPasswd_B").Text = "pw2";
+			Click(auth, "BtnApply_Click");
+			Assert.Equal("later admin", StoredNo(later.DeviceNo).DeviceLoginID + " " + StoredNo(first.DeviceNo).DeviceLoginID);
 			dlg.Close();
 		}
 
@@ -365,6 +373,10 @@ namespace ConsoleManager.Tests
 			Ctl<ComboBox>(server, "CmbDevice").SelectedIndex = 1;
 			DEVICE_INFO later = (DEVICE_INFO)((ArrayList)Get(server, "DeviceList"))[1];
 			Assert.Equal(db.GetDevicePort(later.DeviceNo).Count, Ctl<ListView>(server, "ListPort").Items.Count);
+			Click(dlg, "TabSerialPort_Click");
+			serial = Ctl<UserControl>(dlg, "SerialPort");
+			Ctl<ComboBox>(serial, "CmbDevice").SelectedIndex = 1;
+			Assert.Equal(db.GetDevicePort(later.DeviceNo).Count, Ctl<ListView>(serial, "LstSerial").Items.Count);
 			dlg.Close();
 		}
 

@@ -117,19 +117,9 @@ namespace CMControl.Panel
 
         private void CmbDevice_SelectedIndexChanged(object sender, System.EventArgs e)
         {
-          string Name = CmbDevice.Items[CmbDevice.SelectedIndex].ToString();
-
-          for (int i=0; i<DeviceList.Count; i++)
-          {
-            DEVICE_INFO di = (DEVICE_INFO) DeviceList[i];
-            // The first device with this name wins, so duplicate names always resolve to the
-            // earliest entry.
-            if (di.DeviceName.Equals(Name))
-            {
-              mSelectedDevice = di;
-              break;
-            }
-          }
+          // A combo index is also an index into DeviceList, so of two devices sharing a name the
+          // one chosen is taken.
+          mSelectedDevice = (DEVICE_INFO) DeviceList[CmbDevice.SelectedIndex];
 
           // Clear the fields on every switch so input typed for one device is not applied to
           // another.

@@ -89,18 +89,10 @@ namespace CMControl.Panel {
         private void CmbDevice_SelectedIndexChanged(object sender, EventArgs e) {
             if (CmbDevice.SelectedIndex < 0) return;
 
-            string szDevName = CmbDevice.Items[CmbDevice.SelectedIndex].ToString();
-
+            // DeviceList holds the combo's devices in its order, so of two devices sharing a name
+            // the one chosen is taken.
             int i = 0;
-            for (i = 0; i < DeviceList.Count; i++) {
-                DEVICE_INFO oInfo = (DEVICE_INFO)DeviceList[i];
-
-                // If no name matches, mSelectedDevice keeps the previous selection.
-                if (oInfo.DeviceName.Equals(szDevName) && oInfo.DeviceType.Equals("REAL_DEV")) {
-                    mSelectedDevice = oInfo;
-                    break;
-                }
-            }
+            mSelectedDevice = (DEVICE_INFO)DeviceList[CmbDevice.SelectedIndex];
 
             LstSerial.Items.Clear();
 
