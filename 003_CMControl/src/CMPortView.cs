@@ -153,7 +153,7 @@ namespace CMControl
 			// Mnu_PortConnectDirect
 			// 
 			this.Mnu_PortConnectDirect.Index = 3;
-			this.Mnu_PortConnectDirect.Text = "Direct To Connect Server";
+			this.Mnu_PortConnectDirect.Text = "Direct Connect To Server";
 			this.Mnu_PortConnectDirect.Click += new System.EventHandler(this.Mnu_PortConnectDirect_Click);
 			// 
 			// Mnu_Serparator20
@@ -1093,17 +1093,22 @@ namespace CMControl
 			String ConnMethod = this.SelectedDevice.DeviceEx5;
 			// A null DeviceEx5 counts as "1". Only "2" selects the portset form of the command.
 			if(ConnMethod == null) ConnMethod = "1";
+			// The reset number is the last two characters of LocalPort, parsed as an integer.
+			// Example: "7005" gives "05", which gives 5. A LocalPort shorter than two characters
+			// or not ending in a number is reported, and nothing is run.
+			int ResetNo;
+			if (Port.LocalPort.Length < 2 || !int.TryParse(Port.LocalPort.Substring(Port.LocalPort.Length - 2), out ResetNo))
+			{
+				MessageBox.Show("Port 번호가 잘못되었습니다.", "VTS Manager", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return;
+			}
 			if(ConnMethod.Equals("2")) //solaris 11 일경우
 			{
-				// The reset number is the last two characters of LocalPort, parsed as an integer.
-				// Example: "7005" gives "05", which gives 5. LocalPort needs at least two
-				// characters, and this is built before the confirmation prompt and outside the try
-				// block.
-				Parameter = " -l "+ QuoteArgument(this.SelectedDevice.DeviceLoginID) +" -pw "+ QuoteArgument(this.SelectedDevice.DevicePasswd) +" "+ QuoteArgument(this.SelectedDevice.DeviceIP) + " /bin/portset reset "+ int.Parse(Port.LocalPort.Substring(Port.LocalPort.Length - 2));
+				Parameter = " -l "+ QuoteArgument(this.SelectedDevice.DeviceLoginID) +" -pw "+ QuoteArgument(this.SelectedDevice.DevicePasswd) +" "+ QuoteArgument(this.SelectedDevice.DeviceIP) + " /bin/portset reset "+ ResetNo;
 			}
 			else
 			{
-				Parameter = " -l "+ QuoteArgument(this.SelectedDevice.DeviceLoginID) +" -pw "+ QuoteArgument(this.SelectedDevice.DevicePasswd) +" "+ QuoteArgument(this.SelectedDevice.DeviceIP) + " /bin/portreset "+ int.Parse(Port.LocalPort.Substring(Port.LocalPort.Length - 2));
+				Parameter = " -l "+ QuoteArgument(this.SelectedDevice.DeviceLoginID) +" -pw "+ QuoteArgument(this.SelectedDevice.DevicePasswd) +" "+ QuoteArgument(this.SelectedDevice.DeviceIP) + " /bin/portreset "+ ResetNo;
 			}
 
 			DialogResult result = MessageBox.Show("Port 리셋 작업은 수분이 걸릴 수 있습니다.\n계속 진행 하시겠습니까?","VTS Manager",MessageBoxButtons.YesNo,MessageBoxIcon.Question);

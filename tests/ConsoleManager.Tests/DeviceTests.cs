@@ -186,6 +186,18 @@ namespace ConsoleManager.Tests
 			typeof(CMPortView).GetField("mSelectedItem", All).SetValue(pv, ports.Items[0]);
 			Menu(pv, "Port Reset");
 			AssertServed("command: /bin/portset reset 3");
+
+			// A local port that does not end in a number is reported, and nothing is run.
+			foreach (string local in new string[] { "", "7", "70x" })
+			{
+				PORT_INFO p = (PORT_INFO)ports.Items[0].Tag;
+				p.LocalPort = local;
+				ports.Items[0].Tag = p;
+				Reply = "OK";
+				Boxes.Clear();
+				Menu(pv, "Port Reset");
+				Assert.True(Until(delegate { return Boxes.Contains("Port 번호가 잘못되었습니다."); }, 5000), local);
+			}
 		}
 
 		[Fact]

@@ -159,6 +159,24 @@ namespace ConsoleManager.Tests
 		}
 
 		[Fact]
+		public void PortMenuDirectConnectOpensTheServer()
+		{
+			Select("vts1");
+			ListView list = Ctl<ListView>(pv, "PortList");
+			MouseDownOn(list, list.Items[0].Bounds);
+			PORT_INFO p = (PORT_INFO)list.Items[0].Tag;
+			p.DestIP = "127.0.0.5";
+			p.DestPort = "2323";
+			list.Items[0].Tag = p;
+			ConsoleConnectEventArgs opened = null;
+			pv.ConsoleConnect += delegate(object s, ConsoleConnectEventArgs e) { opened = e; };
+			// The port list's own menu item, dispatched by its caption.
+			pv.ExecMenuItem(Ctl<MenuItem>(pv, "Mnu_PortConnectDirect"));
+			Assert.NotNull(opened);
+			Assert.Equal("127.0.0.5 2323 EXTERNAL", opened.HostName + " " + opened.Port + " " + opened.Console);
+		}
+
+		[Fact]
 		public void GroupPortDialogCopiesPortsIntoGroup()
 		{
 			Select("grp1");
