@@ -706,10 +706,10 @@ namespace CMControl
 				NodeOver.Expand();
 
 				dragNode = null;	
-				// Stops edge auto-scrolling once the drop is done. DragEnter starts it and
-				// DragLeave also stops it.
-				TreeTimer.Enabled = false;
 			}
+			// Stops edge auto-scrolling once the drop is done, taken or refused. DragEnter starts
+			// it and DragLeave also stops it.
+			TreeTimer.Enabled = false;
 
 		}
 

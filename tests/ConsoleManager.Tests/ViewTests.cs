@@ -103,8 +103,12 @@ namespace ConsoleManager.Tests
 			DataObject data = new DataObject(new Bitmap(4, 4));
 			// A Windows device may not go into a group of real devices.
 			typeof(CMDeviceView).GetField("dragNode", All).SetValue(dv, Node("nt1"));
+			Call(tree, "OnDragEnter", new DragEventArgs(data, 0, at.X, at.Y, DragDropEffects.Move, DragDropEffects.None));
+			Assert.True(Ctl<Timer>(dv, "TreeTimer").Enabled);
 			Call(tree, "OnDragDrop", new DragEventArgs(data, 0, at.X, at.Y, DragDropEffects.Move, DragDropEffects.Move));
 			Assert.Equal("Windows", Node("nt1").Parent.Text);
+			// The refused drop ends the drag's edge scrolling too.
+			Assert.False(Ctl<Timer>(dv, "TreeTimer").Enabled);
 
 			Assert.True(CMDragHelper.ImageList_BeginDrag(((ImageList)Get(dv, "DeviceImageLstDrag")).Handle, 0, 0, 0));
 			typeof(CMDeviceView).GetField("dragNode", All).SetValue(dv, vts1);
