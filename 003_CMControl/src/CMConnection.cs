@@ -1546,7 +1546,9 @@ namespace CMControl
                 "CLS_VTS_A, CLS_VTS_B, IS_ON_PORT, CLS_EX1, CLS_EX2, CLS_EX3 " +
 				"FROM VTS_DEVICE " +
                 "WHERE DEVICE_NO='" +GetString(Device_ID)+"' ";
-            return (DEVICE_INFO) GetDeviceResult(query)[0];
+            // A device that is not there (or a failed read) gives an empty DEVICE_INFO (DeviceNo null).
+            ArrayList List = GetDeviceResult(query);
+            return List.Count > 0 ? (DEVICE_INFO) List[0] : new DEVICE_INFO();
         }
 
 		/// <summary>
@@ -1766,6 +1768,7 @@ namespace CMControl
             }
 
             
+            // A failed insert gives an empty DEVICE_INFO (DeviceNo null).
             return GetDeviceInfo(device_no);
 
         }

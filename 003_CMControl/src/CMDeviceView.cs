@@ -1373,6 +1373,12 @@ namespace CMControl
 			// The new node is appended under the selected node and then selected. Selecting it
 			// raises the change event through AfterSelect.
 			DEVICE_INFO newDevice =CMConnection.GetInstance().AddDevice(false, tempDevice);
+			// A failed insert gives no device, and no node is added.
+			if (newDevice.DeviceNo == null)
+			{
+				MessageBox.Show("추가 작업도중 오류가 발생하였습니다.", "VTS Manager", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return;
+			}
 
 			TreeNode newTreeNode = new TreeNode(newDevice.DeviceName);
 			newTreeNode.Tag = newDevice;
@@ -1471,6 +1477,12 @@ namespace CMControl
 			DEVICE_INFO tempDevice = (DEVICE_INFO)mSelectedDevice.Tag;
 			DEVICE_INFO newDevice = 
 				CMConnection.GetInstance().AddDevice(true, tempDevice);
+			// A failed insert gives no device, and no node is added.
+			if (newDevice.DeviceNo == null)
+			{
+				MessageBox.Show("추가 작업도중 오류가 발생하였습니다.", "VTS Manager", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return;
+			}
 
 			TreeNode newTreeNode = new TreeNode(newDevice.DeviceName);
 			newTreeNode.Tag = newDevice;
@@ -1497,6 +1509,12 @@ namespace CMControl
 			DEVICE_INFO tempDevice = (DEVICE_INFO)mSelectedDevice.Tag;
 			DEVICE_INFO newDevice = 
 				CMConnection.GetInstance().AddDevice(true, tempDevice);
+			// A failed insert gives no device, and no node is added.
+			if (newDevice.DeviceNo == null)
+			{
+				MessageBox.Show("추가 작업도중 오류가 발생하였습니다.", "VTS Manager", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return;
+			}
 
 			TreeNode newTreeNode = new TreeNode(newDevice.DeviceName);
 			newTreeNode.Tag = newDevice;

@@ -89,6 +89,27 @@ namespace ConsoleManager.Tests
 			Assert.Null(Node("racks"));
 			Assert.Null(Stored("REAL", "racks").DeviceNo);
 			Assert.NotNull(Stored("REAL", "vts1").DeviceNo);
+
+			// While another program holds the data file for writing, the insert fails (after the
+			// engine's wait): no group is added, and the user is told.
+			// (the data engine's connection, by reflection: the test project also sees System.Data's type of that name)
+			object other = Activator.CreateInstance(System.Reflection.Assembly.Load("OleDb").GetType("System.Data.OleDb.OleDbConnection"));
+			other.GetType().GetProperty("ConnectionString").SetValue(other, "Data Source=" + System.IO.Directory.GetFiles(root, "CM_DATA.vme", System.IO.SearchOption.AllDirectories)[0]);
+			Call(other, "Open");
+			object hold = Call(other, "BeginTransaction");
+			try
+			{
+				Select("Devices");
+				int count = tree.SelectedNode.Nodes.Count;
+				Menu(dv, "&New Group");
+				Assert.Equal(count, Node("Devices").Nodes.Count);
+				AssertBox("추가 작업도중 오류가 발생하였습니다.");
+			}
+			finally
+			{
+				Call(hold, "Rollback");
+				Call(other, "Close");
+			}
 		}
 
 		[Fact]
