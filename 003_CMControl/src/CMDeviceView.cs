@@ -1738,7 +1738,8 @@ namespace CMControl
 		/// <summary>
 		/// Each REAL_DEV is pinged with a 5-second timeout, one after another. With the default
 		/// 10000 ms interval, two unreachable devices already fill a whole period, and the next
-		/// tick aborts the pass.
+		/// tick aborts the pass. Pings and switching run on the check thread; each change of a
+		/// node, the tree save and the change event are handed to the UI thread, which owns the tree.
 		/// </summary>
 		private void FindNode(TreeNode CurrNode, TreeNode ParentNode)
 		{
@@ -1762,24 +1763,21 @@ namespace CMControl
 								Device.DeviceIP = Device.DeviceCluster.ClusterVTS_A;
 								CMConnection.GetInstance().ReplaceDeviceIP(Device.DeviceNo, Device.DeviceIP);
 								Device.DeviceCluster.ClusterVTS_IsOn = "A";
-								CurrNode.ImageIndex = 11;
-								CurrNode.SelectedImageIndex = 11;
+								this.BeginInvoke(new MethodInvoker(delegate { CurrNode.ImageIndex = 11; CurrNode.SelectedImageIndex = 11; }));
 							}
 							else
 							{
 								Device.DeviceIP = Device.DeviceCluster.ClusterVTS_B;
 								CMConnection.GetInstance().ReplaceDeviceIP(Device.DeviceNo, Device.DeviceIP);
 								Device.DeviceCluster.ClusterVTS_IsOn = "B";
-								CurrNode.SelectedImageIndex = 12;
-								CurrNode.ImageIndex = 12;
+								this.BeginInvoke(new MethodInvoker(delegate { CurrNode.SelectedImageIndex = 12; CurrNode.ImageIndex = 12; }));
 							}
-							SetDeviceChange(true);
+							this.BeginInvoke(new MethodInvoker(delegate { SetDeviceChange(true); }));
 							
 						}
 						else
 						{
-							CurrNode.SelectedImageIndex = 3;
-							CurrNode.ImageIndex = 3;
+							this.BeginInvoke(new MethodInvoker(delegate { CurrNode.SelectedImageIndex = 3; CurrNode.ImageIndex = 3; }));
 						}
 					}
 					else
@@ -1818,16 +1816,14 @@ namespace CMControl
 									Device.DeviceIP = Device.DeviceCluster.ClusterVTS_A;
 									CMConnection.GetInstance().ReplaceDeviceIP(Device.DeviceNo, Device.DeviceIP);
 									Device.DeviceCluster.ClusterVTS_IsOn = "A";
-									CurrNode.ImageIndex = 11;
-									CurrNode.SelectedImageIndex = 11;
+									this.BeginInvoke(new MethodInvoker(delegate { CurrNode.ImageIndex = 11; CurrNode.SelectedImageIndex = 11; }));
 								}
 								else if(CC.OnPort.Equals(Device.DeviceCluster.ClusterVTS_PORT_B))
 								{
 									Device.DeviceIP = Device.DeviceCluster.ClusterVTS_B;
 									CMConnection.GetInstance().ReplaceDeviceIP(Device.DeviceNo, Device.DeviceIP);
 									Device.DeviceCluster.ClusterVTS_IsOn = "B";
-									CurrNode.ImageIndex = 12;
-									CurrNode.SelectedImageIndex = 12;
+									this.BeginInvoke(new MethodInvoker(delegate { CurrNode.ImageIndex = 12; CurrNode.SelectedImageIndex = 12; }));
 								}
 								CMLogManager.GetInstance().SetLog("Cluster Device : Device Switching Successfully!");
 							}
@@ -1843,37 +1839,36 @@ namespace CMControl
 									Device.DeviceIP = Device.DeviceCluster.ClusterVTS_A;
 									CMConnection.GetInstance().ReplaceDeviceIP(Device.DeviceNo, Device.DeviceIP);
 									Device.DeviceCluster.ClusterVTS_IsOn = "A";
-									CurrNode.ImageIndex = 11;
-									CurrNode.SelectedImageIndex = 11;
+									this.BeginInvoke(new MethodInvoker(delegate { CurrNode.ImageIndex = 11; CurrNode.SelectedImageIndex = 11; }));
 								}
 								else
 								{
 									Device.DeviceIP = Device.DeviceCluster.ClusterVTS_B;
 									CMConnection.GetInstance().ReplaceDeviceIP(Device.DeviceNo, Device.DeviceIP);
 									Device.DeviceCluster.ClusterVTS_IsOn = "B";
-									CurrNode.ImageIndex = 12;
-									CurrNode.SelectedImageIndex = 12;
+									this.BeginInvoke(new MethodInvoker(delegate { CurrNode.ImageIndex = 12; CurrNode.SelectedImageIndex = 12; }));
 								}
 								CMLogManager.GetInstance().SetLog("Cluster Device : Device Changed Successfully!");
 							}
 							
 							// After a side change, the new address is persisted through the full
 							// tree save, and listeners are told to reload.
+							this.BeginInvoke(new MethodInvoker(delegate {
 							DeviceTree.Refresh();
 							SaveDeviceInfo();
 							SetDeviceChange(true);
+							}));
 						}
 						else
 						{
-							CurrNode.SelectedImageIndex = 10;
-							CurrNode.ImageIndex = 10;
+							this.BeginInvoke(new MethodInvoker(delegate { CurrNode.SelectedImageIndex = 10; CurrNode.ImageIndex = 10; }));
 							CMLogManager.GetInstance().SetLog(Device.DeviceName + "(" + Device.DeviceIP + ") Connection Refuse!");
 							CMLogManager.GetInstance().SetLog(Device.DeviceIP + " unreachabled!");
 						}
 					}
 					// The tag is written back after any address or side change so that later walks
 					// and selections see it.
-					CurrNode.Tag = Device;
+					this.BeginInvoke(new MethodInvoker(delegate { CurrNode.Tag = Device; }));
 				}
 				
 				foreach(TreeNode Node in CurrNode.Nodes)
@@ -1881,10 +1876,13 @@ namespace CMControl
 					FindNode(Node, CurrNode);
 				}
 			}
-			catch(Exception)
+			catch(System.Threading.ThreadAbortException)
 			{
-				//접속예외
-				throw new Exception("");
+			}
+			catch(Exception ex)
+			{
+				//접속예외: the cause is logged and the pass goes on with the next node.
+				CMLogManager.GetInstance().SetLog(CurrNode.Text + " check failed : " + ex.Message);
 			}
 		}
 

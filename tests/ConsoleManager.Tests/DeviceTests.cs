@@ -272,6 +272,10 @@ namespace ConsoleManager.Tests
 			dv.ChangeDeviceInfo(d);
 			Assert.Equal(c.ClusterVTS_A, Stored("REAL", "sd1").DeviceIP);
 			CMSystem.SYSTEM_CLUSTER_PRIMARY = "YES";
+			// the tree's listeners (here the port list) are told on the UI thread, which owns the controls
+			int ui = Thread.CurrentThread.ManagedThreadId;
+			string told = "";
+			dv.SelectDeviceChange += delegate(object s, SelectDeviceChangeEventArgs e) { told += (Thread.CurrentThread.ManagedThreadId == ui) ? "UI " : "check thread "; };
 			// one pass of the online check, started as a PingTimer tick starts it
 			typeof(CMDeviceView).GetMethod("PingTimer_Tick", All).Invoke(dv, new object[] { null, EventArgs.Empty });
 			Assert.True(Until(delegate { return ((DEVICE_INFO)node.Tag).DeviceCluster.ClusterVTS_IsOn == "B"; }, 30000), Served());
@@ -280,6 +284,7 @@ namespace ConsoleManager.Tests
 			d = (DEVICE_INFO)node.Tag;
 			Assert.Equal(DeviceIp + " 12", d.DeviceIP + " " + node.ImageIndex);
 			Assert.Equal(DeviceIp, Stored("REAL", "sd1").DeviceIP);
+			Assert.Equal("UI ", told);
 		}
 	}
 }
