@@ -85,13 +85,13 @@ namespace CMControl
 			
                 proc.StartInfo = pi;
                 
-                // Output is redirected but never read, so a command that writes more than the pipe
-                // buffer can block until the time limit.
+                // The output is read and dropped as it comes, so a command that writes more than the
+                // pipe buffer does not block on it.
                 proc.Start();
+                proc.BeginOutputReadLine();
 				
-				// Waits at most 10000 ms (10 seconds), then kills the process; "OK" is still
-				// returned after a kill.
-				if( proc.WaitForExit(10000) == false ){ proc.Kill();}
+				// Waits at most 10000 ms (10 seconds), then kills the process and returns "error".
+				if( proc.WaitForExit(10000) == false ){ proc.Kill(); proc.Close(); return "error";}
 				
                 proc.Close();
 
@@ -101,7 +101,7 @@ namespace CMControl
 			{
 			}
 
-            // Reached only when starting, waiting or killing throws.
+            // Reached when starting, waiting or killing throws.
             return "error";            
 		}	
 	}

@@ -201,6 +201,18 @@ namespace ConsoleManager.Tests
 		}
 
 		[Fact]
+		public void CommanderWaitsForACommandThatWritesMuch()
+		{
+			// more output than a pipe holds (about 1.3 MB)
+			CMSysCommander c = new CMSysCommander();
+			c.Command = "seq";
+			c.Parameter = "1 200000";
+			DateTime start = DateTime.Now;
+			Assert.Equal("OK", c.ExecuteCommanderEx());
+			Assert.True(DateTime.Now - start < TimeSpan.FromSeconds(10));
+		}
+
+		[Fact]
 		public void ConsoleToASerialPortEchoes()
 		{
 			AddStandIn("100001", "sd1", "1");
