@@ -811,6 +811,7 @@ namespace CMControl
                 data.Append ( "'" + GetString(TmpPort.PortEx5).Trim ( ) + "'" );
 
                 DBConnection.Open ( );
+                Command.Transaction = DBConnection.BeginTransaction ( );
                 query = query.Replace("@DATA_VALUE", data.ToString());
                 Command.CommandText = query;
                 Command.ExecuteNonQuery();
@@ -1121,14 +1122,11 @@ namespace CMControl
                         Command.CommandText = "UPDATE VTS_PORT SET LOCAL_PROTOCOL='"+GetString(protocol)+"' , PORT_EX2 = '"+GetString(protocol)+"' WHERE DEVICE_PARENT_ID = '"+GetString(device_id)+"' ";
                         result += Command.ExecuteNonQuery();
                     }
+                    Tran.Commit();
                 }catch(Exception e1)
                 {
                     System.Console.Out.WriteLine(e1.Message.ToString());
                     Tran.Rollback();
-                }
-                finally
-                {
-                    Tran.Commit();
                 }
             }catch(Exception e3)
             {
@@ -1170,14 +1168,12 @@ namespace CMControl
                     result += Command.ExecuteNonQuery();
                     Command.CommandText = "UPDATE VTS_PORT SET LOCAL_IP = '"+GetString(replace_ip)+"' WHERE DEVICE_PARENT_ID = '"+GetString(device_id)+"' ";
                     result += Command.ExecuteNonQuery();
+                    Tran.Commit();
                 }catch(Exception e1)
                 {
+                    result = 0;
                     System.Console.Out.WriteLine(e1.Message.ToString());
                     Tran.Rollback();
-                }
-                finally
-                {
-                    Tran.Commit();
                 }
             }catch(Exception e3)
             {
