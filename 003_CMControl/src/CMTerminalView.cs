@@ -208,8 +208,8 @@ namespace CMControl
 
                     // changed terminal font from preference settings
                     consoleForm.Config.FontName = CMTerminalView.Font_Name;
-                    // Font_Size must be a whole number. Otherwise Int32.Parse throws, the empty
-                    // catch below takes it, and no window opens.
+                    // Font_Size must be a whole number. Otherwise Int32.Parse throws, the catch
+                    // below reports it, and no window opens.
                     consoleForm.Config.FontSize = Int32.Parse(CMTerminalView.Font_Size);
                     consoleForm.Config.FontForeColor = CMTerminalView.NormalFGC.Color;
                     consoleForm.Config.FontBackColor = CMTerminalView.NormalBGC.Color;
@@ -241,7 +241,10 @@ namespace CMControl
                     m_nCascadeCount++;
                     
                 }
-                catch (Exception) { }
+                catch (Exception)
+                {
+                    MessageBox.Show("연결 작업도중 오류가 발생하였습니다.", "VTS Manager", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                }
             }
         }
 
@@ -266,7 +269,10 @@ namespace CMControl
                     MessageBox.Show("외부 터미널 프로그램이 설정되어있지 않습니다.\n[Tools -> Preference -> X-Window/Remote Desktop -> External Terminal -> Path/Option]", "VTS Manager", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 }
             }
-            catch (Exception) { }
+            catch (Exception)
+            {
+                MessageBox.Show("외부 터미널 프로그램 실행도중 오류가 발생하였습니다.", "VTS Manager", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
         }
 
         /// <summary>
@@ -429,6 +435,8 @@ namespace CMControl
             System.Drawing.Graphics g = this.CreateGraphics();
             SizeF size = g.MeasureString("G", font, 100, StringFormat.GenericTypographic);
             float charWidth = (float)size.Width;
+            g.Dispose();
+            font.Dispose();
             int DEFAULT_CONSOLE_HEIGHT = charHeight * 25;
             int DEFAULT_CONSOLE_WIDTH = (int)(charWidth * 81) + 1;
 
