@@ -114,7 +114,7 @@ namespace CMControl.Controls
         /// <summary>
         /// Reads rfile line by line from the start, ending each line with CRLF; once setFile has
         /// started another reader it stops between lines and leaves the text alone. An error keeps
-        /// the text appended so far.
+        /// the text appended so far and is reported in a message box.
         /// </summary>
         private void
         readFile()
@@ -142,6 +142,16 @@ namespace CMControl.Controls
             }
             catch (Exception e)
             {
+                // A file that can't be read (missing or locked) is reported, unless another reader
+                // has taken this one's place; a control already gone can't show it.
+                try
+                {
+                    if (ReadThread == Thread.CurrentThread)
+                        this.BeginInvoke(new MethodInvoker(delegate { MessageBox.Show("파일을 읽는 도중 오류가 발생하였습니다.", "VTS Manager", MessageBoxButtons.OK, MessageBoxIcon.Error); }));
+                }
+                catch (Exception)
+                {
+                }
             }
             finally
             {
