@@ -186,6 +186,30 @@ namespace ConsoleManager.Tests
 			typeof(CMPortView).GetField("mSelectedItem", All).SetValue(pv, ports.Items[0]);
 			Menu(pv, "Port Reset");
 			AssertServed("command: /bin/portset reset 3");
+
+			// A local port that does not end in a number is reported, and nothing is run.
+			foreach (string local in new string[] { "", "7", "70x" })
+			{
+				PORT_INFO p = (PORT_INFO)ports.Items[0].Tag;
+				p.LocalPort = local;
+				ports.Items[0].Tag = p;
+				Reply = "OK";
+				Boxes.Clear();
+				Menu(pv, "Port Reset");
+				Assert.True(Until(delegate { return Boxes.Contains("Port 번호가 잘못되었습니다."); }, 5000), local);
+			}
+		}
+
+		[Fact]
+		public void CommanderWaitsForACommandThatWritesMuch()
+		{
+			// more output than a pipe holds (about 1.3 MB)
+			CMSysCommander c = new CMSysCommander();
+			c.Command = "seq";
+			c.Parameter = "1 200000";
+			DateTime start = DateTime.Now;
+			Assert.Equal("OK", c.ExecuteCommanderEx());
+			Assert.True(DateTime.Now - start < TimeSpan.FromSeconds(10));
 		}
 
 		[Fact]
@@ -260,6 +284,10 @@ namespace ConsoleManager.Tests
 			dv.ChangeDeviceInfo(d);
 			Assert.Equal(c.ClusterVTS_A, Stored("REAL", "sd1").DeviceIP);
 			CMSystem.SYSTEM_CLUSTER_PRIMARY = "YES";
+			// the tree's listeners (here the port list) are told on the UI thread, which owns the controls
+			int ui = Thread.CurrentThread.ManagedThreadId;
+			string told = "";
+			dv.SelectDeviceChange += delegate(object s, SelectDeviceChangeEventArgs e) { told += (Thread.CurrentThread.ManagedThreadId == ui) ? "UI " : "check thread "; };
 			// one pass of the online check, started as a PingTimer tick starts it
 			typeof(CMDeviceView).GetMethod("PingTimer_Tick", All).Invoke(dv, new object[] { null, EventArgs.Empty });
 			Assert.True(Until(delegate { return ((DEVICE_INFO)node.Tag).DeviceCluster.ClusterVTS_IsOn == "B"; }, 30000), Served());
@@ -268,6 +296,7 @@ namespace ConsoleManager.Tests
 			d = (DEVICE_INFO)node.Tag;
 			Assert.Equal(DeviceIp + " 12", d.DeviceIP + " " + node.ImageIndex);
 			Assert.Equal(DeviceIp, Stored("REAL", "sd1").DeviceIP);
+			Assert.Equal("UI ", told);
 		}
 	}
 }

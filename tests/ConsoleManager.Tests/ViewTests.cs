@@ -104,6 +104,27 @@ namespace ConsoleManager.Tests
 			Assert.Null(Node("racks"));
 			Assert.Null(Stored("REAL", "racks").DeviceNo);
 			Assert.NotNull(Stored("REAL", "vts1").DeviceNo);
+
+			// While another program holds the data file for writing, the insert fails (after the
+			// engine's wait): no group is added, and the user is told.
+			// (the data engine's connection, by reflection: the test project also sees System.Data's type of that name)
+			object other = Activator.CreateInstance(System.Reflection.Assembly.Load("OleDb").GetType("System.Data.OleDb.OleDbConnection"));
+			other.GetType().GetProperty("ConnectionString").SetValue(other, "Data Source=" + System.IO.Directory.GetFiles(root, "CM_DATA.vme", System.IO.SearchOption.AllDirectories)[0]);
+			Call(other, "Open");
+			object hold = Call(other, "BeginTransaction");
+			try
+			{
+				Select("Devices");
+				int count = tree.SelectedNode.Nodes.Count;
+				Menu(dv, "&New Group");
+				Assert.Equal(count, Node("Devices").Nodes.Count);
+				AssertBox("추가 작업도중 오류가 발생하였습니다.");
+			}
+			finally
+			{
+				Call(hold, "Rollback");
+				Call(other, "Close");
+			}
 		}
 
 		[Fact]
@@ -118,8 +139,12 @@ namespace ConsoleManager.Tests
 			DataObject data = new DataObject(new Bitmap(4, 4));
 			// A Windows device may not go into a group of real devices.
 			typeof(CMDeviceView).GetField("dragNode", All).SetValue(dv, Node("nt1"));
+			Call(tree, "OnDragEnter", new DragEventArgs(data, 0, at.X, at.Y, DragDropEffects.Move, DragDropEffects.None));
+			Assert.True(Ctl<Timer>(dv, "TreeTimer").Enabled);
 			Call(tree, "OnDragDrop", new DragEventArgs(data, 0, at.X, at.Y, DragDropEffects.Move, DragDropEffects.Move));
 			Assert.Equal("Windows", Node("nt1").Parent.Text);
+			// The refused drop ends the drag's edge scrolling too.
+			Assert.False(Ctl<Timer>(dv, "TreeTimer").Enabled);
 
 			Assert.True(CMDragHelper.ImageList_BeginDrag(((ImageList)Get(dv, "DeviceImageLstDrag")).Handle, 0, 0, 0));
 			typeof(CMDeviceView).GetField("dragNode", All).SetValue(dv, vts1);
@@ -171,6 +196,24 @@ namespace ConsoleManager.Tests
 				Click(d, "BtnOK_Click");
 			});
 			Assert.Equal("rack 4", StoredPort("100001", 0).PortMemo);
+		}
+
+		[Fact]
+		public void PortMenuDirectConnectOpensTheServer()
+		{
+			Select("vts1");
+			ListView list = Ctl<ListView>(pv, "PortList");
+			MouseDownOn(list, list.Items[0].Bounds);
+			PORT_INFO p = (PORT_INFO)list.Items[0].Tag;
+			p.DestIP = "127.0.0.5";
+			p.DestPort = "2323";
+			list.Items[0].Tag = p;
+			ConsoleConnectEventArgs opened = null;
+			pv.ConsoleConnect += delegate(object s, ConsoleConnectEventArgs e) { opened = e; };
+			// The port list's own menu item, dispatched by its caption.
+			pv.ExecMenuItem(Ctl<MenuItem>(pv, "Mnu_PortConnectDirect"));
+			Assert.NotNull(opened);
+			Assert.Equal("127.0.0.5 2323 EXTERNAL", opened.HostName + " " + opened.Port + " " + opened.Console);
 		}
 
 		[Fact]
