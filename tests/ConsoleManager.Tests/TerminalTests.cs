@@ -479,6 +479,36 @@ namespace ConsoleManager.Tests
 		}
 
 		[Fact]
+		public void CommandSendDialogSendsEachKeyOnceAndALineInLineMode()
+		{
+			TcpClient[] servers = OpenViewConsoles(1);
+			CMControl.Dialog.CMCommandSendDlg dlg = new CMControl.Dialog.CMCommandSendDlg(m_View);
+			try
+			{
+				dlg.Show(m_Main);
+				TextBox box = (TextBox)Get(dlg, "TxtSender");
+				ToolStripMenuItem sendLine = (ToolStripMenuItem)Get(dlg, "Mnu_SendLine");
+				// character mode, as the dialog opens: each key goes out as it is typed, and the
+				// menu offers no Send Line that would send the echoed keys again
+				Call(dlg, "TxtSender_KeyPress", box, new KeyPressEventArgs('a'));
+				if (sendLine.Enabled)
+					sendLine.PerformClick();
+				Call(dlg, "TxtSender_KeyPress", box, new KeyPressEventArgs('b'));
+				// line mode: the edited text goes out whole with a newline
+				((ToolStripMenuItem)Get(dlg, "Mnu_LineMode")).PerformClick();
+				Assert.True(sendLine.Enabled);
+				box.Text = "show";
+				sendLine.PerformClick();
+				Assert.Equal("abshow\n", Encoding.ASCII.GetString(Read(servers[0].GetStream(), 7)));
+			}
+			finally
+			{
+				dlg.Dispose();
+				CloseView(servers);
+			}
+		}
+
+		[Fact]
 		public void ExternalTerminalGetsTheAddressOrAsksForItsPath()
 		{
 			string dir = Path.Combine(Path.GetTempPath(), "cmterm-" + Guid.NewGuid().ToString("N"));

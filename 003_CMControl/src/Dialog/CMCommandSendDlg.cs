@@ -170,6 +170,7 @@ namespace CMControl.Dialog
             // 
             // Mnu_SendLine
             // 
+            this.Mnu_SendLine.Enabled = false;
             this.Mnu_SendLine.Name = "Mnu_SendLine";
             this.Mnu_SendLine.Size = new System.Drawing.Size(136, 22);
             this.Mnu_SendLine.Text = "Send Line";
