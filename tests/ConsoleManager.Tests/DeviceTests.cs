@@ -146,6 +146,8 @@ namespace ConsoleManager.Tests
 			Select("sd1");
 			string hash = "fw-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".hash";
 			string log = "";
+			Thread ui = Thread.CurrentThread;
+			bool offUi = false;
 			Modal<CMUpgradeFirmwareDlg>(delegate { Menu(dv, "Upgrade Firmware..."); }, delegate(CMUpgradeFirmwareDlg dlg)
 			{
 				ListView list = Ctl<ListView>(dlg, "DeviceList");
@@ -153,13 +155,36 @@ namespace ConsoleManager.Tests
 					i.Checked = i.Text == "sd1";
 				Ctl<TextBox>(dlg, "TxtHashFile").Text = hash;
 				Ctl<CMControlEx.IPAddressControl>(dlg, "TxtAddress").Text = "10.77.1.1";
-				Click(dlg, "BtnStart_Click");
 				TextBox view = Ctl<TextBox>(dlg, "TxtLogView");
-				Assert.True(Until(delegate { return view.Text.Contains("End Firware Upgrade!!"); }, 15000));
+				// the worker thread leaves the log and the buttons to the UI thread
+				view.TextChanged += delegate { if (Thread.CurrentThread != ui) offUi = true; };
+				Ctl<Control>(dlg, "BtnStart").EnabledChanged += delegate { if (Thread.CurrentThread != ui) offUi = true; };
+				Click(dlg, "BtnStart_Click");
+				Assert.True(Until(delegate { return view.Text.Contains("End Firware Upgrade!!") && Ctl<Control>(dlg, "BtnStart").Enabled; }, 15000));
 				log = view.Text;
 			});
 			Assert.Contains("[" + DeviceIp + "] OK-Code received!", log);
+			Assert.False(offUi, "a control was changed off the UI thread");
 			AssertServed("tftp server 10.77.1.1 hash file " + hash + ", answered OK");
+
+			// closed and disposed while the upgrade runs: the worker ends without an exception left
+			// on it, which would end the program (the test host only reports it)
+			object lost = null;
+			UnhandledExceptionEventHandler watch = delegate(object sender, UnhandledExceptionEventArgs e) { lost = e.ExceptionObject; };
+			AppDomain.CurrentDomain.UnhandledException += watch;
+			CMUpgradeFirmwareDlg closed = null;
+			Modal<CMUpgradeFirmwareDlg>(delegate { Menu(dv, "Upgrade Firmware..."); }, delegate(CMUpgradeFirmwareDlg dlg)
+			{
+				closed = dlg;
+				Ctl<TextBox>(dlg, "TxtHashFile").Text = hash;
+				Ctl<CMControlEx.IPAddressControl>(dlg, "TxtAddress").Text = "10.77.1.1";
+				Click(dlg, "BtnStart_Click");
+			});
+			closed.Dispose();
+			// a request sent before the close waits up to 1 s for its reply
+			Until(delegate { return false; }, 2500);
+			AppDomain.CurrentDomain.UnhandledException -= watch;
+			Assert.Null(lost);
 		}
 
 		[Fact]

@@ -208,8 +208,8 @@ namespace CMControl.Dialog
 		public CMUpgradeFirmwareDlg()
 		{
 			InitializeComponent();
-			// The worker thread reads DeviceList and writes TxtLogView and the buttons directly.
-			// This setting stops WinForms from throwing on those calls.
+			// The worker thread hands its reads of DeviceList and the text boxes and its writes to
+			// TxtLogView and the buttons to the UI thread (Invoke).
 			CheckForIllegalCrossThreadCalls = false;
 		}
 
@@ -275,14 +275,14 @@ namespace CMControl.Dialog
 
 				for (int i = 0; i < DeviceList.Items.Count; ++i)
 				{
-					if (DeviceList.Items[i].Checked == true)
+					if ((bool)this.Invoke(new Func<bool>(delegate { return DeviceList.Items[i].Checked; })) == true)
 					{
 						// A failing device is skipped, so the remaining checked devices are still
 						// sent.
 						try
 						{
-							object[] obj                     = SendRequest(TxtAddress.Text);
-							string   ip                      = DeviceList.Items[i].SubItems[1].Text;
+							object[] obj                     = (object[])this.Invoke(new Func<object[]>(delegate { return SendRequest(TxtAddress.Text); }));
+							string   ip                      = (string)this.Invoke(new Func<string>(delegate { return DeviceList.Items[i].SubItems[1].Text; }));
 
 							syncSocket.StartClient(ip, (byte[])obj[0], (int)obj[1]);
 						}
@@ -305,12 +305,15 @@ namespace CMControl.Dialog
 					// confirmed.
 					if (m_OKCode[4] == 241)
 					{
-						TxtLogView.AppendText("[" + temp.ip + "]" + " OK-Code received!\r\n");
-						TxtLogView.AppendText("Firmware upgrade! OK-Code from " + temp.ip);
+						this.Invoke(new MethodInvoker(delegate
+						{
+							TxtLogView.AppendText("[" + temp.ip + "]" + " OK-Code received!\r\n");
+							TxtLogView.AppendText("Firmware upgrade! OK-Code from " + temp.ip);
+						}));
 					}
 					else
 					{
-						TxtLogView.AppendText("[" + temp.ip + "]" + " OK-Code receive fail!\r\n");
+						this.Invoke(new MethodInvoker(delegate { TxtLogView.AppendText("[" + temp.ip + "]" + " OK-Code receive fail!\r\n"); }));
 					}
 				}
 			}
@@ -319,11 +322,22 @@ namespace CMControl.Dialog
 				// nothing
 			}
 
-			// This runs even after an exception, so the buttons are always enabled again.
-			TxtLogView.AppendText("End Firware Upgrade!!\r\n");
+			// This runs even after an exception, so the buttons are always enabled again; a dialog
+			// closed meanwhile has no window left to show them.
+			try
+			{
+				this.Invoke(new MethodInvoker(delegate
+				{
+					TxtLogView.AppendText("End Firware Upgrade!!\r\n");
 
-			BtnStart.Enabled = true;
-			BtnClose.Enabled = true;
+					BtnStart.Enabled = true;
+					BtnClose.Enabled = true;
+				}));
+			}
+			catch (Exception)
+			{
+				// nothing
+			}
 		}
 
 		private object[] SendRequest(string DeviceIP)
