@@ -188,6 +188,42 @@ namespace ConsoleManager.Tests
 		}
 
 		[Fact]
+		public void FirmwarePanelSendsTheUpgradeAndLogsOnTheUiThread()
+		{
+			// the panel twin of Upgrade Firmware, in the Preference dialog's panel area as it expects
+			AddStandIn("100001", "sd1", "1");
+			string hash = "fw-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".hash";
+			Thread ui = Thread.CurrentThread;
+			bool offUi = false;
+			CMConfigureDlg dlg = new CMConfigureDlg(dv);
+			try
+			{
+				dlg.Show(host);
+				CMPSetFirmware p = new CMPSetFirmware();
+				Ctl<Panel>(dlg, "DialogPanel").Controls.Clear();
+				Ctl<Panel>(dlg, "DialogPanel").Controls.Add(p);
+				Application.DoEvents();
+				ListView list = Ctl<ListView>(p, "DeviceList");
+				foreach (ListViewItem i in list.Items)
+					i.Checked = i.Text == "sd1";
+				Ctl<TextBox>(p, "TxtHashFile").Text = hash;
+				Ctl<CMControlEx.IPAddressControl>(p, "TxtAddress").Text = "10.77.1.1";
+				TextBox view = Ctl<TextBox>(p, "TxtLogView");
+				view.TextChanged += delegate { if (Thread.CurrentThread != ui) offUi = true; };
+				Ctl<Control>(p, "BtnStart").EnabledChanged += delegate { if (Thread.CurrentThread != ui) offUi = true; };
+				Click(p, "BtnStart_Click");
+				Assert.True(Until(delegate { return view.Text.Contains("End Firware Upgrade!!") && Ctl<Control>(p, "BtnStart").Enabled; }, 15000));
+				Assert.Contains("[" + DeviceIp + "] OK-Code received!", view.Text);
+				Assert.False(offUi, "a control was changed off the UI thread");
+				AssertServed("tftp server 10.77.1.1 hash file " + hash + ", answered OK");
+			}
+			finally
+			{
+				dlg.Dispose();
+			}
+		}
+
+		[Fact]
 		public void RebootAndPortResetRunPlinkWithTheDeviceCommands()
 		{
 			AddStandIn("100001", "sd1", "1");

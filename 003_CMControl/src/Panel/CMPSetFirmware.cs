@@ -270,12 +270,13 @@ namespace CMControl.Panel
 
                 for(int i=0; i<DeviceList.Items.Count; i++)
                 {
-                    if(DeviceList.Items[i].Checked)
+                    // The list and the text boxes are read, and the log and button written, on the UI thread.
+                    if((bool)this.Invoke(new Func<bool>(delegate { return DeviceList.Items[i].Checked; })))
                     {
                         try
                         {
-                            object[] ReqData = SendRequest(TxtAddress.Text);
-                            string DeviceIP = DeviceList.Items[i].SubItems[1].Text;
+                            object[] ReqData = (object[])this.Invoke(new Func<object[]>(delegate { return SendRequest(TxtAddress.Text); }));
+                            string DeviceIP = (string)this.Invoke(new Func<string>(delegate { return DeviceList.Items[i].SubItems[1].Text; }));
                             AsyncSocket.StartClient(DeviceIP, (byte[])ReqData[0], (int)ReqData[1]);
                         }
                         catch(Exception)
@@ -292,12 +293,15 @@ namespace CMControl.Panel
 
                     if(ret[4] == 0xF1)
                     {
-                        TxtLogView.AppendText("["+sd.ip+"] OK-Code received!\r\n");
-                        TxtLogView.AppendText("Firmware upgrade! OK-Code from "+sd.ip);
+                        this.Invoke(new MethodInvoker(delegate
+                        {
+                            TxtLogView.AppendText("["+sd.ip+"] OK-Code received!\r\n");
+                            TxtLogView.AppendText("Firmware upgrade! OK-Code from "+sd.ip);
+                        }));
                     }
                     else
                     {
-                        TxtLogView.AppendText("["+sd.ip+"] OK-Code receive fail!\r\n");
+                        this.Invoke(new MethodInvoker(delegate { TxtLogView.AppendText("["+sd.ip+"] OK-Code receive fail!\r\n"); }));
 
                     }
                 }
@@ -305,9 +309,18 @@ namespace CMControl.Panel
             catch(Exception)
             {
             }
-            TxtLogView.AppendText("End Firware Upgrade!!\r\n");
-            BtnStart.Enabled = true;
-            ((CMConfigureDlg)this.Parent.Parent).IsBusy = false;
+            try
+            {
+                this.Invoke(new MethodInvoker(delegate
+                {
+                    TxtLogView.AppendText("End Firware Upgrade!!\r\n");
+                    BtnStart.Enabled = true;
+                    ((CMConfigureDlg)this.Parent.Parent).IsBusy = false;
+                }));
+            }
+            catch(Exception)
+            {
+            }
         }
 
         private object[] SendRequest(string DeviceIP)
