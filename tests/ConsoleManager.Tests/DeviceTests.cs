@@ -122,11 +122,16 @@ namespace ConsoleManager.Tests
 				CMPProbeManual p = Ctl<CMPProbeManual>(dlg, "ProbeManual");
 				Click(p, "BtnAdd_Click");
 				Assert.Contains("장비명을 입력하여주세요.", Boxes.ToArray());
-				// the hidden ADDP lookup fills the fields from the device's reply
+				// the hidden ADDP lookup fills the fields from the device's reply, on the UI thread
 				Ctl<CMControlEx.IPAddressControl>(p, "TxtAddress").Text = DeviceIp;
-				Click(p, "BtnStart_Click");
+				Thread ui = Thread.CurrentThread;
+				bool offUi = false;
 				Control start = Ctl<Control>(p, "BtnStart");
+				Ctl<TextBox>(p, "TxtDevice").TextChanged += delegate { if (Thread.CurrentThread != ui) offUi = true; };
+				start.EnabledChanged += delegate { if (Thread.CurrentThread != ui) offUi = true; };
+				Click(p, "BtnStart_Click");
 				Assert.True(Until(delegate { return start.Enabled; }, 10000));
+				Assert.False(offUi, "a control was changed off the UI thread");
 				Assert.Equal("VTS-STANDIN 00-40-9D-5A-11-02 2.1 " + DeviceIp, Ctl<TextBox>(p, "TxtDevice").Text + " "
 					+ Ctl<TextBox>(p, "TxtMac").Text + " " + Ctl<TextBox>(p, "TxtVersion").Text + " "
 					+ Ctl<CMControlEx.IPAddressControl>(p, "TxtDeviceIP").Text);

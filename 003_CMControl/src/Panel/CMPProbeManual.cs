@@ -80,7 +80,7 @@ namespace CMControl.Panel
 				{
 					// Connecting a UDP socket fixes the peer for Send and Receive, and Receive
 					// then accepts datagrams only from that address.
-					socket.Connect(IPAddress.Parse(TxtAddress.Text),2362);
+					socket.Connect(IPAddress.Parse((string)AddrList[0]),2362);
 					// Receive gives up after 1500 ms with a SocketException. The catch below then
 					// leaves pf as the freshly created PAYLOAD_FORMAT.
 					socket.ReceiveTimeout = 1500;
@@ -101,24 +101,33 @@ namespace CMControl.Panel
 			catch(Exception) {}
 			#endregion
 		
-			// These fields are filled even when discovery failed, and the port is always reset to
-			// 23.
-			TxtDevice.Text	= pf.Get(ADDP_CODE.ADDP_NAME);
-			this.TxtMac.Text	= pf.Get(ADDP_CODE.ADDP_MAC);
-			this.TxtVersion.Text	= pf.Get(ADDP_CODE.ADDP_VERSION);
-			this.TxtDeviceIP.Text	= pf.Get(ADDP_CODE.ADDP_IPADDR);
-			this.TxtPortNo.Text	= "23";
+			// The controls and the dialog's busy flag are set on the UI thread; a dialog closed
+			// meanwhile has no window left for them.
+			try
+			{
+				this.Invoke(new MethodInvoker(delegate
+				{
+					// These fields are filled even when discovery failed, and the port is always reset to
+					// 23.
+					TxtDevice.Text	= pf.Get(ADDP_CODE.ADDP_NAME);
+					this.TxtMac.Text	= pf.Get(ADDP_CODE.ADDP_MAC);
+					this.TxtVersion.Text	= pf.Get(ADDP_CODE.ADDP_VERSION);
+					this.TxtDeviceIP.Text	= pf.Get(ADDP_CODE.ADDP_IPADDR);
+					this.TxtPortNo.Text	= "23";
 
-			TxtDevice.Enabled = true;
-			this.TxtMac.Enabled = true;
-			this.TxtVersion.Enabled = true;
-			this.TxtDeviceIP.Enabled = true;
+					TxtDevice.Enabled = true;
+					this.TxtMac.Enabled = true;
+					this.TxtVersion.Enabled = true;
+					this.TxtDeviceIP.Enabled = true;
 
-			BtnStart.Enabled = true;
-			BtnAdd.Enabled = true;
-			this.TxtPortNo.Enabled = true;
+					BtnStart.Enabled = true;
+					BtnAdd.Enabled = true;
+					this.TxtPortNo.Enabled = true;
 
-			((CMProbeDlg)this.Parent.Parent).IsBusy = false;
+					((CMProbeDlg)this.Parent.Parent).IsBusy = false;
+				}));
+			}
+			catch(Exception) {}
 		}
 
 		private void BtnAdd_Click(object sender, System.EventArgs e)
@@ -188,9 +197,8 @@ namespace CMControl.Panel
 		private void CMPProbeManual_Load(object sender, System.EventArgs e)
 		{
 			this.TxtPortNo.Value = new decimal(23);
-			// FindDevice sets these controls from its worker thread. This static switch turns off
-			// the WinForms cross-thread check for the whole process, so those writes do not throw
-			// InvalidOperationException.
+			// This static switch turns off the WinForms cross-thread check for the whole process.
+			// FindDevice hands its writes to these controls to the UI thread.
 			Control.CheckForIllegalCrossThreadCalls = false;
 		}
 
