@@ -61,6 +61,20 @@ namespace ConsoleManager.Tests
 			Assert.True(Until(delegate { return Served().Contains(text); }, 15000), "stand-in did not see: " + text + "\n" + Served());
 		}
 
+		/// <summary>The processes holding a UDP socket on the local port, as ss lists them ("pid=N,").</summary>
+		private static string UdpPortUsers(int port)
+		{
+			System.Diagnostics.ProcessStartInfo psi = new System.Diagnostics.ProcessStartInfo("ss", "-uanp sport = :" + port);
+			psi.UseShellExecute = false;
+			psi.RedirectStandardOutput = true;
+			using (System.Diagnostics.Process ss = System.Diagnostics.Process.Start(psi))
+			{
+				string text = ss.StandardOutput.ReadToEnd();
+				ss.WaitForExit();
+				return text;
+			}
+		}
+
 		/// <summary>The row a probe panel lists: name, address, version, MAC.</summary>
 		private static string Row(ListView list)
 		{
@@ -105,10 +119,17 @@ namespace ConsoleManager.Tests
 				Assert.True(Until(delegate { return start.Enabled; }, 20000));
 				ListView list = Ctl<ListView>(p, "ProbePortList");
 				Assert.Equal("VTS-STANDIN " + DeviceIp + " 2.1 00-40-9D-5A-11-02", Row(list));
+				// Start again soon after it is offered: the new probe gets UDP 2002 and finds the
+				// device again
+				Until(delegate { return false; }, 300);
+				Click(p, "BtnStart_Click");
+				Thread.Sleep(200);
+				Assert.True(Until(delegate { return start.Enabled; }, 20000));
+				Assert.Equal("VTS-STANDIN " + DeviceIp + " 2.1 00-40-9D-5A-11-02", Row(list));
+				// once Start is offered again, neither probe holds the port any more
+				Assert.DoesNotContain("pid=" + System.Diagnostics.Process.GetCurrentProcess().Id + ",", UdpPortUsers(2002));
 				list.Items[0].Checked = true;
 				Click(p, "BtnAdd_Click");
-				// the socket on UDP 2002 is closed at the 21st tick
-				Until(delegate { return false; }, 4000);
 			});
 			Assert.Equal(DeviceIp, Stored("REAL", "VTS-STANDIN").DeviceIP);
 		}

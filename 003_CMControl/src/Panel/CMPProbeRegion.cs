@@ -407,7 +407,7 @@ namespace CMControl.Panel {
 
         /// <summary>
         /// Ticks every 500 ms. Progress is probeCnt * 5, reaching 100 at tick 20. Tick 21, about
-        /// 10.5 s, ends the receive loop.
+        /// 10.5 s, ends the receive loop, and only then are Start and the dialog offered again.
         /// </summary>
         private void ProbeTimer_Tick(object sender, EventArgs e) {
             probeCnt++;
@@ -425,6 +425,9 @@ namespace CMControl.Panel {
                 this.probeCnt = 0;
                 ProbProg.Value = 100;
                 ProbeTimer.Stop();
+                // A new probe binds the same port, so it can start only once this socket is closed.
+                BtnStart.Enabled = true;
+                ((CMProbeDlg)(this.Parent.Parent)).IsBusy = false;
             } else {
                 ProbProg.Value = probeCnt * 5;
             }
@@ -432,8 +435,8 @@ namespace CMControl.Panel {
 
         /// <summary>
         /// Runs on the UI thread from the timer's 15th tick, about 7.5 s after start. Only packets
-        /// received by then are listed, and later replies are ignored. It is the only place that
-        /// re-enables the buttons and clears IsBusy.
+        /// received by then are listed, and later replies are ignored. It re-enables Add; Start and
+        /// IsBusy wait for the 21st tick, which closes the socket.
         /// </summary>
         private void parseProbedata() {
 
@@ -516,10 +519,8 @@ namespace CMControl.Panel {
 
             FixPic.Visible = true;
             ActivePic.Visible = false;
-            BtnStart.Enabled = true;
             BtnAdd.Enabled = true;
             ProbProg.Value = 100;
-            ((CMProbeDlg)(this.Parent.Parent)).IsBusy = false;
         }
 
         /// <summary>
