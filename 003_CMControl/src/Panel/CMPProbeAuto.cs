@@ -251,7 +251,8 @@ namespace CMControl.Panel
 
             ProbePortList.Items.Clear();
             ProbeTimer.Start();
-            DeviceList = new ArrayList();
+            // GetProbe adds to it on its thread while the timer's last tick reads it.
+            DeviceList = ArrayList.Synchronized(new ArrayList());
             ProbProg.Value = 0;
 
             ((CMProbeDlg)this.Parent.Parent).IsBusy = true;

@@ -313,7 +313,7 @@ namespace CMControl.Panel {
                 probeCnt = 0;
                 bthread = true;
 
-                PacketList = new ArrayList();
+                PacketList = ArrayList.Synchronized(new ArrayList());
                 Thread controlThread = new Thread(new ThreadStart(StartProbeRegion));
                 controlThread.IsBackground = true;
                 controlThread.Start();
@@ -357,7 +357,7 @@ namespace CMControl.Panel {
 
                         System.Console.WriteLine(epSend.Address + " " + Encoding.Default.GetString(devInfo.Packet));
                         // PacketList is appended here on the worker thread and read by
-                        // parseProbedata on the UI thread, without a lock.
+                        // parseProbedata on the UI thread, through its synchronized wrapper.
                         PacketList.Add(devInfo);
                     } catch(Exception) {
                     }
