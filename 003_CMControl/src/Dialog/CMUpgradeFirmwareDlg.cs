@@ -277,8 +277,8 @@ namespace CMControl.Dialog
 				{
 					if ((bool)this.Invoke(new Func<bool>(delegate { return DeviceList.Items[i].Checked; })) == true)
 					{
-						// A failing device is skipped, so the remaining checked devices are still
-						// sent.
+						// A failing device is logged and skipped, so the remaining checked devices
+						// are still sent.
 						try
 						{
 							object[] obj                     = (object[])this.Invoke(new Func<object[]>(delegate { return SendRequest(TxtAddress.Text); }));
@@ -288,7 +288,7 @@ namespace CMControl.Dialog
 						}
 						catch (Exception)
 						{
-							// nothing
+							this.Invoke(new MethodInvoker(delegate { TxtLogView.AppendText("[" + DeviceList.Items[i].SubItems[1].Text + "]" + " Request send fail!\r\n"); }));
 						}
 					}
 				}
@@ -299,7 +299,8 @@ namespace CMControl.Dialog
 				{
 					DalvaNor.SocketData temp      = (DalvaNor.SocketData)tempList[i];
 
-					byte[]     m_OKCode  = CMSystem.GetBytes(temp.data);
+					// A reply too short to hold the code counts as a failed one.
+					byte[]     m_OKCode  = temp.data.Length >= 12 ? CMSystem.GetBytes(temp.data) : new byte[5];
 
 					// Offset 4 is where the request carried 0xf0. Only 241 (0xf1) counts as
 					// confirmed.
@@ -362,7 +363,7 @@ namespace CMControl.Dialog
 			}
 
 			// The hash name starts at offset 16. Past 233 bytes the frame and checksum overrun the
-			// 256-byte buffers and throw, and that device is skipped.
+			// 256-byte buffers and throw, and that device is logged and skipped.
 			byte[] arrHashFile   = Encoding.Default.GetBytes(TxtHashFile.Text.Trim());
 
 			SendBuff[15]         = (byte)arrHashFile.Length;

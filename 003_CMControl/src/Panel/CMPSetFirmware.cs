@@ -281,6 +281,7 @@ namespace CMControl.Panel
                         }
                         catch(Exception)
                         {
+                            this.Invoke(new MethodInvoker(delegate { TxtLogView.AppendText("["+DeviceList.Items[i].SubItems[1].Text+"] Request send fail!\r\n"); }));
                             continue;
                         }
                     }
@@ -289,7 +290,8 @@ namespace CMControl.Panel
                 for(int i=0; i<list.Count; i++)
                 {
                     DalvaNor.SocketData sd = (DalvaNor.SocketData)list[i];
-                    byte[] ret = CMSystem.GetBytes(sd.data);							
+                    // A reply too short to hold the code counts as a failed one.
+                    byte[] ret = sd.data.Length >= 12 ? CMSystem.GetBytes(sd.data) : new byte[5];							
 
                     if(ret[4] == 0xF1)
                     {
