@@ -61,6 +61,20 @@ namespace ConsoleManager.Tests
 			Assert.True(Until(delegate { return Served().Contains(text); }, 15000), "stand-in did not see: " + text + "\n" + Served());
 		}
 
+		/// <summary>The processes holding a UDP socket on the local port, as ss lists them ("pid=N,").</summary>
+		private static string UdpPortUsers(int port)
+		{
+			System.Diagnostics.ProcessStartInfo psi = new System.Diagnostics.ProcessStartInfo("ss", "-uanp sport = :" + port);
+			psi.UseShellExecute = false;
+			psi.RedirectStandardOutput = true;
+			using (System.Diagnostics.Process ss = System.Diagnostics.Process.Start(psi))
+			{
+				string text = ss.StandardOutput.ReadToEnd();
+				ss.WaitForExit();
+				return text;
+			}
+		}
+
 		/// <summary>The row a probe panel lists: name, address, version, MAC.</summary>
 		private static string Row(ListView list)
 		{
@@ -105,10 +119,17 @@ namespace ConsoleManager.Tests
 				Assert.True(Until(delegate { return start.Enabled; }, 20000));
 				ListView list = Ctl<ListView>(p, "ProbePortList");
 				Assert.Equal("VTS-STANDIN " + DeviceIp + " 2.1 00-40-9D-5A-11-02", Row(list));
+				// Start again soon after it is offered: the new probe gets UDP 2002 and finds the
+				// device again
+				Until(delegate { return false; }, 300);
+				Click(p, "BtnStart_Click");
+				Thread.Sleep(200);
+				Assert.True(Until(delegate { return start.Enabled; }, 20000));
+				Assert.Equal("VTS-STANDIN " + DeviceIp + " 2.1 00-40-9D-5A-11-02", Row(list));
+				// once Start is offered again, neither probe holds the port any more
+				Assert.DoesNotContain("pid=" + System.Diagnostics.Process.GetCurrentProcess().Id + ",", UdpPortUsers(2002));
 				list.Items[0].Checked = true;
 				Click(p, "BtnAdd_Click");
-				// the socket on UDP 2002 is closed at the 21st tick
-				Until(delegate { return false; }, 4000);
 			});
 			Assert.Equal(DeviceIp, Stored("REAL", "VTS-STANDIN").DeviceIP);
 		}
@@ -122,11 +143,16 @@ namespace ConsoleManager.Tests
 				CMPProbeManual p = Ctl<CMPProbeManual>(dlg, "ProbeManual");
 				Click(p, "BtnAdd_Click");
 				Assert.Contains("장비명을 입력하여주세요.", Boxes.ToArray());
-				// the hidden ADDP lookup fills the fields from the device's reply
+				// the hidden ADDP lookup fills the fields from the device's reply, on the UI thread
 				Ctl<CMControlEx.IPAddressControl>(p, "TxtAddress").Text = DeviceIp;
-				Click(p, "BtnStart_Click");
+				Thread ui = Thread.CurrentThread;
+				bool offUi = false;
 				Control start = Ctl<Control>(p, "BtnStart");
+				Ctl<TextBox>(p, "TxtDevice").TextChanged += delegate { if (Thread.CurrentThread != ui) offUi = true; };
+				start.EnabledChanged += delegate { if (Thread.CurrentThread != ui) offUi = true; };
+				Click(p, "BtnStart_Click");
 				Assert.True(Until(delegate { return start.Enabled; }, 10000));
+				Assert.False(offUi, "a control was changed off the UI thread");
 				Assert.Equal("VTS-STANDIN 00-40-9D-5A-11-02 2.1 " + DeviceIp, Ctl<TextBox>(p, "TxtDevice").Text + " "
 					+ Ctl<TextBox>(p, "TxtMac").Text + " " + Ctl<TextBox>(p, "TxtVersion").Text + " "
 					+ Ctl<CMControlEx.IPAddressControl>(p, "TxtDeviceIP").Text);
@@ -146,6 +172,8 @@ namespace ConsoleManager.Tests
 			Select("sd1");
 			string hash = "fw-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".hash";
 			string log = "";
+			Thread ui = Thread.CurrentThread;
+			bool offUi = false;
 			Modal<CMUpgradeFirmwareDlg>(delegate { Menu(dv, "Upgrade Firmware..."); }, delegate(CMUpgradeFirmwareDlg dlg)
 			{
 				ListView list = Ctl<ListView>(dlg, "DeviceList");
@@ -153,13 +181,72 @@ namespace ConsoleManager.Tests
 					i.Checked = i.Text == "sd1";
 				Ctl<TextBox>(dlg, "TxtHashFile").Text = hash;
 				Ctl<CMControlEx.IPAddressControl>(dlg, "TxtAddress").Text = "10.77.1.1";
-				Click(dlg, "BtnStart_Click");
 				TextBox view = Ctl<TextBox>(dlg, "TxtLogView");
-				Assert.True(Until(delegate { return view.Text.Contains("End Firware Upgrade!!"); }, 15000));
+				// the worker thread leaves the log and the buttons to the UI thread
+				view.TextChanged += delegate { if (Thread.CurrentThread != ui) offUi = true; };
+				Ctl<Control>(dlg, "BtnStart").EnabledChanged += delegate { if (Thread.CurrentThread != ui) offUi = true; };
+				Click(dlg, "BtnStart_Click");
+				Assert.True(Until(delegate { return view.Text.Contains("End Firware Upgrade!!") && Ctl<Control>(dlg, "BtnStart").Enabled; }, 15000));
 				log = view.Text;
 			});
 			Assert.Contains("[" + DeviceIp + "] OK-Code received!", log);
+			Assert.False(offUi, "a control was changed off the UI thread");
 			AssertServed("tftp server 10.77.1.1 hash file " + hash + ", answered OK");
+
+			// closed and disposed while the upgrade runs: the worker ends without an exception left
+			// on it, which would end the program (the test host only reports it)
+			object lost = null;
+			UnhandledExceptionEventHandler watch = delegate(object sender, UnhandledExceptionEventArgs e) { lost = e.ExceptionObject; };
+			AppDomain.CurrentDomain.UnhandledException += watch;
+			CMUpgradeFirmwareDlg closed = null;
+			Modal<CMUpgradeFirmwareDlg>(delegate { Menu(dv, "Upgrade Firmware..."); }, delegate(CMUpgradeFirmwareDlg dlg)
+			{
+				closed = dlg;
+				Ctl<TextBox>(dlg, "TxtHashFile").Text = hash;
+				Ctl<CMControlEx.IPAddressControl>(dlg, "TxtAddress").Text = "10.77.1.1";
+				Click(dlg, "BtnStart_Click");
+			});
+			closed.Dispose();
+			// a request sent before the close waits up to 1 s for its reply
+			Until(delegate { return false; }, 2500);
+			AppDomain.CurrentDomain.UnhandledException -= watch;
+			Assert.Null(lost);
+		}
+
+		[Fact]
+		public void FirmwarePanelSendsTheUpgradeAndLogsOnTheUiThread()
+		{
+			// the panel twin of Upgrade Firmware, in the Preference dialog's panel area as it expects
+			AddStandIn("100001", "sd1", "1");
+			string hash = "fw-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".hash";
+			Thread ui = Thread.CurrentThread;
+			bool offUi = false;
+			CMConfigureDlg dlg = new CMConfigureDlg(dv);
+			try
+			{
+				dlg.Show(host);
+				CMPSetFirmware p = new CMPSetFirmware();
+				Ctl<Panel>(dlg, "DialogPanel").Controls.Clear();
+				Ctl<Panel>(dlg, "DialogPanel").Controls.Add(p);
+				Application.DoEvents();
+				ListView list = Ctl<ListView>(p, "DeviceList");
+				foreach (ListViewItem i in list.Items)
+					i.Checked = i.Text == "sd1";
+				Ctl<TextBox>(p, "TxtHashFile").Text = hash;
+				Ctl<CMControlEx.IPAddressControl>(p, "TxtAddress").Text = "10.77.1.1";
+				TextBox view = Ctl<TextBox>(p, "TxtLogView");
+				view.TextChanged += delegate { if (Thread.CurrentThread != ui) offUi = true; };
+				Ctl<Control>(p, "BtnStart").EnabledChanged += delegate { if (Thread.CurrentThread != ui) offUi = true; };
+				Click(p, "BtnStart_Click");
+				Assert.True(Until(delegate { return view.Text.Contains("End Firware Upgrade!!") && Ctl<Control>(p, "BtnStart").Enabled; }, 15000));
+				Assert.Contains("[" + DeviceIp + "] OK-Code received!", view.Text);
+				Assert.False(offUi, "a control was changed off the UI thread");
+				AssertServed("tftp server 10.77.1.1 hash file " + hash + ", answered OK");
+			}
+			finally
+			{
+				dlg.Dispose();
+			}
 		}
 
 		[Fact]
