@@ -50,12 +50,15 @@ namespace DalvaNor
         /// <param name="lengths">Data Length</param>
         public void StartClient(string host, byte[] data, int lengths)
         {
-            // Serialises StartClient calls, because the three ManualResetEvent fields are shared
+            // Serialises StartClient calls, because the two ManualResetEvent fields are shared
             // by every call on this instance.
             lock (this)
             {
                 try
                 {
+                    // Cleared here, as an earlier call on this instance has set them.
+                    sendDone.Reset();
+                    receiveDone.Reset();
 
                     // Establish the remote endpoint for the socket.
 
@@ -110,8 +113,8 @@ namespace DalvaNor
         }
 
         /// <summary>
-        /// Starts the first read. ReceiveCallback re-arms itself, so reads continue until the
-        /// socket is closed.
+        /// Starts the first read. ReceiveCallback re-arms itself, so reads continue until an empty
+        /// datagram arrives or the socket is closed.
         /// </summary>
         private void Receive(Socket client)
         {
@@ -154,7 +157,7 @@ namespace DalvaNor
 
                 Socket client = state.workSocket;
 
-                int bytesRead = 1;
+                int bytesRead = client.EndReceive(ar);
 
                 if (bytesRead > 0)
                 {
@@ -162,7 +165,10 @@ namespace DalvaNor
                     // On a connected socket, RemoteEndPoint is the endpoint passed to
                     // BeginConnect, not the sender of each datagram.
                     data.ip = ((IPEndPoint)client.RemoteEndPoint).Address.ToString();
-                    data.data = state.buffer;
+                    // A copy of the bytes received, as the next receive reuses the buffer.
+                    byte[] received = new byte[bytesRead];
+                    Array.Copy(state.buffer, received, bytesRead);
+                    data.data = received;
 
                     // Get the rest of the data.
 

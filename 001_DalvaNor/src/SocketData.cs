@@ -19,10 +19,10 @@ namespace DalvaNor
         public byte[] data
         {
             // Returns a new array with the bytes before the first zero byte, and copies again on
-            // every read. If _data holds no zero byte, a stays 0 and the result is empty.
+            // every read. If _data holds no zero byte, all of it is returned.
             get
             {
-                int a = 0;
+                int a = _data.Length;
 
                 for (int i = 0; i < _data.Length; i++)
                 {

@@ -1,6 +1,8 @@
 using System;
 using System.Drawing;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
 using System.Windows.Forms;
 using CMControl;
@@ -142,6 +144,8 @@ namespace ConsoleManager.Tests
 		public void UpgradeFirmwareSendsServerAndHashFileAndLogsTheOkCode()
 		{
 			AddStandIn("100001", "sd1", "1");
+			// a second device, here the same stand-in, is sent through the same socket object
+			AddStandIn("100002", "sd2", "1");
 			dv.InitDeviceTreeView();
 			Select("sd1");
 			string hash = "fw-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".hash";
@@ -150,7 +154,7 @@ namespace ConsoleManager.Tests
 			{
 				ListView list = Ctl<ListView>(dlg, "DeviceList");
 				foreach (ListViewItem i in list.Items)
-					i.Checked = i.Text == "sd1";
+					i.Checked = i.Text == "sd1" || i.Text == "sd2";
 				Ctl<TextBox>(dlg, "TxtHashFile").Text = hash;
 				Ctl<CMControlEx.IPAddressControl>(dlg, "TxtAddress").Text = "10.77.1.1";
 				Click(dlg, "BtnStart_Click");
@@ -159,7 +163,54 @@ namespace ConsoleManager.Tests
 				log = view.Text;
 			});
 			Assert.Contains("[" + DeviceIp + "] OK-Code received!", log);
+			// one OK code for each of the two requests, each reply logged once
+			Assert.Equal(2, log.Split(new string[] { "] OK-Code received!" }, StringSplitOptions.None).Length - 1);
 			AssertServed("tftp server 10.77.1.1 hash file " + hash + ", answered OK");
+		}
+
+		[Fact]
+		public void FirmwareRepliesAreEachKeptAndEachRequestWaitsForItsOwn()
+		{
+			// a device on this machine; to the first request it answers twice, OK then fail
+			byte[] ok = { 0xa8, 0x04, 0x15, 0xfc, 0xf1, 0x0a, 0x4d, 0x01, 0x02, 0xf1, 0x03, 0xf9 };
+			byte[] fail = { 0xa8, 0x04, 0x15, 0xfc, 0xf1, 0x0a, 0x4d, 0x01, 0x02, 0xf2, 0x03, 0xfa };
+			byte[] request = { 0xa8, 0x04, 0x15, 0xfc, 0xf0 };
+			using (UdpClient device = new UdpClient(new IPEndPoint(IPAddress.Loopback, 2362)))
+			{
+				DalvaNor.DalvaNorNonSyncSocket socket = new DalvaNor.DalvaNorNonSyncSocket();
+				System.Collections.ArrayList replies = socket.GetList();
+				Answer(device, 0, ok, fail);
+				socket.StartClient("127.0.0.1", request, 5);
+				Assert.Equal(2, replies.Count);
+				// in either order: the receive is started again before a reply is stored
+				string[] got = { BitConverter.ToString(((DalvaNor.SocketData)replies[0]).data), BitConverter.ToString(((DalvaNor.SocketData)replies[1]).data) };
+				Array.Sort(got);
+				Assert.Equal(new string[] { BitConverter.ToString(ok), BitConverter.ToString(fail) }, got);
+
+				// through the same object: a reply that ends with an empty datagram, then one that comes
+				// after 300 ms, which is still waited for
+				Answer(device, 0, ok, new byte[0]);
+				socket.StartClient("127.0.0.1", request, 5);
+				Assert.True(Until(delegate { return replies.Count == 3; }, 2000));
+				Answer(device, 300, ok);
+				socket.StartClient("127.0.0.1", request, 5);
+				Assert.Equal(4, replies.Count);
+			}
+		}
+
+		/// <summary>Answers the next request on the device's socket with the replies, after the delay.</summary>
+		private static void Answer(UdpClient device, int delay, params byte[][] replies)
+		{
+			Thread answer = new Thread(delegate()
+			{
+				IPEndPoint from = new IPEndPoint(IPAddress.Any, 0);
+				device.Receive(ref from);
+				Thread.Sleep(delay);
+				foreach (byte[] r in replies)
+					device.Send(r, r.Length, from);
+			});
+			answer.IsBackground = true;
+			answer.Start();
 		}
 
 		[Fact]
