@@ -167,19 +167,18 @@ namespace DalvaNor
             return (int)data + "";
         }
         /// <summary>
-        /// Joins the decimal text of each byte and then parses it: {0x00, 0x05} gives "05", then
-        /// "5". Empty input gives "". int.Parse throws OverflowException once the joined digits
-        /// exceed int range, and nothing here catches it.
+        /// Reads the bytes as one big-endian number and gives its decimal text: {0x03, 0x03} gives
+        /// "771". Empty input gives "".
         /// </summary>
         private string GetInt(byte[] data)
         {
             if (data.Length == 0) return "";
-            string ip = "";
+            long ip = 0;
             for (int i = 0; i < data.Length; i++)
             {
-                ip += (int)data[i];
+                ip = ip * 256 + data[i];
             }
-            return int.Parse(ip) + "";
+            return ip + "";
         }
         private string GetInt(byte data)
         {

@@ -68,11 +68,16 @@ namespace ConsoleManager.Tests
 			b.AddRange(new byte[] { 0x02, 4, 127, 0, 0, 1 });
 			b.Add(0x04); b.Add(3); b.AddRange(System.Text.Encoding.ASCII.GetBytes("vts"));
 			b.Add(0x14); b.Add(5); b.AddRange(System.Text.Encoding.ASCII.GetBytes("2.0.1"));
+			// numbers are big-endian: RealPort 771 in four bytes, and a four-byte value past int's range
+			b.AddRange(new byte[] { 0x0e, 4, 0x00, 0x00, 0x03, 0x03 });
+			b.AddRange(new byte[] { 0x16, 4, 0xff, 0xff, 0xff, 0xff });
 			DalvaNor.PAYLOAD_FORMAT pf = new DalvaNor.DalvaNorSocket().ParseMessage(b.ToArray());
 			Assert.Equal("00-40-9D-1A-2B-3C", pf.Get(DalvaNor.ADDP_CODE.ADDP_MAC));
 			Assert.Equal("127.0.0.1", pf.Get(DalvaNor.ADDP_CODE.ADDP_IPADDR));
 			Assert.Equal("vts", pf.Get(DalvaNor.ADDP_CODE.ADDP_NAME));
 			Assert.Equal("2.0.1", pf.Get(DalvaNor.ADDP_CODE.ADDP_VERSION));
+			Assert.Equal("771", pf.Get(DalvaNor.ADDP_CODE.ADDP_REALPORT));
+			Assert.Equal("4294967295", pf.Get(DalvaNor.ADDP_CODE.ADDP_IF_TYPE));
 			Assert.True(string.IsNullOrEmpty(new DalvaNor.DalvaNorSocket().ParseMessage(new byte[] { 1, 2, 3, 4, 5 }).Get(DalvaNor.ADDP_CODE.ADDP_NAME)));
 		}
 
