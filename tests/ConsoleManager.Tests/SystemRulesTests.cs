@@ -38,6 +38,39 @@ namespace ConsoleManager.Tests
 			Assert.Equal("Raw", CMSystem.GetProtocolName("4"));
 			Assert.Equal("Telnet", CMSystem.GetProtocolName("9"));
 		}
+
+		[Fact]
+		public void AppendingToAKoreanTextFileKeepsItReadable()
+		{
+			string file = System.IO.Path.GetTempFileName();
+			try
+			{
+				System.IO.File.WriteAllText(file, "장비 로그\r\n", System.Text.Encoding.GetEncoding("euc-kr"));
+				CMControl.Library.CMCommand.WriteFile(file, "추가 줄");
+				CMControl.Library.CMCommand.WriteFile(file, "끝");
+				Assert.Equal(new object[] { "장비 로그", "추가 줄", "끝" }, CMControl.Library.CMCommand.ReadFile(file).ToArray());
+			}
+			finally
+			{
+				System.IO.File.Delete(file);
+			}
+		}
+
+		[Fact]
+		public void SaveOpenWithRegistersTheExtensionAndItsOpenCommand()
+		{
+			new CMControl.Library.CMRegistry("SELNONOR").SaveOpenWith("vmetest", "VTSManager.vmetest", "ConsoleManager.exe");
+			try
+			{
+				Assert.Equal("VTSManager.vmetest", Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(".vmetest").GetValue(""));
+				Assert.Equal("ConsoleManager.exe %1", Microsoft.Win32.Registry.ClassesRoot.OpenSubKey("VTSManager.vmetest\\Shell\\open\\command").GetValue(""));
+			}
+			finally
+			{
+				Microsoft.Win32.Registry.ClassesRoot.DeleteSubKeyTree(".vmetest", false);
+				Microsoft.Win32.Registry.ClassesRoot.DeleteSubKeyTree("VTSManager.vmetest", false);
+			}
+		}
 	}
 }
 

@@ -102,7 +102,7 @@ namespace CMControl.Library
 			ArrayList AlCreditLog = new ArrayList();
             // OpenOrCreate means a missing file is created empty and an empty list comes back.
             FileStream fs = new FileStream(filename, FileMode.OpenOrCreate, FileAccess.Read);
-            StreamReader re = new StreamReader(fs, Encoding.GetEncoding("EUC_KR"));
+            StreamReader re = new StreamReader(fs, Encoding.GetEncoding("euc-kr"));
             re.BaseStream.Seek(0, SeekOrigin.Begin);
             while (re.Peek() > -1) {
 				AlCreditLog.Add(re.ReadLine());
@@ -120,9 +120,9 @@ namespace CMControl.Library
 		/// <param name="msg_tail">추가될 text</param>
 		public static void WriteFile(string filename, string msg_tail) {
 			ArrayList CreditLog = CMCommand.ReadFile(filename);
-			// Rewrites the whole file with the old lines plus msg_tail; CreateText writes UTF-8,
-			// not the EUC-KR used for reading.
-			StreamWriter wr = File.CreateText(filename);
+			// Rewrites the whole file with the old lines plus msg_tail, in the EUC-KR used for
+			// reading.
+			StreamWriter wr = new StreamWriter(filename, false, Encoding.GetEncoding("euc-kr"));
 			for (int i = 0; i < CreditLog.Count; i++) {
 				string str = (string)CreditLog[i];
 				wr.WriteLine(str);

@@ -108,10 +108,11 @@ namespace CMControl.Library
                     name = name.Substring(0, n);
                 else
                     name = "";
-                // The path is built as in getRegKeyFromCurrentUser, prefixed by sRootName.
-                r = Registry.ClassesRoot.OpenSubKey(sRootName + "\\" + name, true);
+                // The path is built as in getRegKeyFromCurrentUser, but from the root of
+                // HKEY_CLASSES_ROOT, where the shell looks for extensions and file types.
+                r = Registry.ClassesRoot.OpenSubKey(name, true);
                 if (r == null)
-                    r = Registry.ClassesRoot.CreateSubKey(sRootName + "\\" + name);
+                    r = Registry.ClassesRoot.CreateSubKey(name);
                 return r;
             }
             catch (Exception e2)
@@ -195,10 +196,11 @@ namespace CMControl.Library
         {
             try
             {
-                rKey = getRegKeyFromClassesRoot("." + extention);
+                // The trailing backslash leaves the empty value name, so the key itself is opened.
+                rKey = getRegKeyFromClassesRoot("." + extention + "\\");
                 rKey.SetValue("", FileType);
                 rKey.Close();
-                rKey = getRegKeyFromClassesRoot(FileType + "\\Shell\\open\\command");
+                rKey = getRegKeyFromClassesRoot(FileType + "\\Shell\\open\\command\\");
                 // The shell puts the opened file's path in place of %1.
                 rKey.SetValue("", ApplicationPath + " %1");
                 rKey.Close();
