@@ -203,9 +203,10 @@ namespace CMControl
         {
             try
             {
-                // The ':' is only searched for from index 18 on. If there is none, IndexOf gives
-                // -1, so startIdx is 0.
+                // The ':' is only searched for from index 18 on. If there is none, there is no
+                // port name.
                 int startIdx = syslog.IndexOf(":", 18) +1;
+                if (startIdx == 0) return "";
                 int portNameLength = syslog.IndexOf("[") - startIdx;             
                 return syslog.Substring(startIdx, portNameLength).Trim();
             }
@@ -263,11 +264,11 @@ namespace CMControl
 
             try
             {
-                // System lines have no port part. The message is everything after the first space
-                // at or after index 15.
+                // System lines have no port part. The message is everything after the device-name
+                // word that starts at the first space at or after index 15.
                 int startIdx = syslog.IndexOf(" ", 15);
-                int deviceNameLength = syslog.IndexOf(" ", startIdx);
-                return syslog.Substring(startIdx).Trim();
+                int deviceNameLength = syslog.IndexOf(" ", startIdx + 1) - startIdx;
+                return syslog.Substring(startIdx + deviceNameLength).Trim();
             }
             catch (System.Exception)
             {

@@ -132,7 +132,7 @@ namespace ConsoleManager.Tests
 			SyslogFormat system = new SyslogFormat("10.0.0.1", "Jan  1 10:00:00 vts01 Port Setting Changed!!");
 			Assert.Equal("0", system.Device);
 			Assert.Equal("", system.PortName);
-			Assert.Equal("vts01 Port Setting Changed!!", system.Syslog);
+			Assert.Equal("Port Setting Changed!!", system.Syslog);
 		}
 	}
 }
