@@ -51,9 +51,15 @@ namespace CMControl
                     lock (this)
                     {
                         StreamWriter SW = File.AppendText(log_file_name);
-                        SW.WriteLine("{0}", strMsg);
-                        SW.Flush();
-                        SW.Close();
+                        try
+                        {
+                            SW.WriteLine("{0}", strMsg);
+                            SW.Flush();
+                        }
+                        finally
+                        {
+                            SW.Close();
+                        }
 
                     }
                 }
@@ -73,7 +79,7 @@ namespace CMControl
                  File.Open(log_file_name, FileMode.CreateNew).Close();
             }
              
-            FileStream fs = File.Open(log_file_name, FileMode.Open, FileAccess.Read);
+            FileStream fs = File.Open(log_file_name, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             StreamReader streamReader = new StreamReader(fs, enc);
             streamReader.BaseStream.Seek(0, SeekOrigin.Begin);
             while (streamReader.Peek() > -1)
@@ -103,7 +109,7 @@ namespace CMControl
             }
 
 
-            FileStream ffs = File.Open(log_file_name, FileMode.Open, FileAccess.Read);
+            FileStream ffs = File.Open(log_file_name, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             StreamReader streamReader = new StreamReader(ffs, enc);
             streamReader.BaseStream.Seek(0, SeekOrigin.Begin);
             while (streamReader.Peek() > -1)

@@ -276,6 +276,19 @@ namespace ConsoleManager.Tests
 		}
 
 		[Fact]
+		public void ViewLogReadsTheDaysLogWhileALineIsWritten()
+		{
+			CMLogManager.GetInstance().SetLog("Import Data : marker");
+			string day = DateTime.Now.ToString("yyyyMMdd");
+			// as SetLog holds the file on another thread while it appends a line
+			using (StreamWriter writer = File.AppendText(CMSystem.SYSTEM_LOG_PATH + "LOG_MGR_" + day + ".log"))
+			{
+				Assert.Contains("Import Data : marker", CMLogManager.GetInstance().GetDateLog(day).ToString());
+				Assert.Contains("Import Data : marker", CMLogManager.GetInstance().GetCurrentLog().ToString());
+			}
+		}
+
+		[Fact]
 		public void ManualParametersCreateThePortsAndReportExistingOnes()
 		{
 			DEVICE_INFO dev = AddVts("vts", "127.0.0.2", "1");
