@@ -593,59 +593,64 @@ namespace CMControl
 			sr.BaseStream.Seek(0, SeekOrigin.Begin);
 					
 			Hashtable ht = new Hashtable();
-			while(sr.Peek() > -1)
+			try
 			{
-				string line = sr.ReadLine();
-				// Lines of four characters or fewer are skipped; longer lines without "=" throw
-				// from Substring because IndexOf returns -1.
-				if(line.Trim().Length > 4)
+				while(sr.Peek() > -1)
 				{
-					string key = line.Substring(0, line.IndexOf("=")).Trim().ToUpper();
-					string val = line.Substring(line.IndexOf("=")+1).Trim();
-				
-					// SNMP_USE_GLOBAL closes a record, so it must be the last key of each block;
-					// keys after the final one are discarded.
-					if(key.Equals("SNMP_USE_GLOBAL"))
+					string line = sr.ReadLine();
+					// Lines of four characters or fewer are skipped; longer lines without "=" throw
+					// from Substring because IndexOf returns -1.
+					if(line.Trim().Length > 4)
 					{
-						// Hashtable.Add throws on a repeated key within one block, which aborts
-						// the whole read.
-						ht.Add(key, val);
+						string key = line.Substring(0, line.IndexOf("=")).Trim().ToUpper();
+						string val = line.Substring(line.IndexOf("=")+1).Trim();
+				
+						// SNMP_USE_GLOBAL closes a record, so it must be the last key of each block;
+						// keys after the final one are discarded.
+						if(key.Equals("SNMP_USE_GLOBAL"))
+						{
+							// Hashtable.Add throws on a repeated key within one block, which aborts
+							// the whole read.
+							ht.Add(key, val);
 
-						try
-						{
-							// LISTEN 포트의 중복을 방지한다.
-							bool overlap = true;
-							for (int i = 0; i < retList.Count; i++)
+							try
 							{
-								Hashtable tmpHt = (Hashtable)retList[i];
-								if (tmpHt != null && ht["LOCALPORT"] != null)
+								// LISTEN 포트의 중복을 방지한다.
+								bool overlap = true;
+								for (int i = 0; i < retList.Count; i++)
 								{
-									if (tmpHt["LOCALPORT"].ToString().Equals(ht["LOCALPORT"].ToString()))
-										overlap = false;
+									Hashtable tmpHt = (Hashtable)retList[i];
+									if (tmpHt != null && tmpHt["LOCALPORT"] != null && ht["LOCALPORT"] != null)
+									{
+										if (tmpHt["LOCALPORT"].ToString().Equals(ht["LOCALPORT"].ToString()))
+											overlap = false;
+									}
 								}
+								if (overlap)
+									retList.Add(ht);
 							}
-							if (overlap)
-								retList.Add(ht);
+							catch (Exception)
+							{
+							}
+							// A fresh table starts the next record even when this one was dropped.
+							ht = new Hashtable();
 						}
-						catch (Exception)
+						else
 						{
+							ht.Add(key, val);
 						}
-						// A fresh table starts the next record even when this one was dropped.
-						ht = new Hashtable();
 					}
 					else
 					{
-						ht.Add(key, val);
+						Console.WriteLine("ERROR");
 					}
 				}
-				else
-				{
-					Console.WriteLine("ERROR");
-				}
 			}
-
-			sr.Close();
-			fs.Close();
+			finally
+			{
+				sr.Close();
+				fs.Close();
+			}
 
 			return retList;
 		}
