@@ -45,6 +45,10 @@ namespace CMControl.Library
         {
           System.Console.WriteLine(ex.ToString());
         }
+        finally
+        {
+          LocalSock.Close();
+        }
       }
     }
 }

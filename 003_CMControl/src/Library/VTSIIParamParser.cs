@@ -109,43 +109,49 @@ namespace CMControl.Library
             int delNum = 1;
 
             string portNo = "";
-            while (sr.Peek() > -1)
+            try
             {
-                try
+                while (sr.Peek() > -1)
                 {
-                    string true_str = sr.ReadLine();
-                    //portinfo.portNo를 "/serial/serial_config/*8/str/path = /dev/plat/tty9
-                    //에서 8을 발라 8을 셋팅함.
-                    if (true_str.IndexOf("/serial/serial_config/ports/*") == 0)
+                    try
                     {
-                        portNo = true_str.Substring(true_str.IndexOf("*") + 1);
-                        portNo = portNo.Substring(0, portNo.IndexOf("/"));
+                        string true_str = sr.ReadLine();
+                        //portinfo.portNo를 "/serial/serial_config/*8/str/path = /dev/plat/tty9
+                        //에서 8을 발라 8을 셋팅함.
+                        if (true_str.IndexOf("/serial/serial_config/ports/*") == 0)
+                        {
+                            portNo = true_str.Substring(true_str.IndexOf("*") + 1);
+                            portNo = portNo.Substring(0, portNo.IndexOf("/"));
+                        }
+
+                        // Lines of four characters or fewer after trimming are skipped. A line without
+                        // "=", or a key already seen, throws and is silently skipped. The key is the
+                        // uppercased last path segment, e.g. ".../str/path = x" gives PATH.
+                        if (true_str.Trim().Length > 4)
+                        {
+                            string[] tmparr = new string[2];
+                            string key = true_str.Substring(0, true_str.IndexOf("=")).Trim().ToUpper();
+                            string value = true_str.Substring(true_str.IndexOf("=") + 1).Trim();
+                            key = key.Substring(key.LastIndexOf("/") + 1);
+
+                            portinfo.Add(key, value);
+                        }
                     }
-
-                    // Lines of four characters or fewer after trimming are skipped. A line without
-                    // "=", or a key already seen, throws and is silently skipped. The key is the
-                    // uppercased last path segment, e.g. ".../str/path = x" gives PATH.
-                    if (true_str.Trim().Length > 4)
+                    catch (Exception)
                     {
-                        string[] tmparr = new string[2];
-                        string key = true_str.Substring(0, true_str.IndexOf("=")).Trim().ToUpper();
-                        string value = true_str.Substring(true_str.IndexOf("=") + 1).Trim();
-                        key = key.Substring(key.LastIndexOf("/") + 1);
 
-                        portinfo.Add(key, value);
                     }
                 }
-                catch (Exception)
-                {
 
-                }
+                // PORT_NO is added last and is always present, so a file with no matching line gets an
+                // empty number. If the file already holds a PORT_NO key, Add throws here.
+                portinfo.Add("PORT_NO", portNo);
             }
-
-            // PORT_NO is added last and is always present, so a file with no matching line gets an
-            // empty number. If the file already holds a PORT_NO key, Add throws here.
-            portinfo.Add("PORT_NO", portNo);
-            sr.Close();
-            fs.Close();
+            finally
+            {
+                sr.Close();
+                fs.Close();
+            }
 
             return portinfo;
         }
