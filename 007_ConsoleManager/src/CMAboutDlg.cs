@@ -21,7 +21,7 @@ namespace ConsoleManager
             InitializeComponent();
 
             //라벨에 "VTS Manager"문자열 대치.
-            TxtLabel_01.Text = "VTS Manager Version 2.0.2";
+            TxtLabel_01.Text = CMMessage.Message.ABOUT_PROGRAM_INFO;
             TxtLabel_02.Text = "Copyright © 2007 Selnonor Technologies, Inc.";
             LnkInc.Text = "Selnonor Technologies, Inc.";
         }

@@ -275,7 +275,7 @@ namespace Garmeto.Client
 			set
 			{
 				m_SSH.m_Regex = null;
-				if (value.StartsWith("regex:"))
+				if (value != null && value.StartsWith("regex:"))
 				{
 					m_SSH.m_Regex = new System.Text.RegularExpressions.Regex(value.Substring(6));
 					m_SSH.m_Prompt = System.Text.Encoding.ASCII.GetBytes(value.Substring(6).ToCharArray());
