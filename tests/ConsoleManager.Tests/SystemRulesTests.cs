@@ -38,6 +38,39 @@ namespace ConsoleManager.Tests
 			Assert.Equal("Raw", CMSystem.GetProtocolName("4"));
 			Assert.Equal("Telnet", CMSystem.GetProtocolName("9"));
 		}
+
+		[Fact]
+		public void AppendingToAKoreanTextFileKeepsItReadable()
+		{
+			string file = System.IO.Path.GetTempFileName();
+			try
+			{
+				System.IO.File.WriteAllText(file, "장비 로그\r\n", System.Text.Encoding.GetEncoding("euc-kr"));
+				CMControl.Library.CMCommand.WriteFile(file, "추가 줄");
+				CMControl.Library.CMCommand.WriteFile(file, "끝");
+				Assert.Equal(new object[] { "장비 로그", "추가 줄", "끝" }, CMControl.Library.CMCommand.ReadFile(file).ToArray());
+			}
+			finally
+			{
+				System.IO.File.Delete(file);
+			}
+		}
+
+		[Fact]
+		public void SaveOpenWithRegistersTheExtensionAndItsOpenCommand()
+		{
+			new CMControl.Library.CMRegistry("SELNONOR").SaveOpenWith("vmetest", "VTSManager.vmetest", "ConsoleManager.exe");
+			try
+			{
+				Assert.Equal("VTSManager.vmetest", Microsoft.Win32.Registry.ClassesRoot.OpenSubKey(".vmetest").GetValue(""));
+				Assert.Equal("ConsoleManager.exe %1", Microsoft.Win32.Registry.ClassesRoot.OpenSubKey("VTSManager.vmetest\\Shell\\open\\command").GetValue(""));
+			}
+			finally
+			{
+				Microsoft.Win32.Registry.ClassesRoot.DeleteSubKeyTree(".vmetest", false);
+				Microsoft.Win32.Registry.ClassesRoot.DeleteSubKeyTree("VTSManager.vmetest", false);
+			}
+		}
 	}
 }
 
@@ -68,11 +101,16 @@ namespace ConsoleManager.Tests
 			b.AddRange(new byte[] { 0x02, 4, 127, 0, 0, 1 });
 			b.Add(0x04); b.Add(3); b.AddRange(System.Text.Encoding.ASCII.GetBytes("vts"));
 			b.Add(0x14); b.Add(5); b.AddRange(System.Text.Encoding.ASCII.GetBytes("2.0.1"));
+			// numbers are big-endian: RealPort 771 in four bytes, and a four-byte value past int's range
+			b.AddRange(new byte[] { 0x0e, 4, 0x00, 0x00, 0x03, 0x03 });
+			b.AddRange(new byte[] { 0x16, 4, 0xff, 0xff, 0xff, 0xff });
 			DalvaNor.PAYLOAD_FORMAT pf = new DalvaNor.DalvaNorSocket().ParseMessage(b.ToArray());
 			Assert.Equal("00-40-9D-1A-2B-3C", pf.Get(DalvaNor.ADDP_CODE.ADDP_MAC));
 			Assert.Equal("127.0.0.1", pf.Get(DalvaNor.ADDP_CODE.ADDP_IPADDR));
 			Assert.Equal("vts", pf.Get(DalvaNor.ADDP_CODE.ADDP_NAME));
 			Assert.Equal("2.0.1", pf.Get(DalvaNor.ADDP_CODE.ADDP_VERSION));
+			Assert.Equal("771", pf.Get(DalvaNor.ADDP_CODE.ADDP_REALPORT));
+			Assert.Equal("4294967295", pf.Get(DalvaNor.ADDP_CODE.ADDP_IF_TYPE));
 			Assert.True(string.IsNullOrEmpty(new DalvaNor.DalvaNorSocket().ParseMessage(new byte[] { 1, 2, 3, 4, 5 }).Get(DalvaNor.ADDP_CODE.ADDP_NAME)));
 		}
 
@@ -94,7 +132,7 @@ namespace ConsoleManager.Tests
 			SyslogFormat system = new SyslogFormat("10.0.0.1", "Jan  1 10:00:00 vts01 Port Setting Changed!!");
 			Assert.Equal("0", system.Device);
 			Assert.Equal("", system.PortName);
-			Assert.Equal("vts01 Port Setting Changed!!", system.Syslog);
+			Assert.Equal("Port Setting Changed!!", system.Syslog);
 		}
 	}
 }
