@@ -84,6 +84,25 @@ namespace ConsoleManager.Tests
 			ListViewItem i = list.Items[0];
 			return i.Text + " " + i.SubItems[1].Text + " " + i.SubItems[2].Text + " " + i.SubItems[3].Text;
 		}
+
+		/// <summary>Upgrade Firmware in the dialog or its panel twin: checks the named devices, starts, waits
+		/// for the end; the log and the buttons are changed on the UI thread only. Returns the log.</summary>
+		private string Upgrade(Control form, string hash, params string[] devices)
+		{
+			Thread ui = Thread.CurrentThread;
+			bool offUi = false;
+			foreach (ListViewItem i in Ctl<ListView>(form, "DeviceList").Items)
+				i.Checked = Array.IndexOf(devices, i.Text) >= 0;
+			Ctl<TextBox>(form, "TxtHashFile").Text = hash;
+			Ctl<CMControlEx.IPAddressControl>(form, "TxtAddress").Text = "10.77.1.1";
+			TextBox view = Ctl<TextBox>(form, "TxtLogView");
+			view.TextChanged += delegate { if (Thread.CurrentThread != ui) offUi = true; };
+			Ctl<Control>(form, "BtnStart").EnabledChanged += delegate { if (Thread.CurrentThread != ui) offUi = true; };
+			Click(form, "BtnStart_Click");
+			Assert.True(Until(delegate { return view.Text.Contains("End Firware Upgrade!!") && Ctl<Control>(form, "BtnStart").Enabled; }, 15000));
+			Assert.False(offUi, "a control was changed off the UI thread");
+			return view.Text;
+		}
 		#endregion
 
 		[Fact]
@@ -176,25 +195,11 @@ namespace ConsoleManager.Tests
 			Select("sd1");
 			string hash = "fw-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".hash";
 			string log = "";
-			Thread ui = Thread.CurrentThread;
-			bool offUi = false;
 			Modal<CMUpgradeFirmwareDlg>(delegate { Menu(dv, "Upgrade Firmware..."); }, delegate(CMUpgradeFirmwareDlg dlg)
 			{
-				ListView list = Ctl<ListView>(dlg, "DeviceList");
-				foreach (ListViewItem i in list.Items)
-					i.Checked = i.Text == "sd1" || i.Text == "sd2";
-				Ctl<TextBox>(dlg, "TxtHashFile").Text = hash;
-				Ctl<CMControlEx.IPAddressControl>(dlg, "TxtAddress").Text = "10.77.1.1";
-				TextBox view = Ctl<TextBox>(dlg, "TxtLogView");
-				// the worker thread leaves the log and the buttons to the UI thread
-				view.TextChanged += delegate { if (Thread.CurrentThread != ui) offUi = true; };
-				Ctl<Control>(dlg, "BtnStart").EnabledChanged += delegate { if (Thread.CurrentThread != ui) offUi = true; };
-				Click(dlg, "BtnStart_Click");
-				Assert.True(Until(delegate { return view.Text.Contains("End Firware Upgrade!!") && Ctl<Control>(dlg, "BtnStart").Enabled; }, 15000));
-				log = view.Text;
+				log = Upgrade(dlg, hash, "sd1", "sd2");
 			});
 			Assert.Contains("[" + DeviceIp + "] OK-Code received!", log);
-			Assert.False(offUi, "a control was changed off the UI thread");
 			// one OK code for each of the two requests, each reply logged once
 			Assert.Equal(2, log.Split(new string[] { "] OK-Code received!" }, StringSplitOptions.None).Length - 1);
 			AssertServed("tftp server 10.77.1.1 hash file " + hash + ", answered OK");
@@ -225,8 +230,6 @@ namespace ConsoleManager.Tests
 			// the panel twin of Upgrade Firmware, in the Preference dialog's panel area as it expects
 			AddStandIn("100001", "sd1", "1");
 			string hash = "fw-" + Guid.NewGuid().ToString("N").Substring(0, 8) + ".hash";
-			Thread ui = Thread.CurrentThread;
-			bool offUi = false;
 			CMConfigureDlg dlg = new CMConfigureDlg(dv);
 			try
 			{
@@ -235,18 +238,7 @@ namespace ConsoleManager.Tests
 				Ctl<Panel>(dlg, "DialogPanel").Controls.Clear();
 				Ctl<Panel>(dlg, "DialogPanel").Controls.Add(p);
 				Application.DoEvents();
-				ListView list = Ctl<ListView>(p, "DeviceList");
-				foreach (ListViewItem i in list.Items)
-					i.Checked = i.Text == "sd1";
-				Ctl<TextBox>(p, "TxtHashFile").Text = hash;
-				Ctl<CMControlEx.IPAddressControl>(p, "TxtAddress").Text = "10.77.1.1";
-				TextBox view = Ctl<TextBox>(p, "TxtLogView");
-				view.TextChanged += delegate { if (Thread.CurrentThread != ui) offUi = true; };
-				Ctl<Control>(p, "BtnStart").EnabledChanged += delegate { if (Thread.CurrentThread != ui) offUi = true; };
-				Click(p, "BtnStart_Click");
-				Assert.True(Until(delegate { return view.Text.Contains("End Firware Upgrade!!") && Ctl<Control>(p, "BtnStart").Enabled; }, 15000));
-				Assert.Contains("[" + DeviceIp + "] OK-Code received!", view.Text);
-				Assert.False(offUi, "a control was changed off the UI thread");
+				Assert.Contains("[" + DeviceIp + "] OK-Code received!", Upgrade(p, hash, "sd1"));
 				AssertServed("tftp server 10.77.1.1 hash file " + hash + ", answered OK");
 			}
 			finally
