@@ -20,9 +20,7 @@ namespace RalteRo
 		{
 			ObjectQuery query = new ObjectQuery("SELECT * FROM Win32_NetworkAdapter");
 			ManagementObjectSearcher searcher = new ManagementObjectSearcher(query);
-			ManagementObject queryObj;
-			foreach (ManagementObject queryObj_loopVariable in searcher.Get()) {
-				queryObj = queryObj_loopVariable;
+			foreach (ManagementObject queryObj in searcher.Get()) {
 				if (!(queryObj["MACAddress"] == null)) {
 					System.Console.WriteLine(queryObj["MACAddress"].ToString());
 				}
