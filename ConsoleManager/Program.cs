@@ -51,11 +51,11 @@ namespace ConsoleManager
         private const int WM_SYSKEYDOWN = 0x0104;
         private const int VK_F4 = 0x73;
 
-        private Object m_obj;
+        private Object m_mainForm;
 
-        public MessageFilter(Object obj)
+        public MessageFilter(Object mainForm)
         {
-            m_obj = obj;
+            m_mainForm = mainForm;
         }
 
         #region IMessageFilter 멤버
@@ -64,9 +64,9 @@ namespace ConsoleManager
         {
             if (m.Msg == WM_SYSKEYDOWN)
             {
-                // m_obj must be a ConsoleManager, or the cast throws InvalidCastException.
+                // m_mainForm must be a ConsoleManager, or the cast throws InvalidCastException.
                 if ((int)m.WParam == VK_F4
-                && m_obj != null && ((ConsoleManager)m_obj).IsLogin())
+                && m_mainForm != null && ((ConsoleManager)m_mainForm).IsLogin())
                 {
                     return true;
                 }
