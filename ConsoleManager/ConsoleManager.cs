@@ -348,11 +348,11 @@ namespace ConsoleManager
 			CMConnection.DeadDB += new CantDBEventHandler(Connection_DeadDB);
 		}
 
-		private static string GetSetting(CMRegistry reg, string name, string value)
+		private static string GetSetting(CMRegistry reg, string name, string defaultValue)
 		{
 			object data = reg[SUB + name];
 			if (data == null || data.ToString().Equals(""))
-				return value;
+				return defaultValue;
 			return data.ToString();
 		}
 
