@@ -676,18 +676,18 @@ namespace ConsoleManager
 			SetMenuEnabled(MnuPort, IsLogin() ? PortView.PortCtxMenu : null, IsLogin() && PortView.PortCtxMenu.MenuItems[0].Enabled);
 		}
 
-		private void SetMenuEnabled(Menu main, Menu ctx, bool other)
+		private void SetMenuEnabled(Menu main, Menu ctx, bool fallback)
 		{
 			foreach (MenuItem item in main.MenuItems)
 			{
 				if (item.MenuItems.Count > 0)
 				{
-					SetMenuEnabled(item, ctx, other);
+					SetMenuEnabled(item, ctx, fallback);
 				}
 				else if (!item.Text.Equals("-"))
 				{
 					MenuItem src = (ctx == null) ? null : FindMenuItem(ctx, item.Text.ToUpper().Replace("&", ""));
-					item.Enabled = (src == null) ? other : src.Enabled;
+					item.Enabled = (src == null) ? fallback : src.Enabled;
 				}
 			}
 		}
