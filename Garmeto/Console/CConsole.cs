@@ -278,11 +278,11 @@ namespace Garmeto.Console
 		/// </summary>
 		private void LoginKey(char c)
 		{
-			bool id = m_Login.LoginID == null;
+			bool typingLogin = m_Login.LoginID == null;
 			if (c == '\r' || c == '\n')
 			{
 				Write("\r\n");
-				if (id)
+				if (typingLogin)
 				{
 					m_Login.LoginID = m_Input.ToString();
 					Write("password: ");
@@ -299,14 +299,14 @@ namespace Garmeto.Console
 				if (m_Input.Length > 0)
 				{
 					m_Input.Length--;
-					if (id)
+					if (typingLogin)
 						Write("\b \b");
 				}
 			}
 			else if (c >= ' ')
 			{
 				m_Input.Append(c);
-				if (id)
+				if (typingLogin)
 					Write(c.ToString());
 			}
 		}
