@@ -503,8 +503,8 @@ namespace Garmeto.Console
 				return;
 			}
 			int cnt;
-			int[] a = VMCommand.GetParam(p.ToCharArray(), out cnt);
-			int n = Math.Max(1, a[0]);
+			int[] args = VMCommand.GetParam(p.ToCharArray(), out cnt);
+			int n = Math.Max(1, args[0]);
 			MoveCursorEventArgs mv = new MoveCursorEventArgs();
 			EraseScreenEventArgs er = new EraseScreenEventArgs();
 			switch (c)
@@ -517,26 +517,26 @@ namespace Garmeto.Console
 				case 'f':
 					mv.Type = CMoveType.Absolute;
 					mv.Y = n;
-					mv.X = cnt > 1 ? Math.Max(1, a[1]) : 1;
+					mv.X = cnt > 1 ? Math.Max(1, args[1]) : 1;
 					MoveCursor(mv);
 					break;
 				case 'G': mv.Type = CMoveType.Absolute; mv.Y = m_Row + 1; mv.X = n; MoveCursor(mv); break;
 				case 'd': mv.Type = CMoveType.Absolute; mv.Y = n; mv.X = m_Col + 1; MoveCursor(mv); break;
 				case 'J':
-					er.EraseType = a[0] == 1 ? EraseMode.ToStartOfScreen : a[0] == 2 ? EraseMode.EntireScreen : EraseMode.ToEndOfScreen;
+					er.EraseType = args[0] == 1 ? EraseMode.ToStartOfScreen : args[0] == 2 ? EraseMode.EntireScreen : EraseMode.ToEndOfScreen;
 					EraseScreen(er);
 					break;
 				case 'K':
-					er.EraseType = a[0] == 1 ? EraseMode.ToStartOfLine : a[0] == 2 ? EraseMode.EntireLine : EraseMode.ToEndOfLine;
+					er.EraseType = args[0] == 1 ? EraseMode.ToStartOfLine : args[0] == 2 ? EraseMode.EntireLine : EraseMode.ToEndOfLine;
 					EraseScreen(er);
 					break;
 				case 'm':
 					for (int i = 0; i < cnt; i++)
-						Sgr(a[i]);
+						Sgr(args[i]);
 					break;
 				case 'r':
-					int top = Math.Max(1, a[0]) - 1;
-					int bottom = cnt > 1 && a[1] > 0 ? Math.Min(a[1], m_Rows) - 1 : m_Rows - 1;
+					int top = Math.Max(1, args[0]) - 1;
+					int bottom = cnt > 1 && args[1] > 0 ? Math.Min(args[1], m_Rows) - 1 : m_Rows - 1;
 					if (top < bottom)
 					{
 						m_Top = top;
