@@ -413,8 +413,8 @@ namespace Garmeto.Console
 			{
 				for (int c = 0; c < m_Cols; c++)
 				{
-					int a = m_Attr[r][c];
-					int fore = a & 0xF, back = (a >> 4) & 0xF;
+					int attr = m_Attr[r][c];
+					int fore = attr & 0xF, back = (attr >> 4) & 0xF;
 					if (r == m_Row && c == m_Col)
 					{
 						fore = SPalette.PAL_CUR_FORE;
@@ -430,10 +430,10 @@ namespace Garmeto.Console
 					if (ch == ' ')
 						continue;
 					Color col = m_Palette[fore];
-					if ((a >> 8) == SPalette.PAL_DIM)
+					if ((attr >> 8) == SPalette.PAL_DIM)
 						col = Color.FromArgb(col.R / 2, col.G / 2, col.B / 2);
 					using (SolidBrush b = new SolidBrush(col))
-						g.DrawString(ch.ToString(), (a >> 8) == SPalette.PAL_BOLD ? m_BoldFont : m_Font, b, x, y, StringFormat.GenericTypographic);
+						g.DrawString(ch.ToString(), (attr >> 8) == SPalette.PAL_BOLD ? m_BoldFont : m_Font, b, x, y, StringFormat.GenericTypographic);
 				}
 			}
 		}
