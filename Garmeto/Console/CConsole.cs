@@ -705,16 +705,16 @@ namespace Garmeto.Console
 		private void Scroll(int from, int to)
 		{
 			int step = from < to ? 1 : -1;
-			char[] t = m_Text[from];
-			int[] a = m_Attr[from];
+			char[] text = m_Text[from];
+			int[] attr = m_Attr[from];
 			for (int r = from; r != to; r += step)
 			{
 				m_Text[r] = m_Text[r + step];
 				m_Attr[r] = m_Attr[r + step];
 			}
-			ClearCells(t, a, 0, m_Cols);
-			m_Text[to] = t;
-			m_Attr[to] = a;
+			ClearCells(text, attr, 0, m_Cols);
+			m_Text[to] = text;
+			m_Attr[to] = attr;
 		}
 
 		private void Reset()
