@@ -278,11 +278,11 @@ namespace Garmeto.Console
 		/// </summary>
 		private void LoginKey(char c)
 		{
-			bool id = m_Login.LoginID == null;
+			bool typingLogin = m_Login.LoginID == null;
 			if (c == '\r' || c == '\n')
 			{
 				Write("\r\n");
-				if (id)
+				if (typingLogin)
 				{
 					m_Login.LoginID = m_Input.ToString();
 					Write("password: ");
@@ -299,14 +299,14 @@ namespace Garmeto.Console
 				if (m_Input.Length > 0)
 				{
 					m_Input.Length--;
-					if (id)
+					if (typingLogin)
 						Write("\b \b");
 				}
 			}
 			else if (c >= ' ')
 			{
 				m_Input.Append(c);
-				if (id)
+				if (typingLogin)
 					Write(c.ToString());
 			}
 		}
@@ -413,8 +413,8 @@ namespace Garmeto.Console
 			{
 				for (int c = 0; c < m_Cols; c++)
 				{
-					int a = m_Attr[r][c];
-					int fore = a & 0xF, back = (a >> 4) & 0xF;
+					int attr = m_Attr[r][c];
+					int fore = attr & 0xF, back = (attr >> 4) & 0xF;
 					if (r == m_Row && c == m_Col)
 					{
 						fore = SPalette.PAL_CUR_FORE;
@@ -430,10 +430,10 @@ namespace Garmeto.Console
 					if (ch == ' ')
 						continue;
 					Color col = m_Palette[fore];
-					if ((a >> 8) == SPalette.PAL_DIM)
+					if ((attr >> 8) == SPalette.PAL_DIM)
 						col = Color.FromArgb(col.R / 2, col.G / 2, col.B / 2);
 					using (SolidBrush b = new SolidBrush(col))
-						g.DrawString(ch.ToString(), (a >> 8) == SPalette.PAL_BOLD ? m_BoldFont : m_Font, b, x, y, StringFormat.GenericTypographic);
+						g.DrawString(ch.ToString(), (attr >> 8) == SPalette.PAL_BOLD ? m_BoldFont : m_Font, b, x, y, StringFormat.GenericTypographic);
 				}
 			}
 		}
@@ -503,8 +503,8 @@ namespace Garmeto.Console
 				return;
 			}
 			int cnt;
-			int[] a = VMCommand.GetParam(p.ToCharArray(), out cnt);
-			int n = Math.Max(1, a[0]);
+			int[] args = VMCommand.GetParam(p.ToCharArray(), out cnt);
+			int n = Math.Max(1, args[0]);
 			MoveCursorEventArgs mv = new MoveCursorEventArgs();
 			EraseScreenEventArgs er = new EraseScreenEventArgs();
 			switch (c)
@@ -517,26 +517,26 @@ namespace Garmeto.Console
 				case 'f':
 					mv.Type = CMoveType.Absolute;
 					mv.Y = n;
-					mv.X = cnt > 1 ? Math.Max(1, a[1]) : 1;
+					mv.X = cnt > 1 ? Math.Max(1, args[1]) : 1;
 					MoveCursor(mv);
 					break;
 				case 'G': mv.Type = CMoveType.Absolute; mv.Y = m_Row + 1; mv.X = n; MoveCursor(mv); break;
 				case 'd': mv.Type = CMoveType.Absolute; mv.Y = n; mv.X = m_Col + 1; MoveCursor(mv); break;
 				case 'J':
-					er.EraseType = a[0] == 1 ? EraseMode.ToStartOfScreen : a[0] == 2 ? EraseMode.EntireScreen : EraseMode.ToEndOfScreen;
+					er.EraseType = args[0] == 1 ? EraseMode.ToStartOfScreen : args[0] == 2 ? EraseMode.EntireScreen : EraseMode.ToEndOfScreen;
 					EraseScreen(er);
 					break;
 				case 'K':
-					er.EraseType = a[0] == 1 ? EraseMode.ToStartOfLine : a[0] == 2 ? EraseMode.EntireLine : EraseMode.ToEndOfLine;
+					er.EraseType = args[0] == 1 ? EraseMode.ToStartOfLine : args[0] == 2 ? EraseMode.EntireLine : EraseMode.ToEndOfLine;
 					EraseScreen(er);
 					break;
 				case 'm':
 					for (int i = 0; i < cnt; i++)
-						Sgr(a[i]);
+						Sgr(args[i]);
 					break;
 				case 'r':
-					int top = Math.Max(1, a[0]) - 1;
-					int bottom = cnt > 1 && a[1] > 0 ? Math.Min(a[1], m_Rows) - 1 : m_Rows - 1;
+					int top = Math.Max(1, args[0]) - 1;
+					int bottom = cnt > 1 && args[1] > 0 ? Math.Min(args[1], m_Rows) - 1 : m_Rows - 1;
 					if (top < bottom)
 					{
 						m_Top = top;
@@ -705,16 +705,16 @@ namespace Garmeto.Console
 		private void Scroll(int from, int to)
 		{
 			int step = from < to ? 1 : -1;
-			char[] t = m_Text[from];
-			int[] a = m_Attr[from];
+			char[] text = m_Text[from];
+			int[] attr = m_Attr[from];
 			for (int r = from; r != to; r += step)
 			{
 				m_Text[r] = m_Text[r + step];
 				m_Attr[r] = m_Attr[r + step];
 			}
-			ClearCells(t, a, 0, m_Cols);
-			m_Text[to] = t;
-			m_Attr[to] = a;
+			ClearCells(text, attr, 0, m_Cols);
+			m_Text[to] = text;
+			m_Attr[to] = attr;
 		}
 
 		private void Reset()
