@@ -77,7 +77,7 @@ namespace Garmeto.Client
 			set{m_SSH.m_ExitStatus = value;}
 		}
 
-		public string m_ExitSignal
+		public string ExitSignal
 		{
 			get{return m_SSH.m_ExitSignal;}
 			set{m_SSH.m_ExitSignal = value;}
