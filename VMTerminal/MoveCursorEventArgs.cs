@@ -10,7 +10,7 @@ namespace VMTerminal
 		private int		pos;
 		private int		x;
 		private int		y;
-		private bool   flag;
+		private bool   isRegion;
 		private CMoveType type;
 		private bool _iskeypad;
 		private bool _isapp;
@@ -53,8 +53,8 @@ namespace VMTerminal
 		}
 		public bool IsRegion
 		{
-			get{return flag;}
-			set{flag=value;}
+			get{return isRegion;}
+			set{isRegion=value;}
 		}
 
 		public bool IsWrap
