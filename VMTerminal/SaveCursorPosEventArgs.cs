@@ -7,13 +7,13 @@ namespace VMTerminal
 	/// </summary>
 	internal class SaveCursorPosEventArgs : EventArgs
 	{
-		private bool flag;
+		private bool isSave;
 		/// <summary>
 		/// True means save, false means restore.
 		/// </summary>
 		internal bool IsSave{
-			get{return flag;}
-			set{flag = value;}
+			get{return isSave;}
+			set{isSave = value;}
 		}
 
 	}
