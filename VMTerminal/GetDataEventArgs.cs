@@ -16,7 +16,7 @@ namespace VMTerminal
 		/// <summary>
 		/// False means the receiver should skip rendering.
 		/// </summary>
-		private bool _bFlag;//レンダリングするかしないか
+		private bool _Render;//レンダリングするかしないか
 		/// <summary>
 		/// Cursor position before the update, paired with NewPos to find what to redraw.
 		/// </summary>
@@ -39,8 +39,8 @@ namespace VMTerminal
 		}
 		internal bool Status
 		{
-			get{return _bFlag;}
-			set{_bFlag = value;}
+			get{return _Render;}
+			set{_Render = value;}
 		}
 		/// <summary>
 		/// Top row of the history buffer, used to offset StartRow and EndRow.
