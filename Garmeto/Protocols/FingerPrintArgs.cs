@@ -29,20 +29,20 @@ namespace Garmeto.Protocols
 			}
 
 			PublicKeySSH = "---- BEGIN SSH2 PUBLIC KEY ----\r\n";
-			String tmpKey = Key;
-			while (tmpKey.Length > 0)
+			String restKey = Key;
+			while (restKey.Length > 0)
 			{
-				string tempkey = tmpKey;
-				if (tempkey.Length > 70)
+				string lineKey = restKey;
+				if (lineKey.Length > 70)
 				{
-					tempkey = tmpKey.Substring(0, 70);
-					tmpKey = tmpKey.Substring(70);
+					lineKey = restKey.Substring(0, 70);
+					restKey = restKey.Substring(70);
 				}
 				else
 				{
-					tmpKey = "";
+					restKey = "";
 				}
-				PublicKeySSH += tempkey;
+				PublicKeySSH += lineKey;
 				PublicKeySSH += "\r\n";
 			}
 			PublicKeySSH += "---- END SSH2 PUBLIC KEY ----";
