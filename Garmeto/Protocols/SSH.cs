@@ -641,8 +641,7 @@ namespace Garmeto.Protocols
 
 		private static int LineEnd(string t)
 		{
-			int i = t.IndexOfAny(new char[] { '\r', '\n' });
-			return i;
+			return t.IndexOfAny(new char[] { '\r', '\n' });
 		}
 
 		/// <summary>
