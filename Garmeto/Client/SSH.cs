@@ -247,8 +247,8 @@ namespace Garmeto.Client
 		[DefaultValue(true), Category("Connection"), Description("Determines if server's STDERR messages are received.")]
 		public bool ShowStdErrorMessages
 		{
-			get{return m_SSH.m_ShowDebugMessages;}
-			set{m_SSH.m_ShowDebugMessages = value;}
+			get{return m_SSH.m_ShowStdErrorMessages;}
+			set{m_SSH.m_ShowStdErrorMessages = value;}
 		}
 
 		[DefaultValue(States.Disconnected), Category("Connection"), Description("Read-only property that returns current component state.")]

@@ -113,7 +113,7 @@ namespace Garmeto.Protocols
 		internal string m_Login = "";
 		internal string m_Password = "";
 		internal EncryptionMethods m_Encryption = EncryptionMethods.Auto;
-		internal bool m_ShowDebugMessages = true;
+		internal bool m_ShowStdErrorMessages = true;
 		internal byte[] m_Prompt;
 		internal Regex m_Regex;
 		internal string m_DebugFile = "";
@@ -704,7 +704,7 @@ namespace Garmeto.Protocols
 				SshCommand c = m_Client.RunCommand(cmd);
 				m_ExitStatus = c.ExitStatus.HasValue ? c.ExitStatus.Value : -1;
 				m_ExitSignal = c.ExitSignal;
-				return m_ShowDebugMessages ? c.Result + c.Error : c.Result;
+				return m_ShowStdErrorMessages ? c.Result + c.Error : c.Result;
 			}
 			if (m_Prompt == null)
 			{
