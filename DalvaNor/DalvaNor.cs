@@ -115,7 +115,7 @@ namespace DalvaNor
         private byte[] Message;
         private bool _receive = false;
 
-        #region    즁삥方랙
+        #region Properties
         /// <summary>
         /// Set true by SendMessage and false only by Close. It does not change when the receive
         /// thread ends on an exception.
