@@ -206,24 +206,24 @@ namespace DalvaNor
         {
             try
             {
-                // 삘샘뒈囹IP	
+                // Multicast group IP.
                 string sMulticastIP = "224.0.5.128";
-                // 샘뒈똥왯.		
+                // ADDP port.
                 int iPort = 2362;
 
-                // IP뒈囹瘻뻣.		
+                // Parse the IP address.
                 IPAddress oIPAddress = IPAddress.Parse(sMulticastIP);
 
-                // multicast 繫列썩죗淃.       
+                // UDP client for the multicast.
                 UdpClient udpclient = new UdpClient();
                 // Also passed by ref to Receive, which overwrites it with each sender's address.
                 IPEndPoint ip = new IPEndPoint(oIPAddress, iPort);
 
                 // UdpClient() binds an ephemeral local port on this first Send, and Receive below
                 // listens on that port.
-                udpclient.Send(Message, Message.Length, ip);  /// 傑랗鑒앴
+                udpclient.Send(Message, Message.Length, ip);  // Send the data.
 
-                // 세콘multicast繫列.		
+                // Join the multicast group.
                 udpclient.JoinMulticastGroup(oIPAddress);
 
                 // Leaves only by exception: a socket or parse error, or Close's Abort. The
