@@ -101,7 +101,7 @@ namespace DalvaNor
         /// <summary>
         /// One background thread per SendMessage call, so it never keeps the process alive.
         /// </summary>
-        private Thread GetMessage;
+        private Thread ReceiveThread;
         /// <summary>
         /// <b>PAYLOAD_FORMAT</b> ArrayList.
         /// Use Discovery Message, Multiple units can be received.
@@ -197,10 +197,10 @@ namespace DalvaNor
             // old results.
             PayloadList = new ArrayList();
             Message = data;
-            GetMessage = new Thread(new ThreadStart(SendMessage));
-            GetMessage.IsBackground = true;
+            ReceiveThread = new Thread(new ThreadStart(SendMessage));
+            ReceiveThread.IsBackground = true;
             IsReceive = true;
-            GetMessage.Start();
+            ReceiveThread.Start();
         }
         private void SendMessage()
         {
@@ -246,14 +246,14 @@ namespace DalvaNor
         /// </summary>
         public void Close()
         {
-            // GetMessage is cleared only when the thread was still running. IsReceive is cleared
+            // ReceiveThread is cleared only when the thread was still running. IsReceive is cleared
             // in every case.
-            if (GetMessage != null)
+            if (ReceiveThread != null)
             {
-                if (GetMessage.IsAlive)
+                if (ReceiveThread.IsAlive)
                 {
-                    GetMessage.Abort();
-                    GetMessage = null;
+                    ReceiveThread.Abort();
+                    ReceiveThread = null;
                 }
             }
             IsReceive = false;
