@@ -197,12 +197,12 @@ namespace DalvaNor
             // old results.
             PayloadList = new ArrayList();
             Message = data;
-            ReceiveThread = new Thread(new ThreadStart(SendMessage));
+            ReceiveThread = new Thread(new ThreadStart(SendAndReceive));
             ReceiveThread.IsBackground = true;
             IsReceive = true;
             ReceiveThread.Start();
         }
-        private void SendMessage()
+        private void SendAndReceive()
         {
             try
             {
