@@ -111,7 +111,7 @@ namespace DalvaNor
         /// <b>PAYLOAD_FORMAT</b></br>
         /// Use other message(Not Discovery), Return PAYLOAD_FORMAT Struct
         /// </summary>
-        private PAYLOAD_FORMAT _pf;
+        private PAYLOAD_FORMAT _payload;
         private byte[] Message;
         private bool _receive = false;
 
@@ -130,8 +130,8 @@ namespace DalvaNor
         /// </summary>
         internal PAYLOAD_FORMAT Payload
         {
-            get { return _pf; }
-            set { _pf = value; }
+            get { return _payload; }
+            set { _payload = value; }
         }
         #endregion
 
