@@ -113,7 +113,7 @@ namespace DalvaNor
         /// </summary>
         private PAYLOAD_FORMAT _payload;
         private byte[] Message;
-        private bool _receive = false;
+        private bool _receiving = false;
 
         #region Properties
         /// <summary>
@@ -122,8 +122,8 @@ namespace DalvaNor
         /// </summary>
         internal bool IsReceive
         {
-            get { return _receive; }
-            set { _receive = value; }
+            get { return _receiving; }
+            set { _receiving = value; }
         }
         /// <summary>
         /// Holds the last reply that is not a configuration reply; each such reply overwrites it.
