@@ -261,12 +261,10 @@ namespace DalvaNor
         #region ADDP Message Parse
         private void SetMessageParse(byte[] data)
         {
-            int i = 0;
             // Needs 6 bytes: the 4-byte marker plus the 2 command bytes that ExecCommand cuts
             // without a length check.
             if (data == null || data.Length < 6) return;
             if (!Encoding.Default.GetString(data, 0, 4).Equals("DIGI")) return;
-            i += 4;
             ExecCommand(this.CutByte(data, 4));
         }
         private void ExecCommand(byte[] data)
@@ -291,7 +289,6 @@ namespace DalvaNor
         /// <returns>PAYLOAD_FORMAT</returns>
         public PAYLOAD_FORMAT ParseMessage(byte[] data)
         {
-            int i = 0;
             if (data == null || data.Length < 4) return new PAYLOAD_FORMAT();
             if (!Encoding.Default.GetString(data, 0, 4).Equals("DIGI")) return new PAYLOAD_FORMAT();
             PAYLOAD_FORMAT pf = this.GetFormat(CutByte(data, 4));
