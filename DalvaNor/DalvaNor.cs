@@ -291,9 +291,7 @@ namespace DalvaNor
         {
             if (data == null || data.Length < 4) return new PAYLOAD_FORMAT();
             if (!Encoding.Default.GetString(data, 0, 4).Equals("DIGI")) return new PAYLOAD_FORMAT();
-            PAYLOAD_FORMAT pf = this.GetFormat(CutByte(data, 4));
-
-            return pf;
+            return this.GetFormat(CutByte(data, 4));
         }
         #region CommandParse
         private void ExecReboot(byte[] data)
