@@ -326,11 +326,10 @@ namespace DalvaNor
         /// </summary>
         private PAYLOAD_FORMAT GetFormat(byte[] data)
         {
-            bool endcheck = true;
             if (data == null || data.Length < 4) return new PAYLOAD_FORMAT();
             byte[] tmps = CutByte(data, 4);
             PAYLOAD_FORMAT pf = new PAYLOAD_FORMAT();
-            while (endcheck)
+            while (true)
             {
                 if (tmps.Length < 2)
                 {
