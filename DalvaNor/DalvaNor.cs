@@ -327,25 +327,25 @@ namespace DalvaNor
         private PAYLOAD_FORMAT GetFormat(byte[] data)
         {
             if (data == null || data.Length < 4) return new PAYLOAD_FORMAT();
-            byte[] tmps = CutByte(data, 4);
+            byte[] rest = CutByte(data, 4);
             PAYLOAD_FORMAT pf = new PAYLOAD_FORMAT();
             while (true)
             {
-                if (tmps.Length < 2)
+                if (rest.Length < 2)
                 {
                     break;
                 }
-                ADDP_CODE code = GetCode(tmps[0]);
-                int length = GetLength(tmps[1]);
-                if (length > tmps.Length - 2)
+                ADDP_CODE code = GetCode(rest[0]);
+                int length = GetLength(rest[1]);
+                if (length > rest.Length - 2)
                 {
                     break;
                 }
 
                 // A zero length yields an empty value, which every decoder turns into "".
-                pf.Set(code, CutByte(tmps, 2, length));
+                pf.Set(code, CutByte(rest, 2, length));
                 // Consumes 2 + length bytes: a 10-byte rest holding a 4-byte value leaves 4 bytes.
-                tmps = CutByte(tmps, 2 + length);
+                rest = CutByte(rest, 2 + length);
             }
             return pf;
         }
