@@ -368,7 +368,7 @@ namespace DalvaNor
         }
         private int GetLength(byte tmp)
         {
-            return (int)tmp;
+            return tmp;
         }
         #endregion
         #region CutByte
