@@ -173,12 +173,12 @@ namespace DalvaNor
         private string GetInt(byte[] data)
         {
             if (data.Length == 0) return "";
-            long ip = 0;
+            long number = 0;
             for (int i = 0; i < data.Length; i++)
             {
-                ip = ip * 256 + data[i];
+                number = number * 256 + data[i];
             }
-            return ip + "";
+            return number + "";
         }
         private string GetInt(byte data)
         {
