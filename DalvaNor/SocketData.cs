@@ -22,19 +22,19 @@ namespace DalvaNor
             // every read. If _data holds no zero byte, all of it is returned.
             get
             {
-                int a = _data.Length;
+                int length = _data.Length;
 
                 for (int i = 0; i < _data.Length; i++)
                 {
                     if (_data[i] == 0)
                     {
-                        a = i;
+                        length = i;
                         break;
                     }
                 }
 
-                byte[] newData = new byte[a];
-                for (int i = 0; i < a; i++)
+                byte[] newData = new byte[length];
+                for (int i = 0; i < length; i++)
                 {
                     newData[i] = _data[i];
                 }
