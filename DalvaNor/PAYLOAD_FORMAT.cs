@@ -194,8 +194,7 @@ namespace DalvaNor
             string name = "";
             for (int i = 0; i < data.Length; i++)
             {
-                string tmpS = GetFormat(2, string.Format("{0:X}", (int)data[i]));
-                name += tmpS + "-";
+                name += GetFormat(2, string.Format("{0:X}", (int)data[i])) + "-";
             }
             return name.Substring(0, name.Length - 1);
         }
