@@ -191,12 +191,12 @@ namespace DalvaNor
         private string GetMac(byte[] data)
         {
             if (data.Length == 0) return "";
-            string name = "";
+            string mac = "";
             for (int i = 0; i < data.Length; i++)
             {
-                name += GetFormat(2, string.Format("{0:X}", (int)data[i])) + "-";
+                mac += GetFormat(2, string.Format("{0:X}", (int)data[i])) + "-";
             }
-            return name.Substring(0, name.Length - 1);
+            return mac.Substring(0, mac.Length - 1);
         }
         /// <summary>
         /// Left-pads val with zeros up to size, so "A" becomes "0A". Values already at or over size
