@@ -179,11 +179,11 @@ namespace DalvaNor
         /// </summary>
         private byte[] AddHeader(byte[] data)
         {
-            byte[] input = new byte[data.Length + 4];
+            byte[] message = new byte[data.Length + 4];
             byte[] header = new byte[] { 0x44, 0x49, 0x47, 0x49 };
-            Array.Copy(header, 0, input, 0, 4);
-            Array.Copy(data, 0, input, 4, data.Length);
-            return input;
+            Array.Copy(header, 0, message, 0, 4);
+            Array.Copy(data, 0, message, 4, data.Length);
+            return message;
         }
         #endregion
 
