@@ -354,12 +354,12 @@ namespace DalvaNor
         #region ParseEx
         private ADDP_CMD GetCmd(byte[] data)
         {
-            string name = "";
+            string digits = "";
             for (int i = 0; i < data.Length; i++)
             {
-                name += (int)data[i] + "";
+                digits += (int)data[i] + "";
             }
-            int val = int.Parse(name);
+            int val = int.Parse(digits);
             return (ADDP_CMD)((byte)val);
         }
         private ADDP_CODE GetCode(byte data)
