@@ -161,7 +161,7 @@ namespace DalvaNor
 
                 if (bytesRead > 0)
                 {
-                    SocketData data = new SocketData(); ;
+                    SocketData data = new SocketData();
                     // On a connected socket, RemoteEndPoint is the endpoint passed to
                     // BeginConnect, not the sender of each datagram.
                     data.ip = ((IPEndPoint)client.RemoteEndPoint).Address.ToString();
