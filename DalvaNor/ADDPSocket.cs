@@ -225,7 +225,7 @@ namespace DalvaNor
 
                 // Complete sending the data to the remote device.
 
-                int bytesSent = client.EndSend(ar);
+                client.EndSend(ar);
 
                 // Signal that all bytes have been sent.
 
