@@ -380,11 +380,11 @@ namespace DalvaNor
         {
             int cnt = data.Length - sidx;
             byte[] tmp = new byte[cnt];
-            int a = 0;
+            int didx = 0;
             for (int i = sidx; i < data.Length; i++)
             {
-                tmp[a] = data[i];
-                a++;
+                tmp[didx] = data[i];
+                didx++;
             }
             return tmp;
         }
@@ -395,11 +395,11 @@ namespace DalvaNor
         private byte[] CutByte(byte[] data, int sidx, int length)
         {
             byte[] tmp = new byte[length];
-            int a = 0;
+            int didx = 0;
             for (int i = sidx; i < sidx + length; i++)
             {
-                tmp[a] = data[i];
-                a++;
+                tmp[didx] = data[i];
+                didx++;
             }
             return tmp;
         }
