@@ -366,9 +366,9 @@ namespace DalvaNor
         {
             return (ADDP_CODE)data;
         }
-        private int GetLength(byte tmp)
+        private int GetLength(byte data)
         {
-            return tmp;
+            return data;
         }
         #endregion
         #region CutByte
