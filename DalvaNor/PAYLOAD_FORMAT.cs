@@ -194,7 +194,7 @@ namespace DalvaNor
             string mac = "";
             for (int i = 0; i < data.Length; i++)
             {
-                mac += GetFormat(2, string.Format("{0:X}", (int)data[i])) + "-";
+                mac += ZeroPad(2, string.Format("{0:X}", (int)data[i])) + "-";
             }
             return mac.Substring(0, mac.Length - 1);
         }
@@ -203,7 +203,7 @@ namespace DalvaNor
         /// come back unchanged. ch.Length is fixed before the loop, so it adds exactly size minus
         /// the original length.
         /// </summary>
-        private string GetFormat(int size, string val)
+        private string ZeroPad(int size, string val)
         {
             char[] ch = val.ToCharArray();
             if (ch.Length < size)
