@@ -101,7 +101,7 @@ namespace DalvaNor
         /// <summary>
         /// One background thread per SendMessage call, so it never keeps the process alive.
         /// </summary>
-        private Thread GetMessage;
+        private Thread ReceiveThread;
         /// <summary>
         /// <b>PAYLOAD_FORMAT</b> ArrayList.
         /// Use Discovery Message, Multiple units can be received.
@@ -111,27 +111,27 @@ namespace DalvaNor
         /// <b>PAYLOAD_FORMAT</b></br>
         /// Use other message(Not Discovery), Return PAYLOAD_FORMAT Struct
         /// </summary>
-        private PAYLOAD_FORMAT _pf;
+        private PAYLOAD_FORMAT _payload;
         private byte[] Message;
-        private bool _receive = false;
+        private bool _receiving = false;
 
-        #region    즁삥方랙
+        #region Properties
         /// <summary>
         /// Set true by SendMessage and false only by Close. It does not change when the receive
         /// thread ends on an exception.
         /// </summary>
         internal bool IsReceive
         {
-            get { return _receive; }
-            set { _receive = value; }
+            get { return _receiving; }
+            set { _receiving = value; }
         }
         /// <summary>
         /// Holds the last reply that is not a configuration reply; each such reply overwrites it.
         /// </summary>
         internal PAYLOAD_FORMAT Payload
         {
-            get { return _pf; }
-            set { _pf = value; }
+            get { return _payload; }
+            set { _payload = value; }
         }
         #endregion
 
@@ -179,11 +179,11 @@ namespace DalvaNor
         /// </summary>
         private byte[] AddHeader(byte[] data)
         {
-            byte[] input = new byte[data.Length + 4];
+            byte[] message = new byte[data.Length + 4];
             byte[] header = new byte[] { 0x44, 0x49, 0x47, 0x49 };
-            Array.Copy(header, 0, input, 0, 4);
-            Array.Copy(data, 0, input, 4, data.Length);
-            return input;
+            Array.Copy(header, 0, message, 0, 4);
+            Array.Copy(data, 0, message, 4, data.Length);
+            return message;
         }
         #endregion
 
@@ -197,33 +197,33 @@ namespace DalvaNor
             // old results.
             PayloadList = new ArrayList();
             Message = data;
-            GetMessage = new Thread(new ThreadStart(SendMessage));
-            GetMessage.IsBackground = true;
+            ReceiveThread = new Thread(new ThreadStart(SendAndReceive));
+            ReceiveThread.IsBackground = true;
             IsReceive = true;
-            GetMessage.Start();
+            ReceiveThread.Start();
         }
-        private void SendMessage()
+        private void SendAndReceive()
         {
             try
             {
-                // 삘샘뒈囹IP	
+                // Multicast group IP.
                 string sMulticastIP = "224.0.5.128";
-                // 샘뒈똥왯.		
+                // ADDP port.
                 int iPort = 2362;
 
-                // IP뒈囹瘻뻣.		
+                // Parse the IP address.
                 IPAddress oIPAddress = IPAddress.Parse(sMulticastIP);
 
-                // multicast 繫列썩죗淃.       
+                // UDP client for the multicast.
                 UdpClient udpclient = new UdpClient();
                 // Also passed by ref to Receive, which overwrites it with each sender's address.
                 IPEndPoint ip = new IPEndPoint(oIPAddress, iPort);
 
                 // UdpClient() binds an ephemeral local port on this first Send, and Receive below
                 // listens on that port.
-                udpclient.Send(Message, Message.Length, ip);  /// 傑랗鑒앴
+                udpclient.Send(Message, Message.Length, ip);  // Send the data.
 
-                // 세콘multicast繫列.		
+                // Join the multicast group.
                 udpclient.JoinMulticastGroup(oIPAddress);
 
                 // Leaves only by exception: a socket or parse error, or Close's Abort. The
@@ -246,14 +246,14 @@ namespace DalvaNor
         /// </summary>
         public void Close()
         {
-            // GetMessage is cleared only when the thread was still running. IsReceive is cleared
+            // ReceiveThread is cleared only when the thread was still running. IsReceive is cleared
             // in every case.
-            if (GetMessage != null)
+            if (ReceiveThread != null)
             {
-                if (GetMessage.IsAlive)
+                if (ReceiveThread.IsAlive)
                 {
-                    GetMessage.Abort();
-                    GetMessage = null;
+                    ReceiveThread.Abort();
+                    ReceiveThread = null;
                 }
             }
             IsReceive = false;
@@ -261,12 +261,10 @@ namespace DalvaNor
         #region ADDP Message Parse
         private void SetMessageParse(byte[] data)
         {
-            int i = 0;
             // Needs 6 bytes: the 4-byte marker plus the 2 command bytes that ExecCommand cuts
             // without a length check.
             if (data == null || data.Length < 6) return;
             if (!Encoding.Default.GetString(data, 0, 4).Equals("DIGI")) return;
-            i += 4;
             ExecCommand(this.CutByte(data, 4));
         }
         private void ExecCommand(byte[] data)
@@ -291,12 +289,9 @@ namespace DalvaNor
         /// <returns>PAYLOAD_FORMAT</returns>
         public PAYLOAD_FORMAT ParseMessage(byte[] data)
         {
-            int i = 0;
             if (data == null || data.Length < 4) return new PAYLOAD_FORMAT();
             if (!Encoding.Default.GetString(data, 0, 4).Equals("DIGI")) return new PAYLOAD_FORMAT();
-            PAYLOAD_FORMAT pf = this.GetFormat(CutByte(data, 4));
-
-            return pf;
+            return this.GetFormat(CutByte(data, 4));
         }
         #region CommandParse
         private void ExecReboot(byte[] data)
@@ -331,27 +326,26 @@ namespace DalvaNor
         /// </summary>
         private PAYLOAD_FORMAT GetFormat(byte[] data)
         {
-            bool endcheck = true;
             if (data == null || data.Length < 4) return new PAYLOAD_FORMAT();
-            byte[] tmps = CutByte(data, 4);
+            byte[] rest = CutByte(data, 4);
             PAYLOAD_FORMAT pf = new PAYLOAD_FORMAT();
-            while (endcheck)
+            while (true)
             {
-                if (tmps.Length < 2)
+                if (rest.Length < 2)
                 {
                     break;
                 }
-                ADDP_CODE code = GetCode(tmps[0]);
-                int length = GetLength(tmps[1]);
-                if (length > tmps.Length - 2)
+                ADDP_CODE code = GetCode(rest[0]);
+                int length = GetLength(rest[1]);
+                if (length > rest.Length - 2)
                 {
                     break;
                 }
 
                 // A zero length yields an empty value, which every decoder turns into "".
-                pf.Set(code, CutByte(tmps, 2, length));
+                pf.Set(code, CutByte(rest, 2, length));
                 // Consumes 2 + length bytes: a 10-byte rest holding a 4-byte value leaves 4 bytes.
-                tmps = CutByte(tmps, 2 + length);
+                rest = CutByte(rest, 2 + length);
             }
             return pf;
         }
@@ -360,21 +354,21 @@ namespace DalvaNor
         #region ParseEx
         private ADDP_CMD GetCmd(byte[] data)
         {
-            string name = "";
+            string digits = "";
             for (int i = 0; i < data.Length; i++)
             {
-                name += (int)data[i] + "";
+                digits += (int)data[i] + "";
             }
-            int val = int.Parse(name);
+            int val = int.Parse(digits);
             return (ADDP_CMD)((byte)val);
         }
         private ADDP_CODE GetCode(byte data)
         {
             return (ADDP_CODE)data;
         }
-        private int GetLength(byte tmp)
+        private int GetLength(byte data)
         {
-            return (int)tmp;
+            return data;
         }
         #endregion
         #region CutByte
@@ -386,11 +380,11 @@ namespace DalvaNor
         {
             int cnt = data.Length - sidx;
             byte[] tmp = new byte[cnt];
-            int a = 0;
+            int didx = 0;
             for (int i = sidx; i < data.Length; i++)
             {
-                tmp[a] = data[i];
-                a++;
+                tmp[didx] = data[i];
+                didx++;
             }
             return tmp;
         }
@@ -401,11 +395,11 @@ namespace DalvaNor
         private byte[] CutByte(byte[] data, int sidx, int length)
         {
             byte[] tmp = new byte[length];
-            int a = 0;
+            int didx = 0;
             for (int i = sidx; i < sidx + length; i++)
             {
-                tmp[a] = data[i];
-                a++;
+                tmp[didx] = data[i];
+                didx++;
             }
             return tmp;
         }

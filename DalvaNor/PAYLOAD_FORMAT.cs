@@ -173,12 +173,12 @@ namespace DalvaNor
         private string GetInt(byte[] data)
         {
             if (data.Length == 0) return "";
-            long ip = 0;
+            long number = 0;
             for (int i = 0; i < data.Length; i++)
             {
-                ip = ip * 256 + data[i];
+                number = number * 256 + data[i];
             }
-            return ip + "";
+            return number + "";
         }
         private string GetInt(byte data)
         {
@@ -191,20 +191,19 @@ namespace DalvaNor
         private string GetMac(byte[] data)
         {
             if (data.Length == 0) return "";
-            string name = "";
+            string mac = "";
             for (int i = 0; i < data.Length; i++)
             {
-                string tmpS = GetFormat(2, string.Format("{0:X}", (int)data[i]));
-                name += tmpS + "-";
+                mac += ZeroPad(2, string.Format("{0:X}", (int)data[i])) + "-";
             }
-            return name.Substring(0, name.Length - 1);
+            return mac.Substring(0, mac.Length - 1);
         }
         /// <summary>
         /// Left-pads val with zeros up to size, so "A" becomes "0A". Values already at or over size
         /// come back unchanged. ch.Length is fixed before the loop, so it adds exactly size minus
         /// the original length.
         /// </summary>
-        private string GetFormat(int size, string val)
+        private string ZeroPad(int size, string val)
         {
             char[] ch = val.ToCharArray();
             if (ch.Length < size)
