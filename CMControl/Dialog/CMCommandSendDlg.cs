@@ -13,7 +13,7 @@ namespace CMControl.Dialog
         /// True means each key goes straight to the terminal; false lets the user edit text and
         /// send it whole through the menu.
         /// </summary>
-        bool bSendLine = true;
+        bool bCharMode = true;
 
         private System.Windows.Forms.TextBox TxtSender;
         private CMControl.Controls.CMBitmapButton BtnClose;
@@ -33,7 +33,7 @@ namespace CMControl.Dialog
         //#####################################################
         private void TxtSender_KeyDown(object sender, System.Windows.Forms.KeyEventArgs e)
         {
-            if ( bSendLine == true )
+            if ( bCharMode == true )
             {
                 if( (e.KeyData ==  Keys.Up || e.KeyData == Keys.Down || 
                      e.KeyData ==  Keys.Left || e.KeyData == Keys.Right || 
@@ -51,7 +51,7 @@ namespace CMControl.Dialog
 
         private void TxtSender_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
         {
-            if (bSendLine == true)
+            if (bCharMode == true)
             {
                 // Enter and Escape clear the echo box so it shows only the current line.
                 if (e.KeyChar == '\r')
@@ -89,13 +89,13 @@ namespace CMControl.Dialog
         /// </summary>
         private void Mnu_LineMode_Click(object sender, EventArgs e)
         {
-            if (bSendLine == true)
+            if (bCharMode == true)
             {
                 Mnu_LineMode.Text = "Charcter Mode";
                 TxtSender.Text = "";
                 TxtSender.Multiline = true;
                 TxtSender.ReadOnly = false;
-                this.bSendLine = false;
+                this.bCharMode = false;
                 this.Mnu_SendLine.Enabled = true;
             }
             else
@@ -103,7 +103,7 @@ namespace CMControl.Dialog
                 Mnu_LineMode.Text = "Line Mode";
                 TxtSender.ReadOnly = true;
                 TxtSender.Multiline = false;
-                this.bSendLine = true;
+                this.bCharMode = true;
                 TxtSender.Text = "";
                 this.Mnu_SendLine.Enabled = false;
             }
