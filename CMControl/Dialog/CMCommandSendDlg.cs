@@ -43,8 +43,7 @@ namespace CMControl.Dialog
                 {
                     // Only the arrow and Delete keys pass their virtual key code here; all other
                     // keys are sent from KeyPress as characters.
-                    int i = (char)e.KeyValue;
-                    TermView.SendKey( i );
+                    TermView.SendKey( e.KeyValue );
                 }
             }
         }
