@@ -193,7 +193,7 @@ namespace CMControl.Dialog
 			this.Controls.Add(this.TxtLogView);
 			this.Name                    = "CMUpgradeFirmwareDlg";
 			this.Text                    = "Upgrade Firmware";
-			this.Load                   += new System.EventHandler(this.CMPSetFirmware_Load);
+			this.Load                   += new System.EventHandler(this.CMUpgradeFirmwareDlg_Load);
 			this.CtxList.ResumeLayout(false);
 			this.ResumeLayout(false);
 			this.PerformLayout();
@@ -417,7 +417,7 @@ namespace CMControl.Dialog
 			return obj;
 		}
 
-		private void CMPSetFirmware_Load(object sender, EventArgs e)
+		private void CMUpgradeFirmwareDlg_Load(object sender, EventArgs e)
 		{
 			ArrayList devList   = CMConnection.GetInstance().GetDeviceList("REAL");
 
