@@ -271,7 +271,7 @@ namespace CMControl.Dialog
 		{
 			try
 			{
-				DalvaNor.DalvaNorNonSyncSocket syncSocket = new DalvaNor.DalvaNorNonSyncSocket();
+				DalvaNor.DalvaNorNonSyncSocket socket = new DalvaNor.DalvaNorNonSyncSocket();
 
 				for (int i = 0; i < DeviceList.Items.Count; ++i)
 				{
@@ -284,7 +284,7 @@ namespace CMControl.Dialog
 							object[] obj                     = (object[])this.Invoke(new Func<object[]>(delegate { return SendRequest(TxtAddress.Text); }));
 							string   ip                      = (string)this.Invoke(new Func<string>(delegate { return DeviceList.Items[i].SubItems[1].Text; }));
 
-							syncSocket.StartClient(ip, (byte[])obj[0], (int)obj[1]);
+							socket.StartClient(ip, (byte[])obj[0], (int)obj[1]);
 						}
 						catch (Exception)
 						{
@@ -293,7 +293,7 @@ namespace CMControl.Dialog
 					}
 				}
 
-				ArrayList tempList = syncSocket.GetList();
+				ArrayList tempList = socket.GetList();
 
 				for (int i = 0; i < tempList.Count; ++i)
 				{
