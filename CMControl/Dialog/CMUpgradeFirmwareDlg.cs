@@ -244,10 +244,10 @@ namespace CMControl.Dialog
 				BtnClose.Enabled = false;
 
 				TxtLogView.AppendText("Start Firware Upgrade!!\r\n");
-				Thread m_TimeThread = new Thread(ExecuteThread);
+				Thread upgradeThread = new Thread(ExecuteThread);
 				// The thread does not keep the process alive once the app exits.
-				m_TimeThread.IsBackground = true;
-				m_TimeThread.Start();
+				upgradeThread.IsBackground = true;
+				upgradeThread.Start();
 			}
 		}
 
