@@ -358,8 +358,7 @@ namespace CMControl.Dialog
 
 			for(int i=0;i<arrDeviceIP.Length;i++)
 			{
-				int k            = i;
-				SendBuff[k]      = arrDeviceIP[i];
+				SendBuff[i]      = arrDeviceIP[i];
 			}
 
 			// The hash name starts at offset 16. Past 233 bytes the frame and checksum overrun the
@@ -370,8 +369,7 @@ namespace CMControl.Dialog
 
 			for(int i=0;i<arrHashFile.Length;i++)
 			{
-				int k            = idx;
-				SendBuff[k]      = arrHashFile[i];
+				SendBuff[idx]    = arrHashFile[i];
 				idx++;
 			}
 
@@ -390,8 +388,7 @@ namespace CMControl.Dialog
 
 			for (int i = 0; i < idx; i++)
 			{
-				int k            = 5 + i;
-				tempBuff[k]      = SendBuff[i];
+				tempBuff[5 + i]  = SendBuff[i];
 			}
 
 			idx += 5;
