@@ -229,9 +229,9 @@ namespace CMControl.Dialog
 		{
 			if( CmbDevice.SelectedIndex < 0 ) 
 				return;
-			// IsExists returns true only when the input is valid and neither name nor IP is
+			// CanAdd returns true only when the input is valid and neither name nor IP is
 			// already listed, so true means the row may be added.
-			if (IsExists(TxtServerIP.Text, TxtTitle.Text))
+			if (CanAdd(TxtServerIP.Text, TxtTitle.Text))
 			{
 				ListViewItem item = new ListViewItem(TxtTitle.Text);
 				item.SubItems.Add(TxtServerIP.Text);
@@ -251,7 +251,7 @@ namespace CMControl.Dialog
 	  	/// False for an empty name, an IP rejected by CMSystem.IsVaild, or a row whose IP or name
 	  	/// equals the trimmed input.
 	  	/// </summary>
-	  	private bool IsExists(string ip, string name)
+	  	private bool CanAdd(string ip, string name)
 	  	{
 			bool ret = true;
 			/* 입력값 처리 */
