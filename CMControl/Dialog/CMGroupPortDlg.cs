@@ -245,7 +245,7 @@ namespace CMControl.Dialog
 		{
 			// DList is filled in the same order as CmbDevice.Items, so the combo index is also the
 			// index of that device's DEVICE_INFO.
-			DEVICE_INFO Device=(DEVICE_INFO)DList[(int)CmbDevice.SelectedIndex];
+			DEVICE_INFO Device=(DEVICE_INFO)DList[CmbDevice.SelectedIndex];
 			// Rebuilds the left list from the connection's port list each time a different device
 			// is picked. Any checked state is dropped.
 			ArrayList Ports=CMConnection.GetInstance().GetDevicePort(Device.DeviceNo);
@@ -268,7 +268,7 @@ namespace CMControl.Dialog
 		private void CmbGroup_SelectedIndexChanged(object sender, EventArgs e)
 		{
 			// GList parallels CmbGroup.Items the same way DList parallels CmbDevice.Items.
-			DEVICE_INFO Device=(DEVICE_INFO)GList[(int)CmbGroup.SelectedIndex];
+			DEVICE_INFO Device=(DEVICE_INFO)GList[CmbGroup.SelectedIndex];
 			ArrayList Ports=CMConnection.GetInstance().GetDevicePort(Device.DeviceNo);
 			// Reloading replaces any ports that were added or removed on screen but not yet saved.
 			LstGroup.Items.Clear();
@@ -481,7 +481,7 @@ namespace CMControl.Dialog
 			}
 			else
 			{
-				DEVICE_INFO DEV=(DEVICE_INFO)GList[(int)CmbGroup.SelectedIndex];
+				DEVICE_INFO DEV=(DEVICE_INFO)GList[CmbGroup.SelectedIndex];
 				// Saving replaces the whole port set: all group ports are removed first, then
 				// every listed entry is written again.
 				CMConnection.GetInstance().RemoveDevicePort(DEV.DeviceNo);
