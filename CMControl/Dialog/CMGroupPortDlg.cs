@@ -26,8 +26,8 @@ namespace CMControl.Dialog
 		private CMControl.Controls.CMBitmapButton BtnAdd;
 		private CMControl.Controls.CMBitmapButton BtnClose;
 		private CMControl.Controls.CMBitmapButton BtnSave;
-		private ArrayList DList;
-		private ArrayList GList;
+		private ArrayList DeviceList;
+		private ArrayList GroupList;
 		private CMDeviceView DeviceView;
 		#endregion
 
@@ -243,9 +243,9 @@ namespace CMControl.Dialog
 
 		private void CmbDevice_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			// DList is filled in the same order as CmbDevice.Items, so the combo index is also the
+			// DeviceList is filled in the same order as CmbDevice.Items, so the combo index is also the
 			// index of that device's DEVICE_INFO.
-			DEVICE_INFO Device=(DEVICE_INFO)DList[CmbDevice.SelectedIndex];
+			DEVICE_INFO Device=(DEVICE_INFO)DeviceList[CmbDevice.SelectedIndex];
 			// Rebuilds the left list from the connection's port list each time a different device
 			// is picked. Any checked state is dropped.
 			ArrayList Ports=CMConnection.GetInstance().GetDevicePort(Device.DeviceNo);
@@ -267,8 +267,8 @@ namespace CMControl.Dialog
 
 		private void CmbGroup_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			// GList parallels CmbGroup.Items the same way DList parallels CmbDevice.Items.
-			DEVICE_INFO Device=(DEVICE_INFO)GList[CmbGroup.SelectedIndex];
+			// GroupList parallels CmbGroup.Items the same way DeviceList parallels CmbDevice.Items.
+			DEVICE_INFO Device=(DEVICE_INFO)GroupList[CmbGroup.SelectedIndex];
 			ArrayList Ports=CMConnection.GetInstance().GetDevicePort(Device.DeviceNo);
 			// Reloading replaces any ports that were added or removed on screen but not yet saved.
 			LstGroup.Items.Clear();
@@ -294,10 +294,10 @@ namespace CMControl.Dialog
 
 		private void CMGroupPortDlg_Load(object sender, EventArgs e)
 		{
-			DList=new ArrayList();
-			GList=new ArrayList();
+			DeviceList=new ArrayList();
+			GroupList=new ArrayList();
 
-			// Real devices come first, then NTXP devices, both into the same combo. DList must be
+			// Real devices come first, then NTXP devices, both into the same combo. DeviceList must be
 			// appended in exactly the same order to keep indexes aligned.
 			ArrayList List=CMConnection.GetInstance().GetDeviceList("REAL");
 			int cnt=0;
@@ -308,7 +308,7 @@ namespace CMControl.Dialog
 				if(DEV.DeviceType.Equals("REAL_DEV"))
 				{
 					CmbDevice.Items.Add(DEV.DeviceName);
-					DList.Add(DEV);
+					DeviceList.Add(DEV);
 					cnt++;
 				}
 			}
@@ -321,7 +321,7 @@ namespace CMControl.Dialog
 				if(DEV.DeviceType.Equals("NTXP_DEV"))
 				{
 					CmbDevice.Items.Add(DEV.DeviceName);
-					DList.Add(DEV);
+					DeviceList.Add(DEV);
 					cnt++;
 				}
 			}
@@ -340,10 +340,10 @@ namespace CMControl.Dialog
 				{
 					if(SELECTED.DeviceNo != null)
 						if(SELECTED.DeviceNo.Equals(DEV.DeviceNo))
-							parentIndex=GList.Count;
+							parentIndex=GroupList.Count;
 
 					CmbGroup.Items.Add(DEV.DeviceName);
-					GList.Add(DEV);
+					GroupList.Add(DEV);
 					cnt++;
 				}
 			}
@@ -481,7 +481,7 @@ namespace CMControl.Dialog
 			}
 			else
 			{
-				DEVICE_INFO DEV=(DEVICE_INFO)GList[CmbGroup.SelectedIndex];
+				DEVICE_INFO DEV=(DEVICE_INFO)GroupList[CmbGroup.SelectedIndex];
 				// Saving replaces the whole port set: all group ports are removed first, then
 				// every listed entry is written again.
 				CMConnection.GetInstance().RemoveDevicePort(DEV.DeviceNo);
