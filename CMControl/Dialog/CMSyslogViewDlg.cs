@@ -60,8 +60,7 @@ namespace CMControl.Dialog
             for (int i = 0; i < Dir.Length; i++)
             {
                 // Only the last path segment, the folder name, is shown in the list.
-                string DirPath = Path.GetFileName(Dir[i]);
-                CmbDeviceList.Items.Add(DirPath);
+                CmbDeviceList.Items.Add(Path.GetFileName(Dir[i]));
             }
         }
 
