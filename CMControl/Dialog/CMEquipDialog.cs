@@ -722,7 +722,7 @@ namespace CMControl.Dialog
                 this.LogView.Select(SelectIndex, this.TxtKeyword.Text.Length);
                 // Advancing by one makes the next click find the following match rather than the
                 // same one again.
-                FindPos = SelectIndex = SelectIndex + 1;
+                FindPos = SelectIndex + 1;
             }
             else
             {

@@ -176,7 +176,7 @@ namespace CMControl.Dialog
                 LogView.Select(found, this.TxtKeyword.Text.Length);
                 // The next search starts one character past the current match, so the same hit is
                 // not found again; e.g. a match at 40 makes the next search begin at 40+1 = 41.
-                FindPos = found = found + 1;
+                FindPos = found + 1;
             }
             else
             {
