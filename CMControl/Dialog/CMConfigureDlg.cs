@@ -161,10 +161,10 @@ namespace CMControl.Dialog
             //
             // 버튼의 위치를 원래 상태로 되돌립니다.
             //
-            for (int a = 0; a < TabObject.Length; a++)
+            for (int i = 0; i < TabObject.Length; i++)
             {
-                TabObject[a].ActiveStatus = false;
-                PanelObject[a] = null;
+                TabObject[i].ActiveStatus = false;
+                PanelObject[i] = null;
             }
         }
 
