@@ -20,7 +20,7 @@ namespace CMControl.Dialog
         /// clears each slot again on every switch; nothing here reads the array.
         /// </summary>
         private object[] PanelObject = new object[9];
-        private int TabIndex = 0;
+        private int ActiveTabIndex = 0;
         private bool _IsBusy = false;
 
         //
@@ -64,7 +64,7 @@ namespace CMControl.Dialog
 
             InitializeComponent();
 
-            // Slot order is the index each click handler sets as TabIndex and activates (2 is the
+            // Slot order is the index each click handler sets as ActiveTabIndex and activates (2 is the
             // server tab, 3 the online check), which differs from the top-to-bottom button order
             // on screen.
             TabObject[0] = TabChgPw;
@@ -94,14 +94,14 @@ namespace CMControl.Dialog
         /// </summary>
         public void InitMenu(int idx, PORT_INFO tPort)
         {
-            TabIndex = idx;
+            ActiveTabIndex = idx;
             Port = tPort;
         }
 
         private void CMConfigureDlg_Load(object sender, EventArgs e)
         {
             // Any value other than 2, including one never set, opens the password tab.
-            if (TabIndex == 2)
+            if (ActiveTabIndex == 2)
             {
                 TabSetServer_Click(this, new EventArgs());
             }
@@ -178,7 +178,7 @@ namespace CMControl.Dialog
             InitTab();
 
             TabObject[0].ActiveStatus = true;
-            TabIndex = 0;
+            ActiveTabIndex = 0;
 
             // Each visit builds a fresh panel, so values typed into a tab and not applied are lost
             // when switching away and back.
@@ -202,7 +202,7 @@ namespace CMControl.Dialog
             InitTab();
 
             TabObject[1].ActiveStatus = true;
-            TabIndex = 1;
+            ActiveTabIndex = 1;
 
             ChgDeviceInfo = new CMPChgDeviceInfo();
             ChgDeviceInfo.Dock = DockStyle.Fill;
@@ -222,7 +222,7 @@ namespace CMControl.Dialog
             InitTab();
 
             TabObject[3].ActiveStatus = true;
-            TabIndex = 3;
+            ActiveTabIndex = 3;
 
             OnlineCheck = new CMPOnlineCheck();
             OnlineCheck.Dock = DockStyle.Fill;
@@ -242,7 +242,7 @@ namespace CMControl.Dialog
             InitTab();
 
             TabObject[2].ActiveStatus = true;
-            TabIndex = 2;
+            ActiveTabIndex = 2;
 
             SetDevice = new CMPSetDevice();
             // The port must be handed over before the panel is shown; it is whatever InitMenu
@@ -265,7 +265,7 @@ namespace CMControl.Dialog
             InitTab();
 
             TabObject[4].ActiveStatus = true;
-            TabIndex = 4;
+            ActiveTabIndex = 4;
 
             SetTerminal = new CMPSetTerminal();
             SetTerminal.Dock = DockStyle.Fill;
@@ -285,7 +285,7 @@ namespace CMControl.Dialog
             InitTab();
 
             TabObject[5].ActiveStatus = true;
-            TabIndex = 5;
+            ActiveTabIndex = 5;
 
             SetSyslog = new CMPSetSyslog();
             SetSyslog.Dock = DockStyle.Fill;
@@ -305,7 +305,7 @@ namespace CMControl.Dialog
             InitTab();
 
             TabObject[6].ActiveStatus = true;
-            TabIndex = 6;
+            ActiveTabIndex = 6;
 
             SetTools = new CMPSetTools();
             SetTools.Dock = DockStyle.Fill;
@@ -325,7 +325,7 @@ namespace CMControl.Dialog
             InitTab();
 
             TabObject[7].ActiveStatus = true;
-            TabIndex = 7;
+            ActiveTabIndex = 7;
 
             SerialPort = new CMPSerialProtocolDlg();
             SerialPort.Dock = DockStyle.Fill;
@@ -357,7 +357,7 @@ namespace CMControl.Dialog
             InitTab();
 
             TabObject[8].ActiveStatus = true;
-            TabIndex = 8;
+            ActiveTabIndex = 8;
 
             SetClustering = new CMPSetClustering();
             SetClustering.Dock = DockStyle.Fill;

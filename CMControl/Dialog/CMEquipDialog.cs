@@ -45,7 +45,7 @@ namespace CMControl.Dialog
 
 
         #region << TAB 초기화 설정 합니다. >>
-        private int          TabIndex  = 0;
+        private int          ActiveTabIndex = 0;
         /// <summary>
         /// TabObject and PanelObject are parallel arrays indexed by tab position: 0 auto, 1 region,
         /// 2 manual.
@@ -128,7 +128,7 @@ namespace CMControl.Dialog
 
             this.InitTab();
             this.TabObject[0].ActiveStatus = true;
-            this.TabIndex = 0;
+            this.ActiveTabIndex = 0;
 
 
             ProbeAuto = new CMControl.Panel.CMPProbeAuto();
@@ -151,7 +151,7 @@ namespace CMControl.Dialog
 
             this.InitTab();
             this.TabObject[1].ActiveStatus = true;
-            this.TabIndex = 1;
+            this.ActiveTabIndex = 1;
 
             ProbeRegion = new CMControl.Panel.CMPProbeRegion();
             ProbeRegion.Dock = DockStyle.Fill;
@@ -171,7 +171,7 @@ namespace CMControl.Dialog
 
             this.InitTab();
             this.TabObject[2].ActiveStatus = true;
-            this.TabIndex = 2;
+            this.ActiveTabIndex = 2;
 
             ProbeManual = new CMControl.Panel.CMPProbeManual();
             ProbeManual.Dock = DockStyle.Fill;
@@ -448,7 +448,7 @@ namespace CMControl.Dialog
         #endregion
 
         #region << TAB 초기화 설정 합니다. >>
-        private int TabIndex = 0;
+        private int ActiveTabIndex = 0;
         /// <summary>
         /// Parallel arrays indexed by tab position: 0 get parameter, 1 manual.
         /// </summary>
@@ -499,7 +499,7 @@ namespace CMControl.Dialog
 
             this.InitTab();
             this.TabObject[0].ActiveStatus = true;
-            this.TabIndex = 0;
+            this.ActiveTabIndex = 0;
 
 
             GetParam = new CMControl.Panel.CMPGetParam();
@@ -522,7 +522,7 @@ namespace CMControl.Dialog
 
             this.InitTab();
             this.TabObject[1].ActiveStatus = true;
-            this.TabIndex = 1;
+            this.ActiveTabIndex = 1;
 
 
             ParamManual = new CMControl.Panel.CMPGetParamManual();
