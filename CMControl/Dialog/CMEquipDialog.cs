@@ -58,7 +58,7 @@ namespace CMControl.Dialog
         private CMControl.Controls.CMTabButton TabProbeManual;
         private CMControl.Controls.CMTabButton TabProbeRegion;
         private CMControl.Controls.CMTabButton TabProbeAuto;
-        private CMControl.Controls.CMBitmapButton BtnAdd;
+        private CMControl.Controls.CMBitmapButton BtnClose;
         
         /// <summary>
         /// Panel의 상태 값를 가진다.
@@ -190,7 +190,7 @@ namespace CMControl.Dialog
         /// Closes only when no job is running; otherwise the IsBusy getter has already warned the
         /// user.
         /// </summary>
-        private void BtnAdd_Click(object sender, EventArgs e)
+        private void BtnClose_Click(object sender, EventArgs e)
         {
             if (!this.IsBusy) this.Close();
         }
@@ -221,7 +221,7 @@ namespace CMControl.Dialog
             this.TabProbeManual = new CMControl.Controls.CMTabButton();
             this.TabProbeRegion = new CMControl.Controls.CMTabButton();
             this.TabProbeAuto = new CMControl.Controls.CMTabButton();
-            this.BtnAdd = new CMControl.Controls.CMBitmapButton();
+            this.BtnClose = new CMControl.Controls.CMBitmapButton();
             this.SuspendLayout();
             // 
             // DialogPanel
@@ -273,18 +273,18 @@ namespace CMControl.Dialog
             this.TabProbeAuto.TabIndex = 3;
             this.TabProbeAuto.Click += new System.EventHandler(this.TabProbeAuto_Click);
             // 
-            // BtnAdd
+            // BtnClose
             // 
-            this.BtnAdd.BackgroundImage = global::CMControl.Properties.Resources.btn_close01_off;
-            this.BtnAdd.Location = new System.Drawing.Point(566, 459);
-            this.BtnAdd.MouseClickImage = global::CMControl.Properties.Resources.btn_close01_click;
-            this.BtnAdd.MouseDisableImage = global::CMControl.Properties.Resources.btn_close01_disable;
-            this.BtnAdd.MouseOffImage = global::CMControl.Properties.Resources.btn_close01_off;
-            this.BtnAdd.MouseOverImage = global::CMControl.Properties.Resources.btn_close01_on;
-            this.BtnAdd.Name = "BtnAdd";
-            this.BtnAdd.Size = new System.Drawing.Size(58, 30);
-            this.BtnAdd.TabIndex = 22;
-            this.BtnAdd.Click += new System.EventHandler(this.BtnAdd_Click);
+            this.BtnClose.BackgroundImage = global::CMControl.Properties.Resources.btn_close01_off;
+            this.BtnClose.Location = new System.Drawing.Point(566, 459);
+            this.BtnClose.MouseClickImage = global::CMControl.Properties.Resources.btn_close01_click;
+            this.BtnClose.MouseDisableImage = global::CMControl.Properties.Resources.btn_close01_disable;
+            this.BtnClose.MouseOffImage = global::CMControl.Properties.Resources.btn_close01_off;
+            this.BtnClose.MouseOverImage = global::CMControl.Properties.Resources.btn_close01_on;
+            this.BtnClose.Name = "BtnClose";
+            this.BtnClose.Size = new System.Drawing.Size(58, 30);
+            this.BtnClose.TabIndex = 22;
+            this.BtnClose.Click += new System.EventHandler(this.BtnClose_Click);
             // 
             // CMProbeDlg
             // 
@@ -293,7 +293,7 @@ namespace CMControl.Dialog
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.BackgroundImage = global::CMControl.Properties.Resources.bg_configuration1;
             this.ClientSize = new System.Drawing.Size(640, 501);
-            this.Controls.Add(this.BtnAdd);
+            this.Controls.Add(this.BtnClose);
             this.Controls.Add(this.TabProbeManual);
             this.Controls.Add(this.TabProbeRegion);
             this.Controls.Add(this.TabProbeAuto);
