@@ -62,10 +62,10 @@ namespace CMControl.Controls
 
 
         /// <summary>
-        /// Not an override of Control.OnTextChanged(EventArgs), so it runs only from ApplyFilter or
+        /// Marks every filter keyword in bold red; it runs only from ApplyFilter or
         /// readFile. Empty text is skipped.
         /// </summary>
-        protected void OnTextChanged()
+        protected void HighlightFilters()
         {
             if (this.Text == null)
                 return;
@@ -103,7 +103,7 @@ namespace CMControl.Controls
         public void
         ApplyFilter()
         {
-            OnTextChanged();
+            HighlightFilters();
         }
 
         //-------------------------------------------------------------------------
@@ -138,7 +138,7 @@ namespace CMControl.Controls
                     string temp = sr.ReadLine();
                     this.Invoke(new MethodInvoker(delegate { if (ReadThread == reader) this.AppendText(temp + "\r\n"); }));
                 }
-                this.Invoke(new MethodInvoker(delegate { if (ReadThread == reader) OnTextChanged(); }));
+                this.Invoke(new MethodInvoker(delegate { if (ReadThread == reader) HighlightFilters(); }));
             }
             catch (Exception e)
             {
