@@ -73,20 +73,20 @@ namespace CMControl.Controls
                 return;
             for (int i = 0; i < FilterList.Count; i++)
             {
-                string data = (string)FilterList[i];
+                string keyword = (string)FilterList[i];
                 int idx = 0;
                 while (true)
                 {
                     // The next search starts after the last match, e.g. a 3-letter word found at
                     // 10 resumes at 13, so the loop ends when Find returns -1.
-                    idx = Find(data, idx, RichTextBoxFinds.WholeWord);
+                    idx = Find(keyword, idx, RichTextBoxFinds.WholeWord);
                     if (idx >= 0)
                     {
-                        this.Select(idx, data.Length);
+                        this.Select(idx, keyword.Length);
                         // Bold is added on top of whatever font the match already has.
                         this.SelectionFont = new Font(this.SelectionFont, FontStyle.Bold);
                         this.SelectionColor = Color.Red;
-                        idx += data.Length;
+                        idx += keyword.Length;
                     }
                     else
                     {
