@@ -135,8 +135,8 @@ namespace CMControl.Controls
                 while (sr.Peek() > -1 && ReadThread == reader)
                 {
 
-                    string temp = sr.ReadLine();
-                    this.Invoke(new MethodInvoker(delegate { if (ReadThread == reader) this.AppendText(temp + "\r\n"); }));
+                    string line = sr.ReadLine();
+                    this.Invoke(new MethodInvoker(delegate { if (ReadThread == reader) this.AppendText(line + "\r\n"); }));
                 }
                 this.Invoke(new MethodInvoker(delegate { if (ReadThread == reader) HighlightFilters(); }));
             }
