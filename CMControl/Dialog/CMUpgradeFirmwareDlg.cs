@@ -293,11 +293,11 @@ namespace CMControl.Dialog
 					}
 				}
 
-				ArrayList tempList = socket.GetList();
+				ArrayList replies = socket.GetList();
 
-				for (int i = 0; i < tempList.Count; ++i)
+				for (int i = 0; i < replies.Count; ++i)
 				{
-					DalvaNor.SocketData temp      = (DalvaNor.SocketData)tempList[i];
+					DalvaNor.SocketData temp      = (DalvaNor.SocketData)replies[i];
 
 					// A reply too short to hold the code counts as a failed one.
 					byte[]     m_OKCode  = temp.data.Length >= 12 ? CMSystem.GetBytes(temp.data) : new byte[5];
