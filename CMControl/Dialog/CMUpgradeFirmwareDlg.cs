@@ -297,10 +297,10 @@ namespace CMControl.Dialog
 
 				for (int i = 0; i < replies.Count; ++i)
 				{
-					DalvaNor.SocketData temp      = (DalvaNor.SocketData)replies[i];
+					DalvaNor.SocketData reply     = (DalvaNor.SocketData)replies[i];
 
 					// A reply too short to hold the code counts as a failed one.
-					byte[]     m_OKCode  = temp.data.Length >= 12 ? CMSystem.GetBytes(temp.data) : new byte[5];
+					byte[]     m_OKCode  = reply.data.Length >= 12 ? CMSystem.GetBytes(reply.data) : new byte[5];
 
 					// Offset 4 is where the request carried 0xf0. Only 241 (0xf1) counts as
 					// confirmed.
@@ -308,13 +308,13 @@ namespace CMControl.Dialog
 					{
 						this.Invoke(new MethodInvoker(delegate
 						{
-							TxtLogView.AppendText("[" + temp.ip + "]" + " OK-Code received!\r\n");
-							TxtLogView.AppendText("Firmware upgrade! OK-Code from " + temp.ip);
+							TxtLogView.AppendText("[" + reply.ip + "]" + " OK-Code received!\r\n");
+							TxtLogView.AppendText("Firmware upgrade! OK-Code from " + reply.ip);
 						}));
 					}
 					else
 					{
-						this.Invoke(new MethodInvoker(delegate { TxtLogView.AppendText("[" + temp.ip + "]" + " OK-Code receive fail!\r\n"); }));
+						this.Invoke(new MethodInvoker(delegate { TxtLogView.AppendText("[" + reply.ip + "]" + " OK-Code receive fail!\r\n"); }));
 					}
 				}
 			}
