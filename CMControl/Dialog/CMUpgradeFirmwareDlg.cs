@@ -300,11 +300,11 @@ namespace CMControl.Dialog
 					DalvaNor.SocketData reply     = (DalvaNor.SocketData)replies[i];
 
 					// A reply too short to hold the code counts as a failed one.
-					byte[]     m_OKCode  = reply.data.Length >= 12 ? CMSystem.GetBytes(reply.data) : new byte[5];
+					byte[]     okCode    = reply.data.Length >= 12 ? CMSystem.GetBytes(reply.data) : new byte[5];
 
 					// Offset 4 is where the request carried 0xf0. Only 241 (0xf1) counts as
 					// confirmed.
-					if (m_OKCode[4] == 241)
+					if (okCode[4] == 241)
 					{
 						this.Invoke(new MethodInvoker(delegate
 						{
