@@ -281,10 +281,10 @@ namespace CMControl.Dialog
 						// are still sent.
 						try
 						{
-							object[] obj                     = (object[])this.Invoke(new Func<object[]>(delegate { return SendRequest(TxtAddress.Text); }));
+							object[] request                 = (object[])this.Invoke(new Func<object[]>(delegate { return SendRequest(TxtAddress.Text); }));
 							string   ip                      = (string)this.Invoke(new Func<string>(delegate { return DeviceList.Items[i].SubItems[1].Text; }));
 
-							socket.StartClient(ip, (byte[])obj[0], (int)obj[1]);
+							socket.StartClient(ip, (byte[])request[0], (int)request[1]);
 						}
 						catch (Exception)
 						{
@@ -406,12 +406,12 @@ namespace CMControl.Dialog
 			SendBuff[idx++]      = CMSystem.GetHighByte(nSum);
 			SendBuff[idx++]      = CMSystem.GetLowByte(nSum);
 
-			object[] obj         = new object[2];
+			object[] request     = new object[2];
 
-			obj[0]               = SendBuff;
-			obj[1]               = idx;
+			request[0]           = SendBuff;
+			request[1]           = idx;
 
-			return obj;
+			return request;
 		}
 
 		private void CMUpgradeFirmwareDlg_Load(object sender, EventArgs e)
