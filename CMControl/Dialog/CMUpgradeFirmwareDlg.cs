@@ -341,7 +341,7 @@ namespace CMControl.Dialog
 			}
 		}
 
-		private object[] SendRequest(string DeviceIP)
+		private object[] SendRequest(string ServerIP)
 		{
 			// Request frame: 4 header bytes, command 0xf0 at offset 4, the encrypted body from
 			// offset 5, then two checksum bytes. Example: a 10-byte hash name gives a 26-byte
@@ -354,11 +354,11 @@ namespace CMControl.Dialog
 
 			// The address text goes at offset 0. A dotted IPv4 string is at most 15 bytes, so it
 			// ends before the length byte at offset 15.
-			byte[] arrDeviceIP   = Encoding.Default.GetBytes(DeviceIP);
+			byte[] arrServerIP   = Encoding.Default.GetBytes(ServerIP);
 
-			for(int i=0;i<arrDeviceIP.Length;i++)
+			for(int i=0;i<arrServerIP.Length;i++)
 			{
-				SendBuff[i]      = arrDeviceIP[i];
+				SendBuff[i]      = arrServerIP[i];
 			}
 
 			// The hash name starts at offset 16. Past 233 bytes the frame and checksum overrun the
