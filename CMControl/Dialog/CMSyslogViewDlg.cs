@@ -136,16 +136,16 @@ namespace CMControl.Dialog
         {
             if (CmbPortList.SelectedIndex < 0 || CmbDeviceList.SelectedIndex < 0) return;
 
-            string CmbDir = "";
+            string LogDir = "";
             // "System Log" must match the text added in CmbDeviceList_SelectedIndexChanged, since
             // it selects the device folder itself rather than a port subfolder.
             if (CmbPortList.Items[CmbPortList.SelectedIndex].Equals("System Log"))
             {
-                CmbDir = BaseDir + "\\";
+                LogDir = BaseDir + "\\";
             }
             else
             {
-                CmbDir = BaseDir + "\\" + CmbPortList.Items[CmbPortList.SelectedIndex] + "\\";
+                LogDir = BaseDir + "\\" + CmbPortList.Items[CmbPortList.SelectedIndex] + "\\";
             }
             // The file name comes from the picked date, e.g. 5 March 2024 gives
             // LOG_SYS_20240305.log.
@@ -157,9 +157,9 @@ namespace CMControl.Dialog
             LogView.Text = "";
             try
             {
-                if (File.Exists(CmbDir + Filename))
+                if (File.Exists(LogDir + Filename))
                 {
-                    LogView.setFile(CmbDir + Filename);
+                    LogView.setFile(LogDir + Filename);
                     LogView.ApplyFilter();
                 }
             }
