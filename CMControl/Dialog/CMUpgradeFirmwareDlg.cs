@@ -215,17 +215,17 @@ namespace CMControl.Dialog
 
 		private void BtnStart_Click(object sender, EventArgs e)
 		{
-			bool IS_CHECK = false;
+			bool anyChecked = false;
 
 			for (int i = 0; i < DeviceList.Items.Count; i++)
 			{
 				if (DeviceList.Items[i].Checked == true)
 				{
-					IS_CHECK = true;
+					anyChecked = true;
 				}
 			}
 
-			if (IS_CHECK == false)
+			if (anyChecked == false)
 			{
 				return;
 			}
