@@ -350,7 +350,7 @@ namespace CMControl.Dialog
 			
 				mSelectedItem = LstPort.GetItemAt(e.X, e.Y);
 				mSelectedItem.Selected = true;
-				ServerListChange();
+				ShowSelectedServer();
 			}
 			else
 			{
@@ -358,7 +358,7 @@ namespace CMControl.Dialog
 			}
 		}
    		
-		private void ServerListChange()
+		private void ShowSelectedServer()
 		{
             if (mSelectedItem == null)
                 return; 
