@@ -107,12 +107,12 @@ namespace CMControl.Controls
         }
 
         //-------------------------------------------------------------------------
-		private string rfile = null;
+		private string ReadPath = null;
 
 		private Thread ReadThread = null;
 
         /// <summary>
-        /// Reads rfile line by line from the start, ending each line with CRLF; once setFile has
+        /// Reads ReadPath line by line from the start, ending each line with CRLF; once setFile has
         /// started another reader it stops between lines and leaves the text alone. An error keeps
         /// the text appended so far and is reported in a message box.
         /// </summary>
@@ -124,7 +124,7 @@ namespace CMControl.Controls
             try
             {
                 // The reader it replaces may still hold the same file open.
-                file = File.Open(rfile, FileMode.Open, FileAccess.Read, FileShare.Read);
+                file = File.Open(ReadPath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 sr = new StreamReader(file, System.Text.Encoding.UTF8);
 
                 sr.BaseStream.Seek(0, SeekOrigin.Begin);
@@ -169,7 +169,7 @@ namespace CMControl.Controls
         public void
         setFile(string file)
         {
-            rfile = file;
+            ReadPath = file;
             try
             {
                 ReadThread = new Thread(new ThreadStart(readFile));
