@@ -62,10 +62,10 @@ namespace CMControl.Controls
 
 
         /// <summary>
-        /// Not an override of Control.OnTextChanged(EventArgs), so it runs only from ApplyFilter or
+        /// Marks every filter keyword in bold red; it runs only from ApplyFilter or
         /// readFile. Empty text is skipped.
         /// </summary>
-        protected void OnTextChanged()
+        protected void HighlightFilters()
         {
             if (this.Text == null)
                 return;
@@ -73,20 +73,20 @@ namespace CMControl.Controls
                 return;
             for (int i = 0; i < FilterList.Count; i++)
             {
-                string data = (string)FilterList[i];
+                string keyword = (string)FilterList[i];
                 int idx = 0;
                 while (true)
                 {
                     // The next search starts after the last match, e.g. a 3-letter word found at
                     // 10 resumes at 13, so the loop ends when Find returns -1.
-                    idx = Find(data, idx, RichTextBoxFinds.WholeWord);
+                    idx = Find(keyword, idx, RichTextBoxFinds.WholeWord);
                     if (idx >= 0)
                     {
-                        this.Select(idx, data.Length);
+                        this.Select(idx, keyword.Length);
                         // Bold is added on top of whatever font the match already has.
                         this.SelectionFont = new Font(this.SelectionFont, FontStyle.Bold);
                         this.SelectionColor = Color.Red;
-                        idx += data.Length;
+                        idx += keyword.Length;
                     }
                     else
                     {
@@ -103,16 +103,16 @@ namespace CMControl.Controls
         public void
         ApplyFilter()
         {
-            OnTextChanged();
+            HighlightFilters();
         }
 
         //-------------------------------------------------------------------------
-		private string rfile = null;
+		private string ReadPath = null;
 
 		private Thread ReadThread = null;
 
         /// <summary>
-        /// Reads rfile line by line from the start, ending each line with CRLF; once setFile has
+        /// Reads ReadPath line by line from the start, ending each line with CRLF; once setFile has
         /// started another reader it stops between lines and leaves the text alone. An error keeps
         /// the text appended so far and is reported in a message box.
         /// </summary>
@@ -124,7 +124,7 @@ namespace CMControl.Controls
             try
             {
                 // The reader it replaces may still hold the same file open.
-                file = File.Open(rfile, FileMode.Open, FileAccess.Read, FileShare.Read);
+                file = File.Open(ReadPath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 sr = new StreamReader(file, System.Text.Encoding.UTF8);
 
                 sr.BaseStream.Seek(0, SeekOrigin.Begin);
@@ -135,10 +135,10 @@ namespace CMControl.Controls
                 while (sr.Peek() > -1 && ReadThread == reader)
                 {
 
-                    string temp = sr.ReadLine();
-                    this.Invoke(new MethodInvoker(delegate { if (ReadThread == reader) this.AppendText(temp + "\r\n"); }));
+                    string line = sr.ReadLine();
+                    this.Invoke(new MethodInvoker(delegate { if (ReadThread == reader) this.AppendText(line + "\r\n"); }));
                 }
-                this.Invoke(new MethodInvoker(delegate { if (ReadThread == reader) OnTextChanged(); }));
+                this.Invoke(new MethodInvoker(delegate { if (ReadThread == reader) HighlightFilters(); }));
             }
             catch (Exception e)
             {
@@ -169,7 +169,7 @@ namespace CMControl.Controls
         public void
         setFile(string file)
         {
-            rfile = file;
+            ReadPath = file;
             try
             {
                 ReadThread = new Thread(new ThreadStart(readFile));

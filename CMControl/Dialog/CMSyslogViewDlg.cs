@@ -60,8 +60,7 @@ namespace CMControl.Dialog
             for (int i = 0; i < Dir.Length; i++)
             {
                 // Only the last path segment, the folder name, is shown in the list.
-                string DirPath = Path.GetFileName(Dir[i]);
-                CmbDeviceList.Items.Add(DirPath);
+                CmbDeviceList.Items.Add(Path.GetFileName(Dir[i]));
             }
         }
 
@@ -137,16 +136,16 @@ namespace CMControl.Dialog
         {
             if (CmbPortList.SelectedIndex < 0 || CmbDeviceList.SelectedIndex < 0) return;
 
-            string CmbDir = "";
+            string LogDir = "";
             // "System Log" must match the text added in CmbDeviceList_SelectedIndexChanged, since
             // it selects the device folder itself rather than a port subfolder.
             if (CmbPortList.Items[CmbPortList.SelectedIndex].Equals("System Log"))
             {
-                CmbDir = BaseDir + "\\";
+                LogDir = BaseDir + "\\";
             }
             else
             {
-                CmbDir = BaseDir + "\\" + CmbPortList.Items[CmbPortList.SelectedIndex] + "\\";
+                LogDir = BaseDir + "\\" + CmbPortList.Items[CmbPortList.SelectedIndex] + "\\";
             }
             // The file name comes from the picked date, e.g. 5 March 2024 gives
             // LOG_SYS_20240305.log.
@@ -158,9 +157,9 @@ namespace CMControl.Dialog
             LogView.Text = "";
             try
             {
-                if (File.Exists(CmbDir + Filename))
+                if (File.Exists(LogDir + Filename))
                 {
-                    LogView.setFile(CmbDir + Filename);
+                    LogView.setFile(LogDir + Filename);
                     LogView.ApplyFilter();
                 }
             }
@@ -177,7 +176,7 @@ namespace CMControl.Dialog
                 LogView.Select(found, this.TxtKeyword.Text.Length);
                 // The next search starts one character past the current match, so the same hit is
                 // not found again; e.g. a match at 40 makes the next search begin at 40+1 = 41.
-                FindPos = found = found + 1;
+                FindPos = found + 1;
             }
             else
             {

@@ -193,7 +193,7 @@ namespace CMControl.Dialog
 			this.Controls.Add(this.TxtLogView);
 			this.Name                    = "CMUpgradeFirmwareDlg";
 			this.Text                    = "Upgrade Firmware";
-			this.Load                   += new System.EventHandler(this.CMPSetFirmware_Load);
+			this.Load                   += new System.EventHandler(this.CMUpgradeFirmwareDlg_Load);
 			this.CtxList.ResumeLayout(false);
 			this.ResumeLayout(false);
 			this.PerformLayout();
@@ -215,17 +215,17 @@ namespace CMControl.Dialog
 
 		private void BtnStart_Click(object sender, EventArgs e)
 		{
-			bool IS_CHECK = false;
+			bool anyChecked = false;
 
 			for (int i = 0; i < DeviceList.Items.Count; i++)
 			{
 				if (DeviceList.Items[i].Checked == true)
 				{
-					IS_CHECK = true;
+					anyChecked = true;
 				}
 			}
 
-			if (IS_CHECK == false)
+			if (anyChecked == false)
 			{
 				return;
 			}
@@ -244,10 +244,10 @@ namespace CMControl.Dialog
 				BtnClose.Enabled = false;
 
 				TxtLogView.AppendText("Start Firware Upgrade!!\r\n");
-				Thread m_TimeThread = new Thread(ExecuteThread);
+				Thread upgradeThread = new Thread(ExecuteThread);
 				// The thread does not keep the process alive once the app exits.
-				m_TimeThread.IsBackground = true;
-				m_TimeThread.Start();
+				upgradeThread.IsBackground = true;
+				upgradeThread.Start();
 			}
 		}
 
@@ -271,7 +271,7 @@ namespace CMControl.Dialog
 		{
 			try
 			{
-				DalvaNor.DalvaNorNonSyncSocket syncSocket = new DalvaNor.DalvaNorNonSyncSocket();
+				DalvaNor.DalvaNorNonSyncSocket socket = new DalvaNor.DalvaNorNonSyncSocket();
 
 				for (int i = 0; i < DeviceList.Items.Count; ++i)
 				{
@@ -281,10 +281,10 @@ namespace CMControl.Dialog
 						// are still sent.
 						try
 						{
-							object[] obj                     = (object[])this.Invoke(new Func<object[]>(delegate { return SendRequest(TxtAddress.Text); }));
+							object[] request                 = (object[])this.Invoke(new Func<object[]>(delegate { return SendRequest(TxtAddress.Text); }));
 							string   ip                      = (string)this.Invoke(new Func<string>(delegate { return DeviceList.Items[i].SubItems[1].Text; }));
 
-							syncSocket.StartClient(ip, (byte[])obj[0], (int)obj[1]);
+							socket.StartClient(ip, (byte[])request[0], (int)request[1]);
 						}
 						catch (Exception)
 						{
@@ -293,28 +293,28 @@ namespace CMControl.Dialog
 					}
 				}
 
-				ArrayList tempList = syncSocket.GetList();
+				ArrayList replies = socket.GetList();
 
-				for (int i = 0; i < tempList.Count; ++i)
+				for (int i = 0; i < replies.Count; ++i)
 				{
-					DalvaNor.SocketData temp      = (DalvaNor.SocketData)tempList[i];
+					DalvaNor.SocketData reply     = (DalvaNor.SocketData)replies[i];
 
 					// A reply too short to hold the code counts as a failed one.
-					byte[]     m_OKCode  = temp.data.Length >= 12 ? CMSystem.GetBytes(temp.data) : new byte[5];
+					byte[]     okCode    = reply.data.Length >= 12 ? CMSystem.GetBytes(reply.data) : new byte[5];
 
 					// Offset 4 is where the request carried 0xf0. Only 241 (0xf1) counts as
 					// confirmed.
-					if (m_OKCode[4] == 241)
+					if (okCode[4] == 241)
 					{
 						this.Invoke(new MethodInvoker(delegate
 						{
-							TxtLogView.AppendText("[" + temp.ip + "]" + " OK-Code received!\r\n");
-							TxtLogView.AppendText("Firmware upgrade! OK-Code from " + temp.ip);
+							TxtLogView.AppendText("[" + reply.ip + "]" + " OK-Code received!\r\n");
+							TxtLogView.AppendText("Firmware upgrade! OK-Code from " + reply.ip);
 						}));
 					}
 					else
 					{
-						this.Invoke(new MethodInvoker(delegate { TxtLogView.AppendText("[" + temp.ip + "]" + " OK-Code receive fail!\r\n"); }));
+						this.Invoke(new MethodInvoker(delegate { TxtLogView.AppendText("[" + reply.ip + "]" + " OK-Code receive fail!\r\n"); }));
 					}
 				}
 			}
@@ -341,7 +341,7 @@ namespace CMControl.Dialog
 			}
 		}
 
-		private object[] SendRequest(string DeviceIP)
+		private object[] SendRequest(string ServerIP)
 		{
 			// Request frame: 4 header bytes, command 0xf0 at offset 4, the encrypted body from
 			// offset 5, then two checksum bytes. Example: a 10-byte hash name gives a 26-byte
@@ -354,12 +354,11 @@ namespace CMControl.Dialog
 
 			// The address text goes at offset 0. A dotted IPv4 string is at most 15 bytes, so it
 			// ends before the length byte at offset 15.
-			byte[] arrDeviceIP   = Encoding.Default.GetBytes(DeviceIP);
+			byte[] arrServerIP   = Encoding.Default.GetBytes(ServerIP);
 
-			for(int i=0;i<arrDeviceIP.Length;i++)
+			for(int i=0;i<arrServerIP.Length;i++)
 			{
-				int k            = i;
-				SendBuff[k]      = arrDeviceIP[i];
+				SendBuff[i]      = arrServerIP[i];
 			}
 
 			// The hash name starts at offset 16. Past 233 bytes the frame and checksum overrun the
@@ -370,8 +369,7 @@ namespace CMControl.Dialog
 
 			for(int i=0;i<arrHashFile.Length;i++)
 			{
-				int k            = idx;
-				SendBuff[k]      = arrHashFile[i];
+				SendBuff[idx]    = arrHashFile[i];
 				idx++;
 			}
 
@@ -390,8 +388,7 @@ namespace CMControl.Dialog
 
 			for (int i = 0; i < idx; i++)
 			{
-				int k            = 5 + i;
-				tempBuff[k]      = SendBuff[i];
+				tempBuff[5 + i]  = SendBuff[i];
 			}
 
 			idx += 5;
@@ -409,15 +406,15 @@ namespace CMControl.Dialog
 			SendBuff[idx++]      = CMSystem.GetHighByte(nSum);
 			SendBuff[idx++]      = CMSystem.GetLowByte(nSum);
 
-			object[] obj         = new object[2];
+			object[] request     = new object[2];
 
-			obj[0]               = SendBuff;
-			obj[1]               = idx;
+			request[0]           = SendBuff;
+			request[1]           = idx;
 
-			return obj;
+			return request;
 		}
 
-		private void CMPSetFirmware_Load(object sender, EventArgs e)
+		private void CMUpgradeFirmwareDlg_Load(object sender, EventArgs e)
 		{
 			ArrayList devList   = CMConnection.GetInstance().GetDeviceList("REAL");
 
