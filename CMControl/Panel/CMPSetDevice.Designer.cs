@@ -88,7 +88,7 @@ namespace CMControl.Panel
             this.CmbDevice.Size = new System.Drawing.Size(341, 20);
             this.CmbDevice.TabIndex = 0;
             this.CmbDevice.Text = "Select Device";
-            this.CmbDevice.SelectedIndexChanged += new System.EventHandler(this.comboBox1_SelectedIndexChanged);
+            this.CmbDevice.SelectedIndexChanged += new System.EventHandler(this.CmbDevice_SelectedIndexChanged);
             // 
             // ListPort
             // 

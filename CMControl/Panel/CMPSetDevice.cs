@@ -67,15 +67,15 @@ namespace CMControl.Panel
                 CmbDevice.SelectedIndex = nextIndex;
             // Setting SelectedIndex already raises the handler; this call loads the ports again,
             // and with no selection it returns at once.
-            comboBox1_SelectedIndexChanged(this, new EventArgs());
+            CmbDevice_SelectedIndexChanged(this, new EventArgs());
         }
 
         /// <summary>
-        /// comboBox1_SelectedIndexChanged.
+        /// CmbDevice_SelectedIndexChanged.
         /// </summary>
         /// <param name="sender">sender.</param>
         /// <param name="e">e.</param>
-        private void comboBox1_SelectedIndexChanged(object sender, EventArgs e)
+        private void CmbDevice_SelectedIndexChanged(object sender, EventArgs e)
         {
             if (this.CmbDevice.SelectedIndex < 0)
                 return;
@@ -278,7 +278,7 @@ namespace CMControl.Panel
         private void BtnReset_Click(object sender, EventArgs e)
         {
             // Reloads from the connection, dropping any edits not yet applied.
-            comboBox1_SelectedIndexChanged(this, new EventArgs());
+            CmbDevice_SelectedIndexChanged(this, new EventArgs());
         }
 
         /// <summary>
