@@ -170,7 +170,7 @@ namespace CMControl.Panel
             this.BtnUse.Size = new System.Drawing.Size(15, 14);
             this.BtnUse.TabIndex = 1;
             this.BtnUse.UseVisualStyleBackColor = false;
-            this.BtnUse.CheckedChanged += new System.EventHandler(this.BtnOnlineCheck_CheckedChanged);
+            this.BtnUse.CheckedChanged += new System.EventHandler(this.BtnUse_CheckedChanged);
             // 
             // CmbDevice
             // 
@@ -247,7 +247,7 @@ namespace CMControl.Panel
             InitializeComponent();
         }
 
-        private void BtnOnlineCheck_CheckedChanged(object sender, EventArgs e)
+        private void BtnUse_CheckedChanged(object sender, EventArgs e)
         {
             bool bEnable = BtnUse.Checked;
 
@@ -310,7 +310,7 @@ namespace CMControl.Panel
             // call below guarantees a refresh. When the state does change, the fields are filled
             // twice.
             BtnUse.Checked = mSelectedDevice.IsCluster;
-            BtnOnlineCheck_CheckedChanged(this, new EventArgs());
+            BtnUse_CheckedChanged(this, new EventArgs());
         }
 
         private void CMPSetClustering_Load(object sender, EventArgs e)
