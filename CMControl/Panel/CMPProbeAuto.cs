@@ -32,7 +32,7 @@ namespace CMControl.Panel
         private int TimerIntervalCount = 0;
         private System.Windows.Forms.PictureBox ActivePic;
         private System.Windows.Forms.PictureBox FixPic;
-        private System.Collections.ArrayList DeviceList;
+        private System.Collections.ArrayList PacketList;
 
         private Thread thread;
         private ArrayList ProbeList;
@@ -252,7 +252,7 @@ namespace CMControl.Panel
             ProbePortList.Items.Clear();
             ProbeTimer.Start();
             // GetProbe adds to it on its thread while the timer's last tick reads it.
-            DeviceList = ArrayList.Synchronized(new ArrayList());
+            PacketList = ArrayList.Synchronized(new ArrayList());
             ProbProg.Value = 0;
 
             ((CMProbeDlg)this.Parent.Parent).IsBusy = true;
@@ -306,7 +306,7 @@ namespace CMControl.Panel
                         PROBE_PACKET pinfo = new PROBE_PACKET();
 						pinfo.Packet = receivedBytes;
 						pinfo.IPAddress = broadcast.Address.ToString();
-						DeviceList.Add(pinfo);
+						PacketList.Add(pinfo);
 					}
 				}
 				catch(ThreadAbortException)
@@ -368,9 +368,9 @@ namespace CMControl.Panel
 
         private void SetProbePortList()
         {
-            for(int i=0; i<DeviceList.Count; i++)
+            for(int i=0; i<PacketList.Count; i++)
             {
-                PROBE_PACKET info = (PROBE_PACKET)this.DeviceList[i];
+                PROBE_PACKET info = (PROBE_PACKET)this.PacketList[i];
                 if( CMSystem.isPacket(info.Packet) == false ) continue;
 
                 try
