@@ -396,10 +396,10 @@ namespace CMControl.Panel
                     offset++;	
                     length += offset;
 							
-                    string DevId = "";
+                    string DevVerText = "";
                     for(int j=offset; j<length; j++)
                     {
-                        DevId = DevId+retBytes[j];
+                        DevVerText = DevVerText+retBytes[j];
                     }
             							
                     string DevName = "";
@@ -417,13 +417,13 @@ namespace CMControl.Panel
 													
                     ListViewItem viewitem = new ListViewItem(DevName);
                     viewitem.SubItems.Add(info.IPAddress);
-                    viewitem.SubItems.Add(DevId);
+                    viewitem.SubItems.Add(DevVerText);
                     viewitem.SubItems.Add(DevMac);
                     viewitem.Tag = DevVersion;
 
                     ProbePortList.Items.Add(viewitem);
 						
-                    CMLogManager.GetInstance().SetLog("Probe : " + DevName+ "  " + info.IPAddress+ "  " + DevId+ "   " + DevMac);
+                    CMLogManager.GetInstance().SetLog("Probe : " + DevName+ "  " + info.IPAddress+ "  " + DevVerText+ "   " + DevMac);
                 }
                 catch(Exception)
                 {
