@@ -376,8 +376,7 @@ namespace CMControl.Panel
                 try
                 {
                     string DevVersion = CMSystem.GetVTSVersion(info.Packet[4]);
-                    byte[] recvBuf = info.Packet;
-                    byte[] retval = CMSystem.GetBytes(recvBuf);	
+                    byte[] retval = CMSystem.GetBytes(info.Packet);	
                     CMCnsldtCrypt(retval, retval.Length);								
 					
                     char[] retBytes = CMSystem.GetChar(retval);
