@@ -402,17 +402,17 @@ namespace CMControl.Panel
                     }
             							
                     string DevName = "";
-                    char[] tmp = new char[retBytes.Length-(length+1)];
+                    char[] nameChars = new char[retBytes.Length-(length+1)];
                     int idx = 0;
                     for(int j=length+1; j<retBytes.Length; j++)
                     {
-                        tmp[idx] = retBytes[j];
+                        nameChars[idx] = retBytes[j];
                         idx++;
                     }
 						
-                    byte[] b = new byte[tmp.Length];						
-                    for(int j=0; j<b.Length; j++) b[j] = (byte)tmp[j];
-                    DevName = Encoding.Default.GetString(b);
+                    byte[] nameBytes = new byte[nameChars.Length];						
+                    for(int j=0; j<nameBytes.Length; j++) nameBytes[j] = (byte)nameChars[j];
+                    DevName = Encoding.Default.GetString(nameBytes);
 													
                     ListViewItem viewitem = new ListViewItem(DevName);
                     viewitem.SubItems.Add(info.IPAddress);
