@@ -471,10 +471,10 @@ namespace CMControl.Panel {
                     int pLen = ch[pos];
                     pos++;
                     pLen = pos + pLen;
-                    string imsi = "";
+                    string verText = "";
 
                     for(int j = pos; j < pLen; j++) {
-                        imsi = imsi + ch[j];
+                        verText = verText + ch[j];
                     }
 
                     string probename = "";
@@ -500,7 +500,7 @@ namespace CMControl.Panel {
 
                     ListViewItem info = new ListViewItem(probename);
                     info.SubItems.Add(rData.IPAddress);
-                    info.SubItems.Add(imsi);
+                    info.SubItems.Add(verText);
                     info.SubItems.Add(mac);
                     // Tag carries the version from byte 4 of the raw packet, which is separate
                     // from the Version column text.
@@ -511,7 +511,7 @@ namespace CMControl.Panel {
                     CMLogManager.GetInstance().SetLog("Probe By Territory - Search Device : " +
                         probename + "  " +
                         rData.IPAddress + "  " +
-                        imsi + "   " + mac);
+                        verText + "   " + mac);
                     #endregion
                 } catch(Exception) { }
             }
