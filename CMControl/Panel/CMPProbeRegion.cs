@@ -478,25 +478,25 @@ namespace CMControl.Panel {
                     }
 
                     string probename = "";
-                    char[] ch2;
+                    char[] nameChars;
 
                     // When the length byte points past the data, this size goes negative and
                     // throws. The inner catch drops only this packet.
-                    ch2 = new char[ch.Length - (pLen + 1)];
+                    nameChars = new char[ch.Length - (pLen + 1)];
                     int n = 0;
                     for(int j = (pLen + 1); j < ch.Length; j++) {
-                        ch2[n] = ch[j];
+                        nameChars[n] = ch[j];
                         n++;
                     }
 
-                    byte[] data = new byte[ch2.Length];
+                    byte[] nameBytes = new byte[nameChars.Length];
 
                     // Each char is narrowed back to a byte so that Encoding.Default decodes the
                     // name with the system ANSI code page.
-                    for(int j = 0; j < data.Length; j++) {
-                        data[j] = (byte)ch2[j];
+                    for(int j = 0; j < nameBytes.Length; j++) {
+                        nameBytes[j] = (byte)nameChars[j];
                     }
-                    probename = System.Text.Encoding.Default.GetString(data);
+                    probename = System.Text.Encoding.Default.GetString(nameBytes);
 
                     ListViewItem info = new ListViewItem(probename);
                     info.SubItems.Add(rData.IPAddress);
