@@ -38,7 +38,7 @@ namespace CMControl.Panel {
         private ArrayList PacketList = null;
         private UdpClient client = null;
         private ArrayList AddrList;
-        private bool bthread = true;
+        private bool receiving = true;
 
         [DllImport("CMCnsldtMisc.dll", EntryPoint = "CMCnsldtCrypt", CharSet = CharSet.Auto)]
         public static extern int CMCnsldtCrypt([Out] byte[] imsi, int len);
@@ -311,7 +311,7 @@ namespace CMControl.Panel {
                 ProbeTimer.Interval = 500;
                 ProbeTimer.Start();
                 probeCnt = 0;
-                bthread = true;
+                receiving = true;
 
                 PacketList = ArrayList.Synchronized(new ArrayList());
                 Thread controlThread = new Thread(new ThreadStart(StartProbeRegion));
@@ -344,8 +344,8 @@ namespace CMControl.Panel {
                 }
 
                 // Only the timer ends this loop. Receive errors, including the one caused by
-                // Close, are swallowed so the loop keeps polling bthread.
-                while(bthread) {
+                // Close, are swallowed so the loop keeps polling receiving.
+                while(receiving) {
                     try {
 
                         IPEndPoint epSend = new IPEndPoint(IPAddress.Any, 0);
@@ -417,8 +417,8 @@ namespace CMControl.Panel {
 
             if(probeCnt > 20) {
                 // Clear the flag before closing. Close makes the blocked Receive throw, the loop's
-                // catch swallows it, and the loop then sees bthread false and exits.
-                bthread = false;
+                // catch swallows it, and the loop then sees receiving false and exits.
+                receiving = false;
                 try {
                     client.Close();
                 } catch(Exception) { }
