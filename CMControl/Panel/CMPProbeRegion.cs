@@ -349,16 +349,16 @@ namespace CMControl.Panel {
                     try {
 
                         IPEndPoint epSend = new IPEndPoint(IPAddress.Any, 0);
-                        byte[] reclByte = client.Receive(ref epSend);
+                        byte[] received = client.Receive(ref epSend);
 
-                        PROBE_PACKET devInfo = new PROBE_PACKET();
-                        devInfo.IPAddress = epSend.Address.ToString();
-                        devInfo.Packet = reclByte;
+                        PROBE_PACKET packet = new PROBE_PACKET();
+                        packet.IPAddress = epSend.Address.ToString();
+                        packet.Packet = received;
 
-                        System.Console.WriteLine(epSend.Address + " " + Encoding.Default.GetString(devInfo.Packet));
+                        System.Console.WriteLine(epSend.Address + " " + Encoding.Default.GetString(packet.Packet));
                         // PacketList is appended here on the worker thread and read by
                         // parseProbedata on the UI thread, through its synchronized wrapper.
-                        PacketList.Add(devInfo);
+                        PacketList.Add(packet);
                     } catch(Exception) {
                     }
                 }
