@@ -140,16 +140,16 @@ namespace CMControl.Panel
         {
             // Maps a combo index to the device protocol code: Telnet 0, SSH 3, Raw 4. Index -1
             // also gives 0.
-            int nIndex = 0;
+            int code = 0;
 
             switch (idx)
             {
-                case 0: nIndex = 0; break;
-                case 1: nIndex = 3; break;
-                case 2: nIndex = 4; break;
+                case 0: code = 0; break;
+                case 1: code = 3; break;
+                case 2: code = 4; break;
             }
 
-            return nIndex;
+            return code;
         }
 
         /// <summary>
@@ -161,16 +161,16 @@ namespace CMControl.Panel
         {
             // Turns a code back into a name for display; codes other than "3" and "4", including
             // "", show as Telnet.
-            string nIndex = "Telnet";
+            string name = "Telnet";
 
             switch (protocol)
             {
-                case "3": nIndex = "SSH"; break;
-                case "0": nIndex = "Telnet"; break;
-                case "4": nIndex = "Raw"; break;
+                case "3": name = "SSH"; break;
+                case "0": name = "Telnet"; break;
+                case "4": name = "Raw"; break;
             }
 
-            return nIndex;
+            return name;
         }
 
         /// <summary>
