@@ -325,13 +325,13 @@ namespace CMControl.Panel
             }
         }
 
-        private object[] SendRequest(string DeviceIP)
+        private object[] SendRequest(string ServerIP)
         {
             byte[]	Header = { 0xA8, 0x04, 0x15, 0xFC };
             SendBuff = new byte[ 256 ];
             int count=16;
 
-            byte[] tmpip = Encoding.Default.GetBytes(DeviceIP);
+            byte[] tmpip = Encoding.Default.GetBytes(ServerIP);
             for(int i=0; i<tmpip.Length; i++)
             {
                 int index = i;
