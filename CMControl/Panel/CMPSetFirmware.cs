@@ -334,16 +334,14 @@ namespace CMControl.Panel
             byte[] tmpip = Encoding.Default.GetBytes(ServerIP);
             for(int i=0; i<tmpip.Length; i++)
             {
-                int index = i;
-                SendBuff[index] = tmpip[i];
+                SendBuff[i] = tmpip[i];
             }
             
             byte[] tmpHashFile = System.Text.Encoding.Default.GetBytes(TxtHashFile.Text.Trim());
             SendBuff[15] = (byte)tmpHashFile.Length;
             for(int i=0; i<tmpHashFile.Length; i++)
             {
-                int index = count;
-                SendBuff[index] = tmpHashFile[i];
+                SendBuff[count] = tmpHashFile[i];
                 count++;
             }
 
@@ -358,8 +356,7 @@ namespace CMControl.Panel
 
             for(int i=0; i<count; i++)
             {
-                int index = 5 + i;
-                pBuffer[ index ] = SendBuff[i];
+                pBuffer[ 5 + i ] = SendBuff[i];
             }
 
             count += 5;
