@@ -331,17 +331,17 @@ namespace CMControl.Panel
             SendBuff = new byte[ 256 ];
             int count=16;
 
-            byte[] tmpip = Encoding.Default.GetBytes(ServerIP);
-            for(int i=0; i<tmpip.Length; i++)
+            byte[] ipBytes = Encoding.Default.GetBytes(ServerIP);
+            for(int i=0; i<ipBytes.Length; i++)
             {
-                SendBuff[i] = tmpip[i];
+                SendBuff[i] = ipBytes[i];
             }
             
-            byte[] tmpHashFile = System.Text.Encoding.Default.GetBytes(TxtHashFile.Text.Trim());
-            SendBuff[15] = (byte)tmpHashFile.Length;
-            for(int i=0; i<tmpHashFile.Length; i++)
+            byte[] hashFileBytes = System.Text.Encoding.Default.GetBytes(TxtHashFile.Text.Trim());
+            SendBuff[15] = (byte)hashFileBytes.Length;
+            for(int i=0; i<hashFileBytes.Length; i++)
             {
-                SendBuff[count] = tmpHashFile[i];
+                SendBuff[count] = hashFileBytes[i];
                 count++;
             }
 
