@@ -53,7 +53,7 @@ namespace CMControl.Panel
             if (portno.Equals(""))
                 portno = "23";
 
-            switch (protocol.ToString())
+            switch (protocol)
             {
                 case "3":
                     CmbProtocol.SelectedIndex = 1;
