@@ -134,13 +134,13 @@ namespace CMControl.Panel
             if (CmbProtocol.SelectedIndex > -1)
             {
                 // Codes must mirror SelectProtocol: Telnet "0", SSH "3", Raw "4".
-                string selIndex = "0";
+                string protocolCode = "0";
                 if (CmbProtocol.SelectedIndex == 2)
-                    selIndex = "4";
+                    protocolCode = "4";
                 else if (CmbProtocol.SelectedIndex == 1)
-                    selIndex = "3";
+                    protocolCode = "3";
 
-                mSelectedDevice.DeviceEx2 = selIndex;
+                mSelectedDevice.DeviceEx2 = protocolCode;
             }
 
             mSelectedDevice.DeviceIP = TxtNewIP.Text;
