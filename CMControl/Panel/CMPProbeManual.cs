@@ -271,7 +271,7 @@ namespace CMControl.Panel
 			this.TxtAddress.TabIndex = 6;
 			this.TxtAddress.Visible = false;
 			// BtnAdd
-			this.BtnAdd.BackgroundImage = ((System.Drawing.Image)(CMControl.Properties.Resources.btn_add1_off));
+			this.BtnAdd.BackgroundImage = CMControl.Properties.Resources.btn_add1_off;
 			this.BtnAdd.Location = new System.Drawing.Point(207, 245);
 			this.BtnAdd.MouseClickImage = CMControl.Properties.Resources.btn_add1_click;
 			this.BtnAdd.MouseDisableImage = CMControl.Properties.Resources.btn_add1_disable;
@@ -282,7 +282,7 @@ namespace CMControl.Panel
 			this.BtnAdd.TabIndex = 21;
 			this.BtnAdd.Click += new System.EventHandler(this.BtnAdd_Click);
 			// BtnStart
-			this.BtnStart.BackgroundImage = ((System.Drawing.Image)(CMControl.Properties.Resources.btn_start_off));
+			this.BtnStart.BackgroundImage = CMControl.Properties.Resources.btn_start_off;
 			this.BtnStart.Location = new System.Drawing.Point(148, 489);
 			this.BtnStart.MouseClickImage = CMControl.Properties.Resources.btn_start_click;
 			this.BtnStart.MouseDisableImage = CMControl.Properties.Resources.btn_start_disable;
