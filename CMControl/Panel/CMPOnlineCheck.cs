@@ -22,10 +22,8 @@ namespace CMControl.Panel {
             int interval = CMSystem.SYSTEM_CHECK_INTERVAL;
 
             // The interval is in milliseconds, so 330000 becomes 5 minutes 30 seconds.
-            int nMin = (interval / 1000) / 60;
-            TxtMinute.Value = nMin;
-            int nSec = (interval / 1000) % 60;
-            TxtSecond.Value = nSec;
+            TxtMinute.Value = (interval / 1000) / 60;
+            TxtSecond.Value = (interval / 1000) % 60;
         }
 
         /// <summary>
