@@ -57,12 +57,12 @@ namespace CMControl.Library
             crypt.Key = CryptKey;
 
             string ret = "";
-            byte[] length = crypt.Decrypt(text, false);
-            for (int i = 0; i < length.Length; i++)
+            byte[] decrypted = crypt.Decrypt(text, false);
+            for (int i = 0; i < decrypted.Length; i++)
             {
-                if (length[i] != 0)
+                if (decrypted[i] != 0)
                 {
-                    ret += Convert.ToChar(length[i]);
+                    ret += Convert.ToChar(decrypted[i]);
                 }
             }
 
