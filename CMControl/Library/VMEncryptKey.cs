@@ -26,24 +26,21 @@ namespace CMControl.Library
         {
             crypt.InitializeEngine(XCrypt.XCryptEngine.AlgorithmType.atDES);
             crypt.Key = CryptKey;
-            string res = crypt.Encrypt(text);
-            return res;
+            return crypt.Encrypt(text);
         }
 
         public string GetEncrypt(string key, string text)
         {
             crypt.InitializeEngine(XCrypt.XCryptEngine.AlgorithmType.atDES);
             crypt.Key = key;
-            string res = crypt.Encrypt(text);
-            return res;
+            return crypt.Encrypt(text);
         }
 
         public string GetDecrypt(string key, string text)
         {
             crypt.InitializeEngine(XCrypt.XCryptEngine.AlgorithmType.atDES);
             crypt.Key = key;
-            string res = crypt.Decrypt(text);
-            return res;
+            return crypt.Decrypt(text);
         }
 
         /// <summary>
