@@ -115,23 +115,23 @@ namespace CMControl.Library
                 {
                     try
                     {
-                        string true_str = sr.ReadLine();
+                        string line = sr.ReadLine();
                         //portinfo.portNo를 "/serial/serial_config/*8/str/path = /dev/plat/tty9
                         //에서 8을 발라 8을 셋팅함.
-                        if (true_str.IndexOf("/serial/serial_config/ports/*") == 0)
+                        if (line.IndexOf("/serial/serial_config/ports/*") == 0)
                         {
-                            portNo = true_str.Substring(true_str.IndexOf("*") + 1);
+                            portNo = line.Substring(line.IndexOf("*") + 1);
                             portNo = portNo.Substring(0, portNo.IndexOf("/"));
                         }
 
                         // Lines of four characters or fewer after trimming are skipped. A line without
                         // "=", or a key already seen, throws and is silently skipped. The key is the
                         // uppercased last path segment, e.g. ".../str/path = x" gives PATH.
-                        if (true_str.Trim().Length > 4)
+                        if (line.Trim().Length > 4)
                         {
                             string[] tmparr = new string[2];
-                            string key = true_str.Substring(0, true_str.IndexOf("=")).Trim().ToUpper();
-                            string value = true_str.Substring(true_str.IndexOf("=") + 1).Trim();
+                            string key = line.Substring(0, line.IndexOf("=")).Trim().ToUpper();
+                            string value = line.Substring(line.IndexOf("=") + 1).Trim();
                             key = key.Substring(key.LastIndexOf("/") + 1);
 
                             portinfo.Add(key, value);
