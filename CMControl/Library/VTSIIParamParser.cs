@@ -105,8 +105,6 @@ namespace CMControl.Library
             sr.BaseStream.Seek(0, SeekOrigin.Begin);
 
             Hashtable portinfo = new Hashtable();
-            bool deleteMode = false;
-            int delNum = 1;
 
             string portNo = "";
             try
@@ -129,7 +127,6 @@ namespace CMControl.Library
                         // uppercased last path segment, e.g. ".../str/path = x" gives PATH.
                         if (line.Trim().Length > 4)
                         {
-                            string[] tmparr = new string[2];
                             string key = line.Substring(0, line.IndexOf("=")).Trim().ToUpper();
                             string value = line.Substring(line.IndexOf("=") + 1).Trim();
                             key = key.Substring(key.LastIndexOf("/") + 1);
