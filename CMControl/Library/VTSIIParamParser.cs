@@ -76,10 +76,10 @@ namespace CMControl.Library
             int sum = 0;
             for (int i = 0; i < paths.Length; i++)
             {
-                string portpath = Path.GetFileName(paths[i]);
+                string folderName = Path.GetFileName(paths[i]);
                 // Only subfolders whose names begin with "port" are read; each must hold
                 // portinfo.cnf, or File.Open throws.
-                if (portpath.IndexOf("port") == 0)
+                if (folderName.IndexOf("port") == 0)
                 {
                     string portStringpath = paths[i] + "\\portinfo.cnf";
                     Hashtable portParam = parsePortConf(portStringpath);
