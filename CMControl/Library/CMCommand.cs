@@ -99,17 +99,17 @@ namespace CMControl.Library
 		/// 주어진 파일의 각 줄을 읽어 리턴
 		/// </summary>
 		public static ArrayList ReadFile(string filename) {
-			ArrayList AlCreditLog = new ArrayList();
+			ArrayList lines = new ArrayList();
             // OpenOrCreate means a missing file is created empty and an empty list comes back.
             FileStream fs = new FileStream(filename, FileMode.OpenOrCreate, FileAccess.Read);
             StreamReader re = new StreamReader(fs, Encoding.GetEncoding("euc-kr"));
             re.BaseStream.Seek(0, SeekOrigin.Begin);
             while (re.Peek() > -1) {
-				AlCreditLog.Add(re.ReadLine());
+				lines.Add(re.ReadLine());
             }
             re.Close();
             fs.Close();
-			return AlCreditLog;
+			return lines;
 		}
 
 
@@ -119,12 +119,12 @@ namespace CMControl.Library
 		/// <param name="filename">파일명</param>
 		/// <param name="msg_tail">추가될 text</param>
 		public static void WriteFile(string filename, string msg_tail) {
-			ArrayList CreditLog = CMCommand.ReadFile(filename);
+			ArrayList lines = CMCommand.ReadFile(filename);
 			// Rewrites the whole file with the old lines plus msg_tail, in the EUC-KR used for
 			// reading.
 			StreamWriter wr = new StreamWriter(filename, false, Encoding.GetEncoding("euc-kr"));
-			for (int i = 0; i < CreditLog.Count; i++) {
-				string str = (string)CreditLog[i];
+			for (int i = 0; i < lines.Count; i++) {
+				string str = (string)lines[i];
 				wr.WriteLine(str);
 			}
 			wr.WriteLine(msg_tail);
