@@ -124,8 +124,7 @@ namespace CMControl.Library
 			// reading.
 			StreamWriter wr = new StreamWriter(filename, false, Encoding.GetEncoding("euc-kr"));
 			for (int i = 0; i < lines.Count; i++) {
-				string str = (string)lines[i];
-				wr.WriteLine(str);
+				wr.WriteLine((string)lines[i]);
 			}
 			wr.WriteLine(msg_tail);
 			wr.Flush();
