@@ -100,14 +100,14 @@ namespace CMControl.Panel
             //IP 입력을 체크한다.
             String[] split = CMSystem.Split(TxtNewIP.Text, ".");
             // Only checks that no part of the address is empty; the parts' ranges are not checked.
-            bool isResult = true;
+            bool isValid = true;
             for (int i = 0; i < split.Length; i++)
             {
                 if (split[i].Equals(""))
-                    isResult = false;
+                    isValid = false;
             }
 
-            if (isResult == false)
+            if (isValid == false)
             {
                 MessageBox.Show(this, "IP 주소가 정확하지 않습니다.", "VTS Manager", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
                 TxtNewIP.Focus();
