@@ -369,11 +369,11 @@ namespace CMControl.Panel
             SendBuff[count++] = CMSystem.GetHighByte(nSum);
             SendBuff[count++] = CMSystem.GetLowByte(nSum);
 
-            object[] sendBuf = new object[2];
-            sendBuf[0] = SendBuff;
-            sendBuf[1] = count;
+            object[] request = new object[2];
+            request[0] = SendBuff;
+            request[1] = count;
 
-            return sendBuf;
+            return request;
         }
 
         [DllImport(@"CMCnsldtMisc.dll")]
