@@ -203,26 +203,26 @@ namespace CMControl.Panel
 
         private void ConsoleSample_Paint(object sender, PaintEventArgs e)
         {
-            Graphics temp = e.Graphics;
+            Graphics g = e.Graphics;
             CommandSample.BackColor = BtnGFC.BackColor;
             FgBrush1.Color = BtnGBC.BackColor;
             // The one brush fills the background first and then changes colour for the text, so
             // these steps must stay in this order.
-            temp.FillRectangle(FgBrush1, 0, 0, ConsoleSample.Width, ConsoleSample.Height);
+            g.FillRectangle(FgBrush1, 0, 0, ConsoleSample.Width, ConsoleSample.Height);
             FgBrush1.Color = BtnGFC.BackColor;
-            temp.DrawString(msg, MainFont, FgBrush1, new Rectangle(30, 5,
+            g.DrawString(msg, MainFont, FgBrush1, new Rectangle(30, 5,
                                 ConsoleSample.Width, ConsoleSample.Height));
 
         }
 
         private void CommandSample_Paint(object sender, PaintEventArgs e)
         {
-            Graphics temp = e.Graphics;
+            Graphics g = e.Graphics;
             CommandSample.BackColor = BtnCFC.BackColor;
             FgBrush2.Color = BtnCBC.BackColor;
-            temp.FillRectangle(FgBrush2, 0, 0, ConsoleSample.Width, ConsoleSample.Height);
+            g.FillRectangle(FgBrush2, 0, 0, ConsoleSample.Width, ConsoleSample.Height);
             FgBrush2.Color = BtnCFC.BackColor;
-            temp.DrawString(msg, MainFont, FgBrush2, new Rectangle(30, 5,
+            g.DrawString(msg, MainFont, FgBrush2, new Rectangle(30, 5,
                                 ConsoleSample.Width, ConsoleSample.Height));
         }
 
