@@ -38,8 +38,7 @@ namespace CMControl.Panel {
                     // "C:\Tools". A path without a backslash makes LastIndexOf return -1,
                     // Substring throws, and the empty catch leaves the dialog's own default
                     // folder.
-                    string str = this.TxtExternal.Text.Substring(0, this.TxtExternal.Text.LastIndexOf(@"\"));
-                    this.FileDialog.InitialDirectory = str;
+                    this.FileDialog.InitialDirectory = this.TxtExternal.Text.Substring(0, this.TxtExternal.Text.LastIndexOf(@"\"));
                 } else {
                     this.FileDialog.InitialDirectory = @"C:\";
                 }
@@ -56,8 +55,7 @@ namespace CMControl.Panel {
             this.FileDialog = new OpenFileDialog();
             try {
                 if (this.TxtRemote.Text.Length > 0) {
-                    string str = this.TxtRemote.Text.Substring(0, this.TxtRemote.Text.LastIndexOf(@"\"));
-                    this.FileDialog.InitialDirectory = str;
+                    this.FileDialog.InitialDirectory = this.TxtRemote.Text.Substring(0, this.TxtRemote.Text.LastIndexOf(@"\"));
                 } else {
                     this.FileDialog.InitialDirectory = @"C:\";
                 }
@@ -74,8 +72,7 @@ namespace CMControl.Panel {
             this.FileDialog = new OpenFileDialog();
             try {
                 if (this.TxtXManager.Text.Length > 0) {
-                    string str = this.TxtXManager.Text.Substring(0, this.TxtXManager.Text.LastIndexOf(@"\"));
-                    this.FileDialog.InitialDirectory = str;
+                    this.FileDialog.InitialDirectory = this.TxtXManager.Text.Substring(0, this.TxtXManager.Text.LastIndexOf(@"\"));
                 } else {
                     this.FileDialog.InitialDirectory = @"C:\";
                 }
