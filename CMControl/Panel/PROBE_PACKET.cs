@@ -12,7 +12,7 @@ namespace CMControl.Panel {
 	/// </summary>
 	internal struct PROBE_PACKET {
 		string _ip;
-		byte[] _revdata;
+		byte[] _packet;
 		
 		
 		public string IPAddress {
@@ -20,8 +20,8 @@ namespace CMControl.Panel {
 			set {_ip = value;}
 		}
 		public byte[] Packet {
-			get {return _revdata;}
-			set {_revdata = value;}
+			get {return _packet;}
+			set {_packet = value;}
 		}
 	}
 }
