@@ -379,7 +379,7 @@ namespace CMControl.Panel
                     byte[] retval = CMSystem.GetBytes(info.Packet);	
                     CMCnsldtCrypt(retval, retval.Length);								
 					
-                    char[] retBytes = CMSystem.GetChar(retval);
+                    char[] retChars = CMSystem.GetChar(retval);
             							
                     int offset = 0;
                     string DevMac =  GetFormat(2, String.Format("{0:X}", retval[0])) + "-" +
@@ -391,22 +391,22 @@ namespace CMControl.Panel
             							
                     offset = 6;
 							
-                    int length = retBytes[offset];
+                    int length = retChars[offset];
                     offset++;	
                     length += offset;
 							
                     string DevVerText = "";
                     for(int j=offset; j<length; j++)
                     {
-                        DevVerText = DevVerText+retBytes[j];
+                        DevVerText = DevVerText+retChars[j];
                     }
             							
                     string DevName = "";
-                    char[] nameChars = new char[retBytes.Length-(length+1)];
+                    char[] nameChars = new char[retChars.Length-(length+1)];
                     int idx = 0;
-                    for(int j=length+1; j<retBytes.Length; j++)
+                    for(int j=length+1; j<retChars.Length; j++)
                     {
-                        nameChars[idx] = retBytes[j];
+                        nameChars[idx] = retChars[j];
                         idx++;
                     }
 						
