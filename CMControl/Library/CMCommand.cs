@@ -39,9 +39,9 @@ namespace CMControl.Library
 			string tmpArgs = "";
 			// Reads at most ten slots; HasArgs and Args must each hold ten entries or indexing
 			// throws.
-			for (int a = 0; a < 10; a++)	{
-				if (HasArgs[a])	{
-					tmpArgs += (char)Args[a];
+			for (int i = 0; i < 10; i++)	{
+				if (HasArgs[i])	{
+					tmpArgs += (char)Args[i];
 				} else {
 					// An absent or empty argument defaults to 1, e.g. no digits given means
 					// position 1.
@@ -65,15 +65,15 @@ namespace CMControl.Library
 			string tmpArgs = "";
 			int nDeduction = 0;
 
-			for (int a = 0; a < 10; a++) {
-				if (HasArgs[a]) {
+			for (int i = 0; i < 10; i++) {
+				if (HasArgs[i]) {
 					// A zero argument acts as a separator: each one moves the count on, so Pos
 					// picks which zero-delimited group of digit characters is collected.
-					if (Args[a] == 0) {
+					if (Args[i] == 0) {
 						nDeduction++;
 					} else {
 						if (Pos == nDeduction) {
-							tmpArgs += (char)Args[a];
+							tmpArgs += (char)Args[i];
 						} 
 					}
 				}
@@ -91,7 +91,7 @@ namespace CMControl.Library
 			byte[] ch = new byte[data.Length];
 			// Each char is truncated to its low byte before decoding, so characters above 255 lose
 			// data.
-			for (int b = 0; b < ch.Length; b++)	ch[b] = (byte)data[b];
+			for (int i = 0; i < ch.Length; i++)	ch[i] = (byte)data[i];
 			return Encoding.Default.GetString(ch);
 		}
 
