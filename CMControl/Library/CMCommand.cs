@@ -39,9 +39,9 @@ namespace CMControl.Library
 			string tmpArgs = "";
 			// Reads at most ten slots; HasArgs and Args must each hold ten entries or indexing
 			// throws.
-			for (int a = 0; a < 10; a++)	{
-				if (HasArgs[a])	{
-					tmpArgs += (char)Args[a];
+			for (int i = 0; i < 10; i++)	{
+				if (HasArgs[i])	{
+					tmpArgs += (char)Args[i];
 				} else {
 					// An absent or empty argument defaults to 1, e.g. no digits given means
 					// position 1.
@@ -65,15 +65,15 @@ namespace CMControl.Library
 			string tmpArgs = "";
 			int nDeduction = 0;
 
-			for (int a = 0; a < 10; a++) {
-				if (HasArgs[a]) {
+			for (int i = 0; i < 10; i++) {
+				if (HasArgs[i]) {
 					// A zero argument acts as a separator: each one moves the count on, so Pos
 					// picks which zero-delimited group of digit characters is collected.
-					if (Args[a] == 0) {
+					if (Args[i] == 0) {
 						nDeduction++;
 					} else {
 						if (Pos == nDeduction) {
-							tmpArgs += (char)Args[a];
+							tmpArgs += (char)Args[i];
 						} 
 					}
 				}
@@ -91,7 +91,7 @@ namespace CMControl.Library
 			byte[] ch = new byte[data.Length];
 			// Each char is truncated to its low byte before decoding, so characters above 255 lose
 			// data.
-			for (int b = 0; b < ch.Length; b++)	ch[b] = (byte)data[b];
+			for (int i = 0; i < ch.Length; i++)	ch[i] = (byte)data[i];
 			return Encoding.Default.GetString(ch);
 		}
 
@@ -99,17 +99,17 @@ namespace CMControl.Library
 		/// 주어진 파일의 각 줄을 읽어 리턴
 		/// </summary>
 		public static ArrayList ReadFile(string filename) {
-			ArrayList AlCreditLog = new ArrayList();
+			ArrayList lines = new ArrayList();
             // OpenOrCreate means a missing file is created empty and an empty list comes back.
             FileStream fs = new FileStream(filename, FileMode.OpenOrCreate, FileAccess.Read);
             StreamReader re = new StreamReader(fs, Encoding.GetEncoding("euc-kr"));
             re.BaseStream.Seek(0, SeekOrigin.Begin);
             while (re.Peek() > -1) {
-				AlCreditLog.Add(re.ReadLine());
+				lines.Add(re.ReadLine());
             }
             re.Close();
             fs.Close();
-			return AlCreditLog;
+			return lines;
 		}
 
 
@@ -119,13 +119,12 @@ namespace CMControl.Library
 		/// <param name="filename">파일명</param>
 		/// <param name="msg_tail">추가될 text</param>
 		public static void WriteFile(string filename, string msg_tail) {
-			ArrayList CreditLog = CMCommand.ReadFile(filename);
+			ArrayList lines = CMCommand.ReadFile(filename);
 			// Rewrites the whole file with the old lines plus msg_tail, in the EUC-KR used for
 			// reading.
 			StreamWriter wr = new StreamWriter(filename, false, Encoding.GetEncoding("euc-kr"));
-			for (int i = 0; i < CreditLog.Count; i++) {
-				string str = (string)CreditLog[i];
-				wr.WriteLine(str);
+			for (int i = 0; i < lines.Count; i++) {
+				wr.WriteLine((string)lines[i]);
 			}
 			wr.WriteLine(msg_tail);
 			wr.Flush();

@@ -26,24 +26,21 @@ namespace CMControl.Library
         {
             crypt.InitializeEngine(XCrypt.XCryptEngine.AlgorithmType.atDES);
             crypt.Key = CryptKey;
-            string res = crypt.Encrypt(text);
-            return res;
+            return crypt.Encrypt(text);
         }
 
         public string GetEncrypt(string key, string text)
         {
             crypt.InitializeEngine(XCrypt.XCryptEngine.AlgorithmType.atDES);
             crypt.Key = key;
-            string res = crypt.Encrypt(text);
-            return res;
+            return crypt.Encrypt(text);
         }
 
         public string GetDecrypt(string key, string text)
         {
             crypt.InitializeEngine(XCrypt.XCryptEngine.AlgorithmType.atDES);
             crypt.Key = key;
-            string res = crypt.Decrypt(text);
-            return res;
+            return crypt.Decrypt(text);
         }
 
         /// <summary>
@@ -57,12 +54,12 @@ namespace CMControl.Library
             crypt.Key = CryptKey;
 
             string ret = "";
-            byte[] length = crypt.Decrypt(text, false);
-            for (int i = 0; i < length.Length; i++)
+            byte[] decrypted = crypt.Decrypt(text, false);
+            for (int i = 0; i < decrypted.Length; i++)
             {
-                if (length[i] != 0)
+                if (decrypted[i] != 0)
                 {
-                    ret += Convert.ToChar(length[i]);
+                    ret += Convert.ToChar(decrypted[i]);
                 }
             }
 

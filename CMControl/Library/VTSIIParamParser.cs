@@ -76,10 +76,10 @@ namespace CMControl.Library
             int sum = 0;
             for (int i = 0; i < paths.Length; i++)
             {
-                string portpath = Path.GetFileName(paths[i]);
+                string folderName = Path.GetFileName(paths[i]);
                 // Only subfolders whose names begin with "port" are read; each must hold
                 // portinfo.cnf, or File.Open throws.
-                if (portpath.IndexOf("port") == 0)
+                if (folderName.IndexOf("port") == 0)
                 {
                     string portStringpath = paths[i] + "\\portinfo.cnf";
                     Hashtable portParam = parsePortConf(portStringpath);
@@ -105,8 +105,6 @@ namespace CMControl.Library
             sr.BaseStream.Seek(0, SeekOrigin.Begin);
 
             Hashtable portinfo = new Hashtable();
-            bool deleteMode = false;
-            int delNum = 1;
 
             string portNo = "";
             try
@@ -115,23 +113,22 @@ namespace CMControl.Library
                 {
                     try
                     {
-                        string true_str = sr.ReadLine();
+                        string line = sr.ReadLine();
                         //portinfo.portNo를 "/serial/serial_config/*8/str/path = /dev/plat/tty9
                         //에서 8을 발라 8을 셋팅함.
-                        if (true_str.IndexOf("/serial/serial_config/ports/*") == 0)
+                        if (line.IndexOf("/serial/serial_config/ports/*") == 0)
                         {
-                            portNo = true_str.Substring(true_str.IndexOf("*") + 1);
+                            portNo = line.Substring(line.IndexOf("*") + 1);
                             portNo = portNo.Substring(0, portNo.IndexOf("/"));
                         }
 
                         // Lines of four characters or fewer after trimming are skipped. A line without
                         // "=", or a key already seen, throws and is silently skipped. The key is the
                         // uppercased last path segment, e.g. ".../str/path = x" gives PATH.
-                        if (true_str.Trim().Length > 4)
+                        if (line.Trim().Length > 4)
                         {
-                            string[] tmparr = new string[2];
-                            string key = true_str.Substring(0, true_str.IndexOf("=")).Trim().ToUpper();
-                            string value = true_str.Substring(true_str.IndexOf("=") + 1).Trim();
+                            string key = line.Substring(0, line.IndexOf("=")).Trim().ToUpper();
+                            string value = line.Substring(line.IndexOf("=") + 1).Trim();
                             key = key.Substring(key.LastIndexOf("/") + 1);
 
                             portinfo.Add(key, value);

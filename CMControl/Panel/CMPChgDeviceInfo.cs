@@ -53,7 +53,7 @@ namespace CMControl.Panel
             if (portno.Equals(""))
                 portno = "23";
 
-            switch (protocol.ToString())
+            switch (protocol)
             {
                 case "3":
                     CmbProtocol.SelectedIndex = 1;
@@ -100,14 +100,14 @@ namespace CMControl.Panel
             //IP 입력을 체크한다.
             String[] split = CMSystem.Split(TxtNewIP.Text, ".");
             // Only checks that no part of the address is empty; the parts' ranges are not checked.
-            bool isResult = true;
+            bool isValid = true;
             for (int i = 0; i < split.Length; i++)
             {
                 if (split[i].Equals(""))
-                    isResult = false;
+                    isValid = false;
             }
 
-            if (isResult == false)
+            if (isValid == false)
             {
                 MessageBox.Show(this, "IP 주소가 정확하지 않습니다.", "VTS Manager", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
                 TxtNewIP.Focus();
@@ -134,13 +134,13 @@ namespace CMControl.Panel
             if (CmbProtocol.SelectedIndex > -1)
             {
                 // Codes must mirror SelectProtocol: Telnet "0", SSH "3", Raw "4".
-                string selIndex = "0";
+                string protocolCode = "0";
                 if (CmbProtocol.SelectedIndex == 2)
-                    selIndex = "4";
+                    protocolCode = "4";
                 else if (CmbProtocol.SelectedIndex == 1)
-                    selIndex = "3";
+                    protocolCode = "3";
 
-                mSelectedDevice.DeviceEx2 = selIndex;
+                mSelectedDevice.DeviceEx2 = protocolCode;
             }
 
             mSelectedDevice.DeviceIP = TxtNewIP.Text;

@@ -32,7 +32,7 @@ namespace CMControl.Panel
         private int TimerIntervalCount = 0;
         private System.Windows.Forms.PictureBox ActivePic;
         private System.Windows.Forms.PictureBox FixPic;
-        private System.Collections.ArrayList DeviceList;
+        private System.Collections.ArrayList PacketList;
 
         private Thread thread;
         private ArrayList ProbeList;
@@ -252,7 +252,7 @@ namespace CMControl.Panel
             ProbePortList.Items.Clear();
             ProbeTimer.Start();
             // GetProbe adds to it on its thread while the timer's last tick reads it.
-            DeviceList = ArrayList.Synchronized(new ArrayList());
+            PacketList = ArrayList.Synchronized(new ArrayList());
             ProbProg.Value = 0;
 
             ((CMProbeDlg)this.Parent.Parent).IsBusy = true;
@@ -306,7 +306,7 @@ namespace CMControl.Panel
                         PROBE_PACKET pinfo = new PROBE_PACKET();
 						pinfo.Packet = receivedBytes;
 						pinfo.IPAddress = broadcast.Address.ToString();
-						DeviceList.Add(pinfo);
+						PacketList.Add(pinfo);
 					}
 				}
 				catch(ThreadAbortException)
@@ -368,19 +368,18 @@ namespace CMControl.Panel
 
         private void SetProbePortList()
         {
-            for(int i=0; i<DeviceList.Count; i++)
+            for(int i=0; i<PacketList.Count; i++)
             {
-                PROBE_PACKET info = (PROBE_PACKET)this.DeviceList[i];
+                PROBE_PACKET info = (PROBE_PACKET)this.PacketList[i];
                 if( CMSystem.isPacket(info.Packet) == false ) continue;
 
                 try
                 {
                     string DevVersion = CMSystem.GetVTSVersion(info.Packet[4]);
-                    byte[] recvBuf = info.Packet;
-                    byte[] retval = CMSystem.GetBytes(recvBuf);	
+                    byte[] retval = CMSystem.GetBytes(info.Packet);	
                     CMCnsldtCrypt(retval, retval.Length);								
 					
-                    char[] retBytes = CMSystem.GetChar(retval);
+                    char[] retChars = CMSystem.GetChar(retval);
             							
                     int offset = 0;
                     string DevMac =  GetFormat(2, String.Format("{0:X}", retval[0])) + "-" +
@@ -392,38 +391,38 @@ namespace CMControl.Panel
             							
                     offset = 6;
 							
-                    int length = retBytes[offset];
+                    int length = retChars[offset];
                     offset++;	
                     length += offset;
 							
-                    string DevId = "";
+                    string DevVerText = "";
                     for(int j=offset; j<length; j++)
                     {
-                        DevId = DevId+retBytes[j];
+                        DevVerText = DevVerText+retChars[j];
                     }
             							
                     string DevName = "";
-                    char[] tmp = new char[retBytes.Length-(length+1)];
+                    char[] nameChars = new char[retChars.Length-(length+1)];
                     int idx = 0;
-                    for(int j=length+1; j<retBytes.Length; j++)
+                    for(int j=length+1; j<retChars.Length; j++)
                     {
-                        tmp[idx] = retBytes[j];
+                        nameChars[idx] = retChars[j];
                         idx++;
                     }
 						
-                    byte[] b = new byte[tmp.Length];						
-                    for(int j=0; j<b.Length; j++) b[j] = (byte)tmp[j];
-                    DevName = Encoding.Default.GetString(b);
+                    byte[] nameBytes = new byte[nameChars.Length];						
+                    for(int j=0; j<nameBytes.Length; j++) nameBytes[j] = (byte)nameChars[j];
+                    DevName = Encoding.Default.GetString(nameBytes);
 													
                     ListViewItem viewitem = new ListViewItem(DevName);
                     viewitem.SubItems.Add(info.IPAddress);
-                    viewitem.SubItems.Add(DevId);
+                    viewitem.SubItems.Add(DevVerText);
                     viewitem.SubItems.Add(DevMac);
                     viewitem.Tag = DevVersion;
 
                     ProbePortList.Items.Add(viewitem);
 						
-                    CMLogManager.GetInstance().SetLog("Probe : " + DevName+ "  " + info.IPAddress+ "  " + DevId+ "   " + DevMac);
+                    CMLogManager.GetInstance().SetLog("Probe : " + DevName+ "  " + info.IPAddress+ "  " + DevVerText+ "   " + DevMac);
                 }
                 catch(Exception)
                 {

@@ -38,7 +38,7 @@ namespace CMControl.Panel {
         private ArrayList PacketList = null;
         private UdpClient client = null;
         private ArrayList AddrList;
-        private bool bthread = true;
+        private bool receiving = true;
 
         [DllImport("CMCnsldtMisc.dll", EntryPoint = "CMCnsldtCrypt", CharSet = CharSet.Auto)]
         public static extern int CMCnsldtCrypt([Out] byte[] imsi, int len);
@@ -311,7 +311,7 @@ namespace CMControl.Panel {
                 ProbeTimer.Interval = 500;
                 ProbeTimer.Start();
                 probeCnt = 0;
-                bthread = true;
+                receiving = true;
 
                 PacketList = ArrayList.Synchronized(new ArrayList());
                 Thread controlThread = new Thread(new ThreadStart(StartProbeRegion));
@@ -344,21 +344,21 @@ namespace CMControl.Panel {
                 }
 
                 // Only the timer ends this loop. Receive errors, including the one caused by
-                // Close, are swallowed so the loop keeps polling bthread.
-                while(bthread) {
+                // Close, are swallowed so the loop keeps polling receiving.
+                while(receiving) {
                     try {
 
                         IPEndPoint epSend = new IPEndPoint(IPAddress.Any, 0);
-                        byte[] reclByte = client.Receive(ref epSend);
+                        byte[] received = client.Receive(ref epSend);
 
-                        PROBE_PACKET devInfo = new PROBE_PACKET();
-                        devInfo.IPAddress = epSend.Address.ToString();
-                        devInfo.Packet = reclByte;
+                        PROBE_PACKET packet = new PROBE_PACKET();
+                        packet.IPAddress = epSend.Address.ToString();
+                        packet.Packet = received;
 
-                        System.Console.WriteLine(epSend.Address + " " + Encoding.Default.GetString(devInfo.Packet));
+                        System.Console.WriteLine(epSend.Address + " " + Encoding.Default.GetString(packet.Packet));
                         // PacketList is appended here on the worker thread and read by
                         // parseProbedata on the UI thread, through its synchronized wrapper.
-                        PacketList.Add(devInfo);
+                        PacketList.Add(packet);
                     } catch(Exception) {
                     }
                 }
@@ -417,8 +417,8 @@ namespace CMControl.Panel {
 
             if(probeCnt > 20) {
                 // Clear the flag before closing. Close makes the blocked Receive throw, the loop's
-                // catch swallows it, and the loop then sees bthread false and exits.
-                bthread = false;
+                // catch swallows it, and the loop then sees receiving false and exits.
+                receiving = false;
                 try {
                     client.Close();
                 } catch(Exception) { }
@@ -471,36 +471,36 @@ namespace CMControl.Panel {
                     int pLen = ch[pos];
                     pos++;
                     pLen = pos + pLen;
-                    string imsi = "";
+                    string verText = "";
 
                     for(int j = pos; j < pLen; j++) {
-                        imsi = imsi + ch[j];
+                        verText = verText + ch[j];
                     }
 
                     string probename = "";
-                    char[] ch2;
+                    char[] nameChars;
 
                     // When the length byte points past the data, this size goes negative and
                     // throws. The inner catch drops only this packet.
-                    ch2 = new char[ch.Length - (pLen + 1)];
+                    nameChars = new char[ch.Length - (pLen + 1)];
                     int n = 0;
                     for(int j = (pLen + 1); j < ch.Length; j++) {
-                        ch2[n] = ch[j];
+                        nameChars[n] = ch[j];
                         n++;
                     }
 
-                    byte[] data = new byte[ch2.Length];
+                    byte[] nameBytes = new byte[nameChars.Length];
 
                     // Each char is narrowed back to a byte so that Encoding.Default decodes the
                     // name with the system ANSI code page.
-                    for(int j = 0; j < data.Length; j++) {
-                        data[j] = (byte)ch2[j];
+                    for(int j = 0; j < nameBytes.Length; j++) {
+                        nameBytes[j] = (byte)nameChars[j];
                     }
-                    probename = System.Text.Encoding.Default.GetString(data);
+                    probename = System.Text.Encoding.Default.GetString(nameBytes);
 
                     ListViewItem info = new ListViewItem(probename);
                     info.SubItems.Add(rData.IPAddress);
-                    info.SubItems.Add(imsi);
+                    info.SubItems.Add(verText);
                     info.SubItems.Add(mac);
                     // Tag carries the version from byte 4 of the raw packet, which is separate
                     // from the Version column text.
@@ -511,7 +511,7 @@ namespace CMControl.Panel {
                     CMLogManager.GetInstance().SetLog("Probe By Territory - Search Device : " +
                         probename + "  " +
                         rData.IPAddress + "  " +
-                        imsi + "   " + mac);
+                        verText + "   " + mac);
                     #endregion
                 } catch(Exception) { }
             }

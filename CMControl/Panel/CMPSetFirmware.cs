@@ -325,25 +325,23 @@ namespace CMControl.Panel
             }
         }
 
-        private object[] SendRequest(string DeviceIP)
+        private object[] SendRequest(string ServerIP)
         {
             byte[]	Header = { 0xA8, 0x04, 0x15, 0xFC };
             SendBuff = new byte[ 256 ];
             int count=16;
 
-            byte[] tmpip = Encoding.Default.GetBytes(DeviceIP);
-            for(int i=0; i<tmpip.Length; i++)
+            byte[] ipBytes = Encoding.Default.GetBytes(ServerIP);
+            for(int i=0; i<ipBytes.Length; i++)
             {
-                int index = i;
-                SendBuff[index] = tmpip[i];
+                SendBuff[i] = ipBytes[i];
             }
             
-            byte[] tmpHashFile = System.Text.Encoding.Default.GetBytes(TxtHashFile.Text.Trim());
-            SendBuff[15] = (byte)tmpHashFile.Length;
-            for(int i=0; i<tmpHashFile.Length; i++)
+            byte[] hashFileBytes = System.Text.Encoding.Default.GetBytes(TxtHashFile.Text.Trim());
+            SendBuff[15] = (byte)hashFileBytes.Length;
+            for(int i=0; i<hashFileBytes.Length; i++)
             {
-                int index = count;
-                SendBuff[index] = tmpHashFile[i];
+                SendBuff[count] = hashFileBytes[i];
                 count++;
             }
 
@@ -358,8 +356,7 @@ namespace CMControl.Panel
 
             for(int i=0; i<count; i++)
             {
-                int index = 5 + i;
-                pBuffer[ index ] = SendBuff[i];
+                pBuffer[ 5 + i ] = SendBuff[i];
             }
 
             count += 5;
@@ -372,11 +369,11 @@ namespace CMControl.Panel
             SendBuff[count++] = CMSystem.GetHighByte(nSum);
             SendBuff[count++] = CMSystem.GetLowByte(nSum);
 
-            object[] sendBuf = new object[2];
-            sendBuf[0] = SendBuff;
-            sendBuf[1] = count;
+            object[] request = new object[2];
+            request[0] = SendBuff;
+            request[1] = count;
 
-            return sendBuf;
+            return request;
         }
 
         [DllImport(@"CMCnsldtMisc.dll")]
