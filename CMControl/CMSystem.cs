@@ -243,9 +243,22 @@ namespace CMControl
 			}
 		}
 
-		private static Point vhspliter;
+		private static Point hspliter;
 
 		public static Point SYSTEM_HSPLITER_POS
+		{
+			get
+			{
+				return hspliter;
+			}
+			set
+			{
+				hspliter = value;
+			}
+		}
+
+		private static Point vhspliter;
+		public static Point SYSTEM_VHSPLITER_POS
 		{
 			get
 			{
@@ -258,7 +271,8 @@ namespace CMControl
 		}
 
 		private static Point vhhspliter;
-		public static Point SYSTEM_VHSPLITER_POS
+
+		public static Point SYSTEM_VHHSPLITER_POS
 		{
 			get
 			{
@@ -267,20 +281,6 @@ namespace CMControl
 			set
 			{
 				vhhspliter = value;
-			}
-		}
-
-		private static Point hspliter;
-
-		public static Point SYSTEM_VHHSPLITER_POS
-		{
-			get
-			{
-				return hspliter;
-			}
-			set
-			{
-				hspliter = value;
 			}
 		}
 
