@@ -406,7 +406,7 @@ namespace CMControl
 			int idx = 0;
 			// Holds at most 125 fields; input with 125 or more delimiters throws
 			// IndexOutOfRangeException.
-			string[] x = new string[125];
+			string[] fields = new string[125];
 			int pos;
 
 			while(true)
@@ -415,7 +415,7 @@ namespace CMControl
 
 				if(pos > -1)
 				{
-					x[idx] = data.Substring(start, pos-start);	
+					fields[idx] = data.Substring(start, pos-start);	
 					// Advances by one character, which only matches the delimiter length for
 					// single-character delimiters.
 					start = pos+1;
@@ -425,20 +425,20 @@ namespace CMControl
 				{
 					// The text after the last delimiter is always added, so "a=" yields "a" and
 					// "", and input with no delimiter yields one element.
-					x[idx] = data.Substring(start);
+					fields[idx] = data.Substring(start);
 					idx++;
 					break;
 				}
 			}
 
-			string[] r = new string[idx];
+			string[] result = new string[idx];
  
 			for(int i = 0; i < idx; i++)
 			{
-				r[i] = x[i];
+				result[i] = fields[i];
 			}
 	
-			return r;
+			return result;
 		}
 
 		public static ArrayList GetSystemFileData(string SystemFilePath)
