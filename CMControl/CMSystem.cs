@@ -521,7 +521,7 @@ namespace CMControl
 			
 			for(int i = 0; i < ary.Length; i++)
 			{
-				List.Add((string)ary[i]);
+				List.Add(ary[i]);
 			}
 
 			return List;
@@ -675,7 +675,7 @@ namespace CMControl
 
 			for(int i = 0; i < tmp.Length; i++)
 			{
-				v = (int)tmp[i];
+				v = tmp[i];
 				// Keeps digits, letters, "{", bytes 128 and above, and the characters ( ) - ] _ }
 				// ~; everything else, spaces included, is removed.
 				if((v >= 48 && v <= 57) || (v >= 65 && v <= 90) || (v >= 97 && v <= 123) ||
