@@ -774,7 +774,7 @@ namespace CMControl
 				// sign and extra parts are not checked, so "999.1.1.1.5" passes.
 				for (int i = 0; i < 4; i++)
 				{
-					int j = Int32.Parse(tokens[i]);
+					Int32.Parse(tokens[i]);
 				}
 				ret = true;
 			}
