@@ -507,8 +507,8 @@ namespace CMControl
 		{
 			for(int i = 0; i<List.Count; i++)
 			{
-				PORT_INFO d = (PORT_INFO)List[i];
-				if(d.PortID.Equals(Key)) return d;	
+				PORT_INFO port = (PORT_INFO)List[i];
+				if(port.PortID.Equals(Key)) return port;	
 			}
 
 			// Returns a new empty PORT_INFO rather than null when no PortID matches.
