@@ -1253,8 +1253,7 @@ namespace CMControl
             {
                 DBConnection.Close(); // 커넥션 종료
             }
-            int a = int.Parse(result) + 1;
-            return a.ToString();
+            return (int.Parse(result) + 1).ToString();
         }
 
         /// <summary>
@@ -1342,8 +1341,7 @@ namespace CMControl
             {
                 DBConnection.Close(); // 커넥션 종료
             }
-            int a = int.Parse(result) + 1;
-            return a.ToString();
+            return (int.Parse(result) + 1).ToString();
         }
 
         /// <summary>
