@@ -988,8 +988,8 @@ namespace CMControl
             for(int i=0;i<List.Count; i++)
             {
                 PORT_INFO TmpPort = (PORT_INFO)List[i];
-                string I = BaseName+" ("+index+")";
-                if(TmpPort.PortName.Equals(I))
+                string numberedName = BaseName+" ("+index+")";
+                if(TmpPort.PortName.Equals(numberedName))
                 {
                     index++;
                     index = RecursivePortName(List, BaseName, index);
