@@ -1380,7 +1380,6 @@ namespace CMControl
             string query1 = "UPDATE VTS_DEVICE SET DEVICE_EX5 = 'N' ";
             string query2 = "UPDATE VTS_PORT   SET PORT_EX5\t= 'N' ";
 
-            int result = 0;
             // 커넥션 open
             try
             {
@@ -1406,7 +1405,6 @@ namespace CMControl
             string query1 = "DELETE FROM VTS_DEVICE WHERE DEVICE_EX5 = 'N' ";
             string query2 = "DELETE FROM VTS_PORT   WHERE PORT_EX5   = 'N' ";
 
-            int result = 0;
             // 커넥션 open
             try
             {
