@@ -1564,8 +1564,7 @@ namespace CMControl
 					if(info.DeviceIP.Equals(device.DeviceIP) )
 					{
 						// 이미 존제하는 디바이스이다.
-						DEVICE_INFO failed = new DEVICE_INFO(); 
-						return failed;
+						return new DEVICE_INFO();
 					}
 				}
 				device.DeviceNo = GetMaxDeviceNo("REAL");
