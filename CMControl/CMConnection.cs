@@ -894,14 +894,14 @@ namespace CMControl
         /// <param name="StartPortNo"></param>
         /// <param name="PortCnt"></param>
         /// <param name="protocol"></param>
-        /// <param name="flag"></param>
+        /// <param name="keepPorts"></param>
         /// <returns></returns>
-        internal ArrayList Add_GetParameterByManual ( DEVICE_INFO Device , int StartPortNo , int PortCnt ,int protocol , bool flag)
+        internal ArrayList Add_GetParameterByManual ( DEVICE_INFO Device , int StartPortNo , int PortCnt ,int protocol , bool keepPorts)
         {
 
             ArrayList result = new ArrayList ( );
             int maximumport = Int32.Parse(GetMaxPortNo("REAL"));
-            if(!flag)
+            if(!keepPorts)
             {
                 RemoveDevicePort(Device.DeviceNo);
             }
@@ -1096,7 +1096,7 @@ namespace CMControl
         /// </summary>
         /// <param name="device_id"></param>
         /// <param name="protocol"></param>
-        internal void ReplaceDeviceProtocol ( string device_id, string protocol , string port ,  bool flag)
+        internal void ReplaceDeviceProtocol ( string device_id, string protocol , string port ,  bool updatePorts)
         {
             int result = 0;
             OleDbCommand Command = new OleDbCommand ( );
@@ -1115,7 +1115,7 @@ namespace CMControl
                     Command.Connection = DBConnection;
                     result += Command.ExecuteNonQuery();
                     // 관련된 해당 디바이스의 로컬 포트 객체의 프로토콜도 바꾼다.
-                    if(flag)
+                    if(updatePorts)
                     {
                         Command.CommandText = "UPDATE VTS_PORT SET LOCAL_PROTOCOL='"+GetString(protocol)+"' , PORT_EX2 = '"+GetString(protocol)+"' WHERE DEVICE_ID = '"+GetString(device_id)+"' ";
                         result += Command.ExecuteNonQuery();
@@ -1682,15 +1682,15 @@ namespace CMControl
         /// <summary>
         /// 그룹이나 기타 장비를 원하는 이름으로 추가한다.
         /// </summary>
-        /// <param name="flag"></param>
-        internal DEVICE_INFO AddDevice ( bool flag, DEVICE_INFO Device )
+        /// <param name="isDevice"></param>
+        internal DEVICE_INFO AddDevice ( bool isDevice, DEVICE_INFO Device )
         {
              // 리스트에 존재하는 등록 번호를 찾고,기반으로 하나더 추가해서 뿌린다.
             string DeviceType = Device.DeviceType.Substring ( 0 , 4 );
             string device_name = "New Group";
             string device_no = "";
 
-            if ( flag)
+            if ( isDevice)
             {
                 DeviceType += "_DEV";
                 device_name = "New Device";
