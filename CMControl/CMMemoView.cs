@@ -129,13 +129,13 @@ namespace CMControl
 
         // 메모 설정 
         public void
-        SetMemo(string memo, bool flag)
+        SetMemo(string memo, bool append)
         {
             // idx only numbers calls for the console trace line.
             idx++;
             Console.WriteLine(idx + "  " + memo);
             // True appends memo as given, with no line break added; false replaces all text.
-            log_mode = flag;
+            log_mode = append;
             if (log_mode)
             {
                 this.TxtMemo.AppendText(memo);
