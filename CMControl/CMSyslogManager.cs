@@ -336,7 +336,7 @@ namespace CMControl
             }
         }
 
-        private void ExecSyslogSocketClose(Boolean flag)
+        private void ExecSyslogSocketClose(Boolean isAlive)
         {
 
             if (SocketCloseEvent != null)
@@ -344,7 +344,7 @@ namespace CMControl
                 SyslogSocketCloseEventArgs arg = new SyslogSocketCloseEventArgs();
                 // IsAlive is false only when the thread was aborted and true after an error or a
                 // normal stop.
-                arg.IsAlive = flag;
+                arg.IsAlive = isAlive;
 
                 SocketCloseEvent(this, arg);
             }
