@@ -173,7 +173,7 @@ namespace CMControl
                 SyslogFormat syslog = new SyslogFormat(Address.ToString(), message);
 
                 string DeviceName = syslog.DeviceName;
-                string LogByte = syslog.Syslog;
+                string LogText = syslog.Syslog;
                 string PortName = syslog.PortName;
 
                 string Date = DateTime.Now.ToString("yyyyMMdd");
@@ -201,11 +201,11 @@ namespace CMControl
 					String file = "LOG_SYS_" + Date + ".log";
                     CreateSysFile(CurLogFile, file);
 
-                    SetLog(CurLogFile + file, LogByte);
+                    SetLog(CurLogFile + file, LogText);
 
                     // The first pattern in PatternList order that occurs in the message wins, so
                     // list order sets priority when several match.
-                    String Pattern = FindPattern(LogByte);
+                    String Pattern = FindPattern(LogText);
 
                     if (!Pattern.Trim().Equals(""))
                     {
