@@ -16,7 +16,7 @@ namespace CMControl
 
         private string orgSyslog;
 
-        private string _protocol;
+        private string _lineType;
 
         public string Device
         {
@@ -53,13 +53,13 @@ namespace CMControl
 
         private void parseMessage(string syslog)
         {
-            // The Protocol setter does not store the raw line; it stores the "1", "2" or "0"
-            // category from getProtocol.
-            Protocol = syslog;
+            // The LineType setter does not store the raw line; it stores the "1", "2" or "0"
+            // category from getLineType.
+            LineType = syslog;
 
-            if (Protocol.Equals("1"))
+            if (LineType.Equals("1"))
                 _device = "1";
-            else if (Protocol.Equals("2"))
+            else if (LineType.Equals("2"))
                 _device = "2";
             else _device = "0";
 
@@ -90,19 +90,19 @@ namespace CMControl
             System.Console.WriteLine("<" + _devicename + "> <" + _portname + "> <" + _syslog + ">");
         }
 
-        public string Protocol
+        public string LineType
         {
-            get { return _protocol; }
+            get { return _lineType; }
             set
             {
-                _protocol = getProtocol(value);
+                _lineType = getLineType(value);
             }
         }
         
         //>(STACK_DOWN) REAL2(REAL2)Port7 Down!!(FAULT)
         //>(NORMAL) REAL2(REAL2)Port2 Link Up!!
         //>(EVENT) REAL2(REAL2)[PORT INFO CHANGE-P01:OD][SFP Rx lost-P01:OD]
-        private string getProtocol(string syslog)
+        private string getLineType(string syslog)
         {
             try
             {
