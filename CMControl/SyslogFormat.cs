@@ -129,8 +129,8 @@ namespace CMControl
             {
                 // Takes the text between the first '(' and the first ')'. For the first sample
                 // above, that gives "STACK_DOWN".
-                int idx = (syslog.IndexOf(")") - (syslog.IndexOf("(") + 1));
-                return syslog.Substring(syslog.IndexOf("(") + 1, idx).Trim();
+                int deviceNameLength = (syslog.IndexOf(")") - (syslog.IndexOf("(") + 1));
+                return syslog.Substring(syslog.IndexOf("(") + 1, deviceNameLength).Trim();
             }
             catch (System.Exception)
             {
@@ -145,8 +145,8 @@ namespace CMControl
             {
                 // The port name is the text between the first ':' and the first '[', with a
                 // leading '>' stripped.
-                int idx = (syslog.IndexOf("[") - (syslog.IndexOf(":") + 1));
-                string str= syslog.Substring(syslog.IndexOf(":") + 1, idx).Trim();
+                int portNameLength = (syslog.IndexOf("[") - (syslog.IndexOf(":") + 1));
+                string str= syslog.Substring(syslog.IndexOf(":") + 1, portNameLength).Trim();
 
                 if (str.Trim().ToCharArray()[0] == '>')
                     return str.Substring(1).Trim();
@@ -167,8 +167,8 @@ namespace CMControl
             {
                 // Takes everything from the first '[' to the last ']'. If there is no such pair,
                 // it falls back to the text after the first ':'.
-                int idx = (syslog.LastIndexOf("]") - (syslog.IndexOf("[") + 1));
-                return syslog.Substring(syslog.IndexOf("[") + 1, idx).Trim();
+                int syslogLength = (syslog.LastIndexOf("]") - (syslog.IndexOf("[") + 1));
+                return syslog.Substring(syslog.IndexOf("[") + 1, syslogLength).Trim();
             }
             catch (System.Exception)
             {
