@@ -221,10 +221,10 @@ namespace CMControl
     {
         public bool IsUpdate
         {
-            get { return _flag; }
-            set { _flag = value; }
+            get { return _isUpdate; }
+            set { _isUpdate = value; }
         }
-        private bool _flag = false;
+        private bool _isUpdate = false;
         
         public UpdateEventArgs()
         {
