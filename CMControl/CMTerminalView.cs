@@ -259,10 +259,10 @@ namespace CMControl
                     porgViewOption = porgViewOption.Replace("{PORT}", e.Port + "");
                     porgViewOption = porgViewOption.Replace("{IP}", e.HostName);
                                         
-                    ProcessStartInfo x = new ProcessStartInfo(CMSystem.SYSTEM_EXTERNAL_TERMINAL_PATH);
-                    x.WindowStyle = ProcessWindowStyle.Normal;
-                    x.Arguments = porgViewOption;
-                    Process.Start(x);
+                    ProcessStartInfo psInfo = new ProcessStartInfo(CMSystem.SYSTEM_EXTERNAL_TERMINAL_PATH);
+                    psInfo.WindowStyle = ProcessWindowStyle.Normal;
+                    psInfo.Arguments = porgViewOption;
+                    Process.Start(psInfo);
                 }
                 else
                 {
