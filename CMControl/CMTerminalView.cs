@@ -254,14 +254,14 @@ namespace CMControl
             {
                 if (!CMSystem.SYSTEM_EXTERNAL_TERMINAL_PATH.Equals(""))
                 {
-                    string porgViewOption;
-                    porgViewOption = CMSystem.SYSTEM_EXTERNAL_TERMINAL_OPTION;
-                    porgViewOption = porgViewOption.Replace("{PORT}", e.Port + "");
-                    porgViewOption = porgViewOption.Replace("{IP}", e.HostName);
+                    string termOption;
+                    termOption = CMSystem.SYSTEM_EXTERNAL_TERMINAL_OPTION;
+                    termOption = termOption.Replace("{PORT}", e.Port + "");
+                    termOption = termOption.Replace("{IP}", e.HostName);
                                         
                     ProcessStartInfo psInfo = new ProcessStartInfo(CMSystem.SYSTEM_EXTERNAL_TERMINAL_PATH);
                     psInfo.WindowStyle = ProcessWindowStyle.Normal;
-                    psInfo.Arguments = porgViewOption;
+                    psInfo.Arguments = termOption;
                     Process.Start(psInfo);
                 }
                 else
