@@ -699,14 +699,14 @@ namespace CMControl
         /// The text is encoded with the system ANSI code page and each byte is sent as its own key.
         /// A character that takes two bytes therefore becomes two SetKey calls.
         /// </summary>
-        internal void SendLine(string p)
+        internal void SendLine(string text)
         {
             try
             {
-                byte[] sender = System.Text.Encoding.Default.GetBytes(p);                
-                for (int i = 0; i < sender.Length; i++)
+                byte[] bytes = System.Text.Encoding.Default.GetBytes(text);                
+                for (int i = 0; i < bytes.Length; i++)
                 {
-                    SendKey((int)sender[i]);
+                    SendKey((int)bytes[i]);
                 }
 
             }
