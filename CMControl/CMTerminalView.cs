@@ -434,7 +434,7 @@ namespace CMControl
             int charHeight = font.Height;
             System.Drawing.Graphics g = this.CreateGraphics();
             SizeF size = g.MeasureString("G", font, 100, StringFormat.GenericTypographic);
-            float charWidth = (float)size.Width;
+            float charWidth = size.Width;
             g.Dispose();
             font.Dispose();
             int DEFAULT_CONSOLE_HEIGHT = charHeight * 25;
