@@ -447,8 +447,7 @@ namespace CMControl
             int nWCascade = (rect.Width - DEFAULT_CONSOLE_WIDTH) / 30;  // 가로
             int nHCascade = (rect.Height - DEFAULT_CONSOLE_HEIGHT) / 30; // 세로
 
-            int nMax = CMControl.Library.CMCommand.GetMin(nWCascade, nHCascade);
-            return nMax;
+            return CMControl.Library.CMCommand.GetMin(nWCascade, nHCascade);
         }
 
         /// <summary>
