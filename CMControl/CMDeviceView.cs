@@ -844,17 +844,17 @@ namespace CMControl
 			DeviceTree.Nodes.Clear();
 			DEVICE_INFO roots = new DEVICE_INFO();
 			DEVICE_INFO reals = new DEVICE_INFO();
-			DEVICE_INFO gu = new DEVICE_INFO();
+			DEVICE_INFO groups = new DEVICE_INFO();
 			DEVICE_INFO ntxs = new DEVICE_INFO();
 			
 			roots.DeviceName = "ROOT";
 			reals.DeviceName = "Devices";
-			gu.DeviceName = "Groups";
+			groups.DeviceName = "Groups";
 			ntxs.DeviceName = "Windows";
 
 			roots.DeviceType = NodeList[0];
 			reals.DeviceType = NodeList[1];
-			gu.DeviceType = NodeList[4];
+			groups.DeviceType = NodeList[4];
 			ntxs.DeviceType = NodeList[7];
 
 			roots.DeviceNo = "0";
@@ -865,8 +865,8 @@ namespace CMControl
 			reals.DeviceNo = "10000";
 			reals.DeviceParentNo = "0";
 
-			gu.DeviceNo = "50000";
-			gu.DeviceParentNo = "0";
+			groups.DeviceNo = "50000";
+			groups.DeviceParentNo = "0";
 
 			ntxs.DeviceNo = "30000";
 			ntxs.DeviceParentNo = "0";
@@ -878,12 +878,12 @@ namespace CMControl
 
 			VTS_ROOT.Tag = roots;
 			REAL_DEVICE.Tag = reals;
-			GROUP_DEVICE.Tag = gu;
+			GROUP_DEVICE.Tag = groups;
 			NT_DEVICE.Tag = ntxs;
 
 			SelectImageIndex(VTS_ROOT, roots.DeviceType);
 			SelectImageIndex(REAL_DEVICE, reals.DeviceType);
-			SelectImageIndex(GROUP_DEVICE, gu.DeviceType);
+			SelectImageIndex(GROUP_DEVICE, groups.DeviceType);
 			SelectImageIndex(NT_DEVICE, ntxs.DeviceType);
 
 			DeviceTree.Nodes.Add(VTS_ROOT);
