@@ -1438,8 +1438,8 @@ namespace CMControl
 			ExecSelectDeviceChange(false);
 			for (int count=0; count<ChildList.Count; count++)
 			{
-				string tempstr = (string) ChildList[count];
-				CMConnection.GetInstance().RemoveDevice(tempstr);
+				string deviceNo = (string) ChildList[count];
+				CMConnection.GetInstance().RemoveDevice(deviceNo);
 			}
 
 			mSelectedDevice.Remove();
