@@ -1787,7 +1787,7 @@ namespace CMControl
 
 							CMLogManager.GetInstance().SetLog("Cluster Device : " + Device.DeviceIP + " unreachabled!");
 							
-							VMTerminal.VMClusterControl CC = new VMTerminal.VMClusterControl(true);
+							VMTerminal.VMClusterControl clusterControl = new VMTerminal.VMClusterControl(true);
 							string offPort = "";
 							string onPort = "";
 							if(Device.DeviceCluster.ClusterVTS_IsOn.Equals("A"))
@@ -1810,15 +1810,15 @@ namespace CMControl
 							if(CMSystem.SYSTEM_CLUSTER_PRIMARY.Equals("YES"))
 							{
 								isupOffLineStart = false;
-								bool switchoverF	=	CC.Switch(Device.DeviceCluster.ClusterVTS_ID, Device.DeviceCluster.ClusterVTS_PWD, Device.DeviceCluster.ClusterVTS_Ip, int.Parse(Device.DeviceCluster.ClusterVTS_Port), offPort, onPort, isupOffLineStart);
-								if(CC.OnPort.Equals(Device.DeviceCluster.ClusterVTS_PORT_A))
+								bool switchoverF	=	clusterControl.Switch(Device.DeviceCluster.ClusterVTS_ID, Device.DeviceCluster.ClusterVTS_PWD, Device.DeviceCluster.ClusterVTS_Ip, int.Parse(Device.DeviceCluster.ClusterVTS_Port), offPort, onPort, isupOffLineStart);
+								if(clusterControl.OnPort.Equals(Device.DeviceCluster.ClusterVTS_PORT_A))
 								{
 									Device.DeviceIP = Device.DeviceCluster.ClusterVTS_A;
 									CMConnection.GetInstance().ReplaceDeviceIP(Device.DeviceNo, Device.DeviceIP);
 									Device.DeviceCluster.ClusterVTS_IsOn = "A";
 									this.BeginInvoke(new MethodInvoker(delegate { CurrNode.ImageIndex = 11; CurrNode.SelectedImageIndex = 11; }));
 								}
-								else if(CC.OnPort.Equals(Device.DeviceCluster.ClusterVTS_PORT_B))
+								else if(clusterControl.OnPort.Equals(Device.DeviceCluster.ClusterVTS_PORT_B))
 								{
 									Device.DeviceIP = Device.DeviceCluster.ClusterVTS_B;
 									CMConnection.GetInstance().ReplaceDeviceIP(Device.DeviceNo, Device.DeviceIP);
