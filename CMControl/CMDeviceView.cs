@@ -1810,7 +1810,7 @@ namespace CMControl
 							if(CMSystem.SYSTEM_CLUSTER_PRIMARY.Equals("YES"))
 							{
 								isupOffLineStart = false;
-								bool switchoverF	=	clusterControl.Switch(Device.DeviceCluster.ClusterVTS_ID, Device.DeviceCluster.ClusterVTS_PWD, Device.DeviceCluster.ClusterVTS_Ip, int.Parse(Device.DeviceCluster.ClusterVTS_Port), offPort, onPort, isupOffLineStart);
+								clusterControl.Switch(Device.DeviceCluster.ClusterVTS_ID, Device.DeviceCluster.ClusterVTS_PWD, Device.DeviceCluster.ClusterVTS_Ip, int.Parse(Device.DeviceCluster.ClusterVTS_Port), offPort, onPort, isupOffLineStart);
 								if(clusterControl.OnPort.Equals(Device.DeviceCluster.ClusterVTS_PORT_A))
 								{
 									Device.DeviceIP = Device.DeviceCluster.ClusterVTS_A;
