@@ -1057,9 +1057,9 @@ namespace CMControl
 			return null;
 		}
 
-		public void SetDeviceChange(bool flag)
+		public void SetDeviceChange(bool reload)
 		{
-			ExecSelectDeviceChange(flag);
+			ExecSelectDeviceChange(reload);
 		}
 
 
@@ -1079,7 +1079,7 @@ namespace CMControl
 		/// With no subscriber, the menus are reset as for an empty type. Every item is disabled and
 		/// the context menu is emptied.
 		/// </summary>
-		private void ExecSelectDeviceChange(bool flag)
+		private void ExecSelectDeviceChange(bool reload)
 		{
 			if (SelectDeviceChange != null)
 			{
@@ -1090,7 +1090,7 @@ namespace CMControl
 				e.NodeType = tempDevice.DeviceType;
 				e.Memo = tempDevice.DeviceMemo;
 				e.Node = mSelectedDevice;
-				e.Reload = flag;
+				e.Reload = reload;
 				e.IsCluster = tempDevice.IsCluster;
 
 				DeviceView_SelectDeviceChange(tempDevice.DeviceType, tempDevice.IsCluster);
