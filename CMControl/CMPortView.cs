@@ -870,8 +870,8 @@ namespace CMControl
 		/// <summary>
 		/// Port 정보가 변경된 경우 호출되는 이벤트 핸들러를 실행한다.
 		/// </summary>
-		/// <param name="flag">Refresh 실행 여부 서정</param>
-		public void ExecPortChange(bool flag)
+		/// <param name="reload">Refresh 실행 여부 서정</param>
+		public void ExecPortChange(bool reload)
 		{
 			// Nothing is raised without a current item. After the Remove reload, mSelectedItem is
 			// null.
@@ -883,7 +883,7 @@ namespace CMControl
 				e.Memo = Port.PortMemo;
 				e.ItemType = Port.PortType;
 				e.DeviceType = Port.DeviceType;
-				e.isReload = flag;
+				e.isReload = reload;
 				e.PORT =	(PORT_INFO) mSelectedItem.Tag;
 				portChangeHandler(this, e);
 				PortView_SelectPort(Port);
