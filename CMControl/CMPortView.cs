@@ -692,8 +692,8 @@ namespace CMControl
 			for (int i=0;i<PortList.Items.Count;i++)
 			{
 				PORT_INFO port = (PORT_INFO) PortList.Items[i].Tag;
-				string temp = BaseName + " (" + index + ")";
-				if (port.PortName.Equals(temp))
+				string numberedName = BaseName + " (" + index + ")";
+				if (port.PortName.Equals(numberedName))
 				{
 					index++;
 					return RecursivePortName(BaseName, index);
