@@ -540,8 +540,8 @@ namespace CMControl
 							{
 								ProcessStartInfo RdpInfo = new ProcessStartInfo(CMSystem.SYSTEM_XMANGER_PATH);
 								RdpInfo.WindowStyle = ProcessWindowStyle.Normal;
-								string Protocol = Start.Protocol.ToLower().ToString();
-								RdpInfo.Arguments =  " -protocol " + QuoteArgument(Protocol) + " -host " + QuoteArgument(Port.DestIP) + "  -port " + QuoteArgument(Convert.ToString(Start.PortNum)) + "  -command  " + QuoteArgument(Start.Command) + "";
+								string Protocol = Start.Protocol.ToLower();
+								RdpInfo.Arguments =  " -protocol " + QuoteArgument(Protocol) + " -host " + QuoteArgument(Port.DestIP) + "  -port " + QuoteArgument(Start.PortNum) + "  -command  " + QuoteArgument(Start.Command) + "";
 								Process.Start(RdpInfo);
 							}
 						}
