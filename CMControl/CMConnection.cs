@@ -1446,14 +1446,14 @@ namespace CMControl
         /// <summary>
         /// 포트를 지운다.
         /// </summary>
-        /// <param name="Ports"></param>
-        internal void RemovePort(string Ports)
+        /// <param name="PortID"></param>
+        internal void RemovePort(string PortID)
         {
-            string query1 = "DELETE FROM VTS_PORT WHERE PORT_ID = '"+GetString(Ports)+"' ";
+            string query1 = "DELETE FROM VTS_PORT WHERE PORT_ID = '"+GetString(PortID)+"' ";
             ExecuteNonQuery(query1);
 
 
-            string query3 = "DELETE FROM VTS_PORT WHERE PORT_PARENT_ID = '"+GetString(Ports)+"' ";
+            string query3 = "DELETE FROM VTS_PORT WHERE PORT_PARENT_ID = '"+GetString(PortID)+"' ";
             ExecuteNonQuery(query3);
         }
         
