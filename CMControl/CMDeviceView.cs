@@ -1724,7 +1724,7 @@ namespace CMControl
 			{
 				foreach(TreeNode Node in REAL_DEVICE.Nodes)
 				{
-					FindNode(Node, Node);
+					CheckNode(Node, Node);
 				}
 			}
 			catch(System.Threading.ThreadAbortException)
@@ -1741,7 +1741,7 @@ namespace CMControl
 		/// tick aborts the pass. Pings and switching run on the check thread; each change of a
 		/// node, the tree save and the change event are handed to the UI thread, which owns the tree.
 		/// </summary>
-		private void FindNode(TreeNode CurrNode, TreeNode ParentNode)
+		private void CheckNode(TreeNode CurrNode, TreeNode ParentNode)
 		{
 			try
 			{
@@ -1873,7 +1873,7 @@ namespace CMControl
 				
 				foreach(TreeNode Node in CurrNode.Nodes)
 				{
-					FindNode(Node, CurrNode);
+					CheckNode(Node, CurrNode);
 				}
 			}
 			catch(System.Threading.ThreadAbortException)
