@@ -1013,14 +1013,14 @@ namespace CMControl
 			
 			foreach(TreeNode Node in REAL_DEVICE.Nodes)
 			{
-				FindNodeEx(Node, Node, Device);
+				ReplaceNodeDevice(Node, Node, Device);
 			}
 			
 			ExecSelectDeviceChange(false);
 
 		}
 
-		private void FindNodeEx(TreeNode CurrNode, TreeNode ParentNode, DEVICE_INFO Device)
+		private void ReplaceNodeDevice(TreeNode CurrNode, TreeNode ParentNode, DEVICE_INFO Device)
 		{
 			// Nodes whose tag has no usable DeviceNo are skipped, and their children are still
 			// searched.
@@ -1037,7 +1037,7 @@ namespace CMControl
 
 			foreach(TreeNode Node in CurrNode.Nodes)
 			{
-				FindNodeEx(Node, CurrNode, Device);
+				ReplaceNodeDevice(Node, CurrNode, Device);
 			}
 		}
 
