@@ -1565,17 +1565,17 @@ namespace CMControl
 		}
 		public void SaveDeviceInfo()
 		{
-			CallRecursive(DeviceTree);
+			SaveTree(DeviceTree);
 		}
 
 		
-		private void CallRecursive(TreeView DeviceCtrl)
+		private void SaveTree(TreeView DeviceCtrl)
 		{
 			TreeNodeCollection BaseNodes = DeviceCtrl.Nodes;
 			
 			foreach(TreeNode Node in BaseNodes)
 			{
-				SearchRecursive(Node, Node);
+				SaveNodeRecursive(Node, Node);
 			}
 
 		}
@@ -1584,7 +1584,7 @@ namespace CMControl
 		/// Saving sends each non-category node together with its current tree parent. A
 		/// drag-and-drop move is therefore persisted only when this walk runs, not at drop time.
 		/// </summary>
-		private void SearchRecursive(TreeNode CurrNode, TreeNode ParentNode)
+		private void SaveNodeRecursive(TreeNode CurrNode, TreeNode ParentNode)
 		{
 			DEVICE_INFO tempDevice = (DEVICE_INFO) CurrNode.Tag;
 			// The four fixed category nodes are never written. Their numbers are hard-coded in
@@ -1598,7 +1598,7 @@ namespace CMControl
 
 			foreach(TreeNode Node in CurrNode.Nodes)
 			{
-				SearchRecursive(Node, CurrNode);
+				SaveNodeRecursive(Node, CurrNode);
 			}
 		}
 
