@@ -31,7 +31,6 @@ namespace CMControl
                 try
                 {
                     string strMsg = "[" + DateTime.Now.ToString("HH:mm:ss") + "]  " + message;
-                    Encoding enc = Encoding.Default;
                     string log_file_name = CMSystem.SYSTEM_LOG_PATH + SYSTEM_LOG_FILE;
                     
                     lock (this)
