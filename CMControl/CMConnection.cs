@@ -894,14 +894,14 @@ namespace CMControl
         /// <param name="StartPortNo"></param>
         /// <param name="PortCnt"></param>
         /// <param name="protocol"></param>
-        /// <param name="flag"></param>
+        /// <param name="keepPorts"></param>
         /// <returns></returns>
-        internal ArrayList Add_GetParameterByManual ( DEVICE_INFO Device , int StartPortNo , int PortCnt ,int protocol , bool flag)
+        internal ArrayList Add_GetParameterByManual ( DEVICE_INFO Device , int StartPortNo , int PortCnt ,int protocol , bool keepPorts)
         {
 
             ArrayList result = new ArrayList ( );
             int maximumport = Int32.Parse(GetMaxPortNo("REAL"));
-            if(!flag)
+            if(!keepPorts)
             {
                 RemoveDevicePort(Device.DeviceNo);
             }
@@ -988,8 +988,8 @@ namespace CMControl
             for(int i=0;i<List.Count; i++)
             {
                 PORT_INFO TmpPort = (PORT_INFO)List[i];
-                string I = BaseName+" ("+index+")";
-                if(TmpPort.PortName.Equals(I))
+                string numberedName = BaseName+" ("+index+")";
+                if(TmpPort.PortName.Equals(numberedName))
                 {
                     index++;
                     index = RecursivePortName(List, BaseName, index);
@@ -1096,7 +1096,7 @@ namespace CMControl
         /// </summary>
         /// <param name="device_id"></param>
         /// <param name="protocol"></param>
-        internal void ReplaceDeviceProtocol ( string device_id, string protocol , string port ,  bool flag)
+        internal void ReplaceDeviceProtocol ( string device_id, string protocol , string port ,  bool updatePorts)
         {
             int result = 0;
             OleDbCommand Command = new OleDbCommand ( );
@@ -1115,7 +1115,7 @@ namespace CMControl
                     Command.Connection = DBConnection;
                     result += Command.ExecuteNonQuery();
                     // 관련된 해당 디바이스의 로컬 포트 객체의 프로토콜도 바꾼다.
-                    if(flag)
+                    if(updatePorts)
                     {
                         Command.CommandText = "UPDATE VTS_PORT SET LOCAL_PROTOCOL='"+GetString(protocol)+"' , PORT_EX2 = '"+GetString(protocol)+"' WHERE DEVICE_ID = '"+GetString(device_id)+"' ";
                         result += Command.ExecuteNonQuery();
@@ -1253,8 +1253,7 @@ namespace CMControl
             {
                 DBConnection.Close(); // 커넥션 종료
             }
-            int a = int.Parse(result) + 1;
-            return a.ToString();
+            return (int.Parse(result) + 1).ToString();
         }
 
         /// <summary>
@@ -1342,8 +1341,7 @@ namespace CMControl
             {
                 DBConnection.Close(); // 커넥션 종료
             }
-            int a = int.Parse(result) + 1;
-            return a.ToString();
+            return (int.Parse(result) + 1).ToString();
         }
 
         /// <summary>
@@ -1382,7 +1380,6 @@ namespace CMControl
             string query1 = "UPDATE VTS_DEVICE SET DEVICE_EX5 = 'N' ";
             string query2 = "UPDATE VTS_PORT   SET PORT_EX5\t= 'N' ";
 
-            int result = 0;
             // 커넥션 open
             try
             {
@@ -1408,7 +1405,6 @@ namespace CMControl
             string query1 = "DELETE FROM VTS_DEVICE WHERE DEVICE_EX5 = 'N' ";
             string query2 = "DELETE FROM VTS_PORT   WHERE PORT_EX5   = 'N' ";
 
-            int result = 0;
             // 커넥션 open
             try
             {
@@ -1450,14 +1446,14 @@ namespace CMControl
         /// <summary>
         /// 포트를 지운다.
         /// </summary>
-        /// <param name="Ports"></param>
-        internal void RemovePort(string Ports)
+        /// <param name="PortID"></param>
+        internal void RemovePort(string PortID)
         {
-            string query1 = "DELETE FROM VTS_PORT WHERE PORT_ID = '"+GetString(Ports)+"' ";
+            string query1 = "DELETE FROM VTS_PORT WHERE PORT_ID = '"+GetString(PortID)+"' ";
             ExecuteNonQuery(query1);
 
 
-            string query3 = "DELETE FROM VTS_PORT WHERE PORT_PARENT_ID = '"+GetString(Ports)+"' ";
+            string query3 = "DELETE FROM VTS_PORT WHERE PORT_PARENT_ID = '"+GetString(PortID)+"' ";
             ExecuteNonQuery(query3);
         }
         
@@ -1568,8 +1564,7 @@ namespace CMControl
 					if(info.DeviceIP.Equals(device.DeviceIP) )
 					{
 						// 이미 존제하는 디바이스이다.
-						DEVICE_INFO failed = new DEVICE_INFO(); 
-						return failed;
+						return new DEVICE_INFO();
 					}
 				}
 				device.DeviceNo = GetMaxDeviceNo("REAL");
@@ -1687,15 +1682,15 @@ namespace CMControl
         /// <summary>
         /// 그룹이나 기타 장비를 원하는 이름으로 추가한다.
         /// </summary>
-        /// <param name="flag"></param>
-        internal DEVICE_INFO AddDevice ( bool flag, DEVICE_INFO Device )
+        /// <param name="isDevice"></param>
+        internal DEVICE_INFO AddDevice ( bool isDevice, DEVICE_INFO Device )
         {
              // 리스트에 존재하는 등록 번호를 찾고,기반으로 하나더 추가해서 뿌린다.
             string DeviceType = Device.DeviceType.Substring ( 0 , 4 );
             string device_name = "New Group";
             string device_no = "";
 
-            if ( flag)
+            if ( isDevice)
             {
                 DeviceType += "_DEV";
                 device_name = "New Device";

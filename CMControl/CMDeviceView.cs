@@ -844,17 +844,17 @@ namespace CMControl
 			DeviceTree.Nodes.Clear();
 			DEVICE_INFO roots = new DEVICE_INFO();
 			DEVICE_INFO reals = new DEVICE_INFO();
-			DEVICE_INFO gu = new DEVICE_INFO();
+			DEVICE_INFO groups = new DEVICE_INFO();
 			DEVICE_INFO ntxs = new DEVICE_INFO();
 			
 			roots.DeviceName = "ROOT";
 			reals.DeviceName = "Devices";
-			gu.DeviceName = "Groups";
+			groups.DeviceName = "Groups";
 			ntxs.DeviceName = "Windows";
 
 			roots.DeviceType = NodeList[0];
 			reals.DeviceType = NodeList[1];
-			gu.DeviceType = NodeList[4];
+			groups.DeviceType = NodeList[4];
 			ntxs.DeviceType = NodeList[7];
 
 			roots.DeviceNo = "0";
@@ -865,8 +865,8 @@ namespace CMControl
 			reals.DeviceNo = "10000";
 			reals.DeviceParentNo = "0";
 
-			gu.DeviceNo = "50000";
-			gu.DeviceParentNo = "0";
+			groups.DeviceNo = "50000";
+			groups.DeviceParentNo = "0";
 
 			ntxs.DeviceNo = "30000";
 			ntxs.DeviceParentNo = "0";
@@ -878,12 +878,12 @@ namespace CMControl
 
 			VTS_ROOT.Tag = roots;
 			REAL_DEVICE.Tag = reals;
-			GROUP_DEVICE.Tag = gu;
+			GROUP_DEVICE.Tag = groups;
 			NT_DEVICE.Tag = ntxs;
 
 			SelectImageIndex(VTS_ROOT, roots.DeviceType);
 			SelectImageIndex(REAL_DEVICE, reals.DeviceType);
-			SelectImageIndex(GROUP_DEVICE, gu.DeviceType);
+			SelectImageIndex(GROUP_DEVICE, groups.DeviceType);
 			SelectImageIndex(NT_DEVICE, ntxs.DeviceType);
 
 			DeviceTree.Nodes.Add(VTS_ROOT);
@@ -1013,14 +1013,14 @@ namespace CMControl
 			
 			foreach(TreeNode Node in REAL_DEVICE.Nodes)
 			{
-				FindNodeEx(Node, Node, Device);
+				ReplaceNodeDevice(Node, Node, Device);
 			}
 			
 			ExecSelectDeviceChange(false);
 
 		}
 
-		private void FindNodeEx(TreeNode CurrNode, TreeNode ParentNode, DEVICE_INFO Device)
+		private void ReplaceNodeDevice(TreeNode CurrNode, TreeNode ParentNode, DEVICE_INFO Device)
 		{
 			// Nodes whose tag has no usable DeviceNo are skipped, and their children are still
 			// searched.
@@ -1037,7 +1037,7 @@ namespace CMControl
 
 			foreach(TreeNode Node in CurrNode.Nodes)
 			{
-				FindNodeEx(Node, CurrNode, Device);
+				ReplaceNodeDevice(Node, CurrNode, Device);
 			}
 		}
 
@@ -1057,9 +1057,9 @@ namespace CMControl
 			return null;
 		}
 
-		public void SetDeviceChange(bool flag)
+		public void SetDeviceChange(bool reload)
 		{
-			ExecSelectDeviceChange(flag);
+			ExecSelectDeviceChange(reload);
 		}
 
 
@@ -1079,7 +1079,7 @@ namespace CMControl
 		/// With no subscriber, the menus are reset as for an empty type. Every item is disabled and
 		/// the context menu is emptied.
 		/// </summary>
-		private void ExecSelectDeviceChange(bool flag)
+		private void ExecSelectDeviceChange(bool reload)
 		{
 			if (SelectDeviceChange != null)
 			{
@@ -1090,7 +1090,7 @@ namespace CMControl
 				e.NodeType = tempDevice.DeviceType;
 				e.Memo = tempDevice.DeviceMemo;
 				e.Node = mSelectedDevice;
-				e.Reload = flag;
+				e.Reload = reload;
 				e.IsCluster = tempDevice.IsCluster;
 
 				DeviceView_SelectDeviceChange(tempDevice.DeviceType, tempDevice.IsCluster);
@@ -1438,8 +1438,8 @@ namespace CMControl
 			ExecSelectDeviceChange(false);
 			for (int count=0; count<ChildList.Count; count++)
 			{
-				string tempstr = (string) ChildList[count];
-				CMConnection.GetInstance().RemoveDevice(tempstr);
+				string deviceNo = (string) ChildList[count];
+				CMConnection.GetInstance().RemoveDevice(deviceNo);
 			}
 
 			mSelectedDevice.Remove();
@@ -1565,17 +1565,17 @@ namespace CMControl
 		}
 		public void SaveDeviceInfo()
 		{
-			CallRecursive(DeviceTree);
+			SaveTree(DeviceTree);
 		}
 
 		
-		private void CallRecursive(TreeView DeviceCtrl)
+		private void SaveTree(TreeView DeviceCtrl)
 		{
 			TreeNodeCollection BaseNodes = DeviceCtrl.Nodes;
 			
 			foreach(TreeNode Node in BaseNodes)
 			{
-				SearchRecursive(Node, Node);
+				SaveNodeRecursive(Node, Node);
 			}
 
 		}
@@ -1584,7 +1584,7 @@ namespace CMControl
 		/// Saving sends each non-category node together with its current tree parent. A
 		/// drag-and-drop move is therefore persisted only when this walk runs, not at drop time.
 		/// </summary>
-		private void SearchRecursive(TreeNode CurrNode, TreeNode ParentNode)
+		private void SaveNodeRecursive(TreeNode CurrNode, TreeNode ParentNode)
 		{
 			DEVICE_INFO tempDevice = (DEVICE_INFO) CurrNode.Tag;
 			// The four fixed category nodes are never written. Their numbers are hard-coded in
@@ -1598,7 +1598,7 @@ namespace CMControl
 
 			foreach(TreeNode Node in CurrNode.Nodes)
 			{
-				SearchRecursive(Node, CurrNode);
+				SaveNodeRecursive(Node, CurrNode);
 			}
 		}
 
@@ -1724,7 +1724,7 @@ namespace CMControl
 			{
 				foreach(TreeNode Node in REAL_DEVICE.Nodes)
 				{
-					FindNode(Node, Node);
+					CheckNode(Node, Node);
 				}
 			}
 			catch(System.Threading.ThreadAbortException)
@@ -1741,7 +1741,7 @@ namespace CMControl
 		/// tick aborts the pass. Pings and switching run on the check thread; each change of a
 		/// node, the tree save and the change event are handed to the UI thread, which owns the tree.
 		/// </summary>
-		private void FindNode(TreeNode CurrNode, TreeNode ParentNode)
+		private void CheckNode(TreeNode CurrNode, TreeNode ParentNode)
 		{
 			try
 			{
@@ -1787,7 +1787,7 @@ namespace CMControl
 
 							CMLogManager.GetInstance().SetLog("Cluster Device : " + Device.DeviceIP + " unreachabled!");
 							
-							VMTerminal.VMClusterControl CC = new VMTerminal.VMClusterControl(true);
+							VMTerminal.VMClusterControl clusterControl = new VMTerminal.VMClusterControl(true);
 							string offPort = "";
 							string onPort = "";
 							if(Device.DeviceCluster.ClusterVTS_IsOn.Equals("A"))
@@ -1810,15 +1810,15 @@ namespace CMControl
 							if(CMSystem.SYSTEM_CLUSTER_PRIMARY.Equals("YES"))
 							{
 								isupOffLineStart = false;
-								bool switchoverF	=	CC.Switch(Device.DeviceCluster.ClusterVTS_ID, Device.DeviceCluster.ClusterVTS_PWD, Device.DeviceCluster.ClusterVTS_Ip, int.Parse(Device.DeviceCluster.ClusterVTS_Port), offPort, onPort, isupOffLineStart);
-								if(CC.OnPort.Equals(Device.DeviceCluster.ClusterVTS_PORT_A))
+								clusterControl.Switch(Device.DeviceCluster.ClusterVTS_ID, Device.DeviceCluster.ClusterVTS_PWD, Device.DeviceCluster.ClusterVTS_Ip, int.Parse(Device.DeviceCluster.ClusterVTS_Port), offPort, onPort, isupOffLineStart);
+								if(clusterControl.OnPort.Equals(Device.DeviceCluster.ClusterVTS_PORT_A))
 								{
 									Device.DeviceIP = Device.DeviceCluster.ClusterVTS_A;
 									CMConnection.GetInstance().ReplaceDeviceIP(Device.DeviceNo, Device.DeviceIP);
 									Device.DeviceCluster.ClusterVTS_IsOn = "A";
 									this.BeginInvoke(new MethodInvoker(delegate { CurrNode.ImageIndex = 11; CurrNode.SelectedImageIndex = 11; }));
 								}
-								else if(CC.OnPort.Equals(Device.DeviceCluster.ClusterVTS_PORT_B))
+								else if(clusterControl.OnPort.Equals(Device.DeviceCluster.ClusterVTS_PORT_B))
 								{
 									Device.DeviceIP = Device.DeviceCluster.ClusterVTS_B;
 									CMConnection.GetInstance().ReplaceDeviceIP(Device.DeviceNo, Device.DeviceIP);
@@ -1873,7 +1873,7 @@ namespace CMControl
 				
 				foreach(TreeNode Node in CurrNode.Nodes)
 				{
-					FindNode(Node, CurrNode);
+					CheckNode(Node, CurrNode);
 				}
 			}
 			catch(System.Threading.ThreadAbortException)

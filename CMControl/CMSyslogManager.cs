@@ -173,7 +173,7 @@ namespace CMControl
                 SyslogFormat syslog = new SyslogFormat(Address.ToString(), message);
 
                 string DeviceName = syslog.DeviceName;
-                string LogByte = syslog.Syslog;
+                string LogText = syslog.Syslog;
                 string PortName = syslog.PortName;
 
                 string Date = DateTime.Now.ToString("yyyyMMdd");
@@ -201,11 +201,11 @@ namespace CMControl
 					String file = "LOG_SYS_" + Date + ".log";
                     CreateSysFile(CurLogFile, file);
 
-                    SetLog(CurLogFile + file, LogByte);
+                    SetLog(CurLogFile + file, LogText);
 
                     // The first pattern in PatternList order that occurs in the message wins, so
                     // list order sets priority when several match.
-                    String Pattern = FindPattern(LogByte);
+                    String Pattern = FindPattern(LogText);
 
                     if (!Pattern.Trim().Equals(""))
                     {
@@ -336,7 +336,7 @@ namespace CMControl
             }
         }
 
-        private void ExecSyslogSocketClose(Boolean flag)
+        private void ExecSyslogSocketClose(Boolean isAlive)
         {
 
             if (SocketCloseEvent != null)
@@ -344,7 +344,7 @@ namespace CMControl
                 SyslogSocketCloseEventArgs arg = new SyslogSocketCloseEventArgs();
                 // IsAlive is false only when the thread was aborted and true after an error or a
                 // normal stop.
-                arg.IsAlive = flag;
+                arg.IsAlive = isAlive;
 
                 SocketCloseEvent(this, arg);
             }

@@ -243,9 +243,22 @@ namespace CMControl
 			}
 		}
 
-		private static Point vhspliter;
+		private static Point hspliter;
 
 		public static Point SYSTEM_HSPLITER_POS
+		{
+			get
+			{
+				return hspliter;
+			}
+			set
+			{
+				hspliter = value;
+			}
+		}
+
+		private static Point vhspliter;
+		public static Point SYSTEM_VHSPLITER_POS
 		{
 			get
 			{
@@ -258,7 +271,8 @@ namespace CMControl
 		}
 
 		private static Point vhhspliter;
-		public static Point SYSTEM_VHSPLITER_POS
+
+		public static Point SYSTEM_VHHSPLITER_POS
 		{
 			get
 			{
@@ -267,20 +281,6 @@ namespace CMControl
 			set
 			{
 				vhhspliter = value;
-			}
-		}
-
-		private static Point hspliter;
-
-		public static Point SYSTEM_VHHSPLITER_POS
-		{
-			get
-			{
-				return hspliter;
-			}
-			set
-			{
-				hspliter = value;
 			}
 		}
 
@@ -406,7 +406,7 @@ namespace CMControl
 			int idx = 0;
 			// Holds at most 125 fields; input with 125 or more delimiters throws
 			// IndexOutOfRangeException.
-			string[] x = new string[125];
+			string[] fields = new string[125];
 			int pos;
 
 			while(true)
@@ -415,7 +415,7 @@ namespace CMControl
 
 				if(pos > -1)
 				{
-					x[idx] = data.Substring(start, pos-start);	
+					fields[idx] = data.Substring(start, pos-start);	
 					// Advances by one character, which only matches the delimiter length for
 					// single-character delimiters.
 					start = pos+1;
@@ -425,20 +425,20 @@ namespace CMControl
 				{
 					// The text after the last delimiter is always added, so "a=" yields "a" and
 					// "", and input with no delimiter yields one element.
-					x[idx] = data.Substring(start);
+					fields[idx] = data.Substring(start);
 					idx++;
 					break;
 				}
 			}
 
-			string[] r = new string[idx];
+			string[] result = new string[idx];
  
 			for(int i = 0; i < idx; i++)
 			{
-				r[i] = x[i];
+				result[i] = fields[i];
 			}
 	
-			return r;
+			return result;
 		}
 
 		public static ArrayList GetSystemFileData(string SystemFilePath)
@@ -507,8 +507,8 @@ namespace CMControl
 		{
 			for(int i = 0; i<List.Count; i++)
 			{
-				PORT_INFO d = (PORT_INFO)List[i];
-				if(d.PortID.Equals(Key)) return d;	
+				PORT_INFO port = (PORT_INFO)List[i];
+				if(port.PortID.Equals(Key)) return port;	
 			}
 
 			// Returns a new empty PORT_INFO rather than null when no PortID matches.
@@ -521,7 +521,7 @@ namespace CMControl
 			
 			for(int i = 0; i < ary.Length; i++)
 			{
-				List.Add((string)ary[i]);
+				List.Add(ary[i]);
 			}
 
 			return List;
@@ -675,7 +675,7 @@ namespace CMControl
 
 			for(int i = 0; i < tmp.Length; i++)
 			{
-				v = (int)tmp[i];
+				v = tmp[i];
 				// Keeps digits, letters, "{", bytes 128 and above, and the characters ( ) - ] _ }
 				// ~; everything else, spaces included, is removed.
 				if((v >= 48 && v <= 57) || (v >= 65 && v <= 90) || (v >= 97 && v <= 123) ||
@@ -774,7 +774,7 @@ namespace CMControl
 				// sign and extra parts are not checked, so "999.1.1.1.5" passes.
 				for (int i = 0; i < 4; i++)
 				{
-					int j = Int32.Parse(tokens[i]);
+					Int32.Parse(tokens[i]);
 				}
 				ret = true;
 			}

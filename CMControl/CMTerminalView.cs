@@ -254,15 +254,15 @@ namespace CMControl
             {
                 if (!CMSystem.SYSTEM_EXTERNAL_TERMINAL_PATH.Equals(""))
                 {
-                    string porgViewOption;
-                    porgViewOption = CMSystem.SYSTEM_EXTERNAL_TERMINAL_OPTION;
-                    porgViewOption = porgViewOption.Replace("{PORT}", e.Port + "");
-                    porgViewOption = porgViewOption.Replace("{IP}", e.HostName);
+                    string termOption;
+                    termOption = CMSystem.SYSTEM_EXTERNAL_TERMINAL_OPTION;
+                    termOption = termOption.Replace("{PORT}", e.Port + "");
+                    termOption = termOption.Replace("{IP}", e.HostName);
                                         
-                    ProcessStartInfo x = new ProcessStartInfo(CMSystem.SYSTEM_EXTERNAL_TERMINAL_PATH);
-                    x.WindowStyle = ProcessWindowStyle.Normal;
-                    x.Arguments = porgViewOption;
-                    Process.Start(x);
+                    ProcessStartInfo psInfo = new ProcessStartInfo(CMSystem.SYSTEM_EXTERNAL_TERMINAL_PATH);
+                    psInfo.WindowStyle = ProcessWindowStyle.Normal;
+                    psInfo.Arguments = termOption;
+                    Process.Start(psInfo);
                 }
                 else
                 {
@@ -434,7 +434,7 @@ namespace CMControl
             int charHeight = font.Height;
             System.Drawing.Graphics g = this.CreateGraphics();
             SizeF size = g.MeasureString("G", font, 100, StringFormat.GenericTypographic);
-            float charWidth = (float)size.Width;
+            float charWidth = size.Width;
             g.Dispose();
             font.Dispose();
             int DEFAULT_CONSOLE_HEIGHT = charHeight * 25;
@@ -447,8 +447,7 @@ namespace CMControl
             int nWCascade = (rect.Width - DEFAULT_CONSOLE_WIDTH) / 30;  // 가로
             int nHCascade = (rect.Height - DEFAULT_CONSOLE_HEIGHT) / 30; // 세로
 
-            int nMax = CMControl.Library.CMCommand.GetMin(nWCascade, nHCascade);
-            return nMax;
+            return CMControl.Library.CMCommand.GetMin(nWCascade, nHCascade);
         }
 
         /// <summary>
@@ -699,14 +698,14 @@ namespace CMControl
         /// The text is encoded with the system ANSI code page and each byte is sent as its own key.
         /// A character that takes two bytes therefore becomes two SetKey calls.
         /// </summary>
-        internal void SendLine(string p)
+        internal void SendLine(string text)
         {
             try
             {
-                byte[] sender = System.Text.Encoding.Default.GetBytes(p);                
-                for (int i = 0; i < sender.Length; i++)
+                byte[] bytes = System.Text.Encoding.Default.GetBytes(text);                
+                for (int i = 0; i < bytes.Length; i++)
                 {
-                    SendKey((int)sender[i]);
+                    SendKey((int)bytes[i]);
                 }
 
             }

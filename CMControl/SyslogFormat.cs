@@ -16,7 +16,7 @@ namespace CMControl
 
         private string orgSyslog;
 
-        private string _protocol;
+        private string _lineType;
 
         public string Device
         {
@@ -53,13 +53,13 @@ namespace CMControl
 
         private void parseMessage(string syslog)
         {
-            // The Protocol setter does not store the raw line; it stores the "1", "2" or "0"
-            // category from getProtocol.
-            Protocol = syslog;
+            // The LineType setter does not store the raw line; it stores the "1", "2" or "0"
+            // category from getLineType.
+            LineType = syslog;
 
-            if (Protocol.Equals("1"))
+            if (LineType.Equals("1"))
                 _device = "1";
-            else if (Protocol.Equals("2"))
+            else if (LineType.Equals("2"))
                 _device = "2";
             else _device = "0";
 
@@ -90,19 +90,19 @@ namespace CMControl
             System.Console.WriteLine("<" + _devicename + "> <" + _portname + "> <" + _syslog + ">");
         }
 
-        public string Protocol
+        public string LineType
         {
-            get { return _protocol; }
+            get { return _lineType; }
             set
             {
-                _protocol = getProtocol(value);
+                _lineType = getLineType(value);
             }
         }
         
         //>(STACK_DOWN) REAL2(REAL2)Port7 Down!!(FAULT)
         //>(NORMAL) REAL2(REAL2)Port2 Link Up!!
         //>(EVENT) REAL2(REAL2)[PORT INFO CHANGE-P01:OD][SFP Rx lost-P01:OD]
-        private string getProtocol(string syslog)
+        private string getLineType(string syslog)
         {
             try
             {
@@ -129,8 +129,8 @@ namespace CMControl
             {
                 // Takes the text between the first '(' and the first ')'. For the first sample
                 // above, that gives "STACK_DOWN".
-                int idx = (syslog.IndexOf(")") - (syslog.IndexOf("(") + 1));
-                return syslog.Substring(syslog.IndexOf("(") + 1, idx).Trim();
+                int deviceNameLength = (syslog.IndexOf(")") - (syslog.IndexOf("(") + 1));
+                return syslog.Substring(syslog.IndexOf("(") + 1, deviceNameLength).Trim();
             }
             catch (System.Exception)
             {
@@ -145,8 +145,8 @@ namespace CMControl
             {
                 // The port name is the text between the first ':' and the first '[', with a
                 // leading '>' stripped.
-                int idx = (syslog.IndexOf("[") - (syslog.IndexOf(":") + 1));
-                string str= syslog.Substring(syslog.IndexOf(":") + 1, idx).Trim();
+                int portNameLength = (syslog.IndexOf("[") - (syslog.IndexOf(":") + 1));
+                string str= syslog.Substring(syslog.IndexOf(":") + 1, portNameLength).Trim();
 
                 if (str.Trim().ToCharArray()[0] == '>')
                     return str.Substring(1).Trim();
@@ -167,8 +167,8 @@ namespace CMControl
             {
                 // Takes everything from the first '[' to the last ']'. If there is no such pair,
                 // it falls back to the text after the first ':'.
-                int idx = (syslog.LastIndexOf("]") - (syslog.IndexOf("[") + 1));
-                return syslog.Substring(syslog.IndexOf("[") + 1, idx).Trim();
+                int syslogLength = (syslog.LastIndexOf("]") - (syslog.IndexOf("[") + 1));
+                return syslog.Substring(syslog.IndexOf("[") + 1, syslogLength).Trim();
             }
             catch (System.Exception)
             {
